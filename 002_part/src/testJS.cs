@@ -1,0 +1,21 @@
+using UnityEngine;
+
+[System.Serializable]
+public class TestJS : MonoBehaviour
+{
+    public TestJS(){}
+    
+    public virtual void Start ()
+    {
+        print("start");
+        GameObject.Find("KTAppRater").SendMessage("OpenRateURLJS", SendMessageOptions.DontRequireReceiver);
+    }
+    
+    public virtual void Update ()
+    {
+    }
+
+    public virtual void Main ()
+    {        
+    }
+}
