@@ -707,6 +707,8 @@ public class R : MonoBehaviour
 		Cursor.SetCursor(R.get.texCursor, Vector2.zero, CursorMode.Auto);
 	}
 
+	public void SetCursorImpulse() { Cursor.SetCursor(R.get.texCursorClick, Vector2.zero, CursorMode.Auto); }
+
 	public void Quit() {
 		StartCoroutine(QuitCoroutine());
 	}

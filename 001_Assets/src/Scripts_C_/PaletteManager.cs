@@ -152,7 +152,7 @@ public class PaletteManager : MonoBehaviour
 	}
 
 	// Init la palette lerp
-	public void InitLerpPalette(int paletteBase,int palette1,int palette2, float lerpValue)
+	public void InitLerpPalette(int paletteBase,int palette1,int palette2, float lerpValue = 0)
 	{
 		if(alwaysPalette)
 			return;
