@@ -1,0 +1,201 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using System.Linq;
+using UnityEngine;
+
+// The scene "newproto" as far as the game's code looks it up by name: the managers that R.Awake finds and initialises.
+public static class Scene
+{
+	public static readonly string[] Zones = { "Base", "Chill", "Kalei", "Secret", "Astrolabe", "Travel", "Spooky", "Seaside" };
+
+	public const string Title = "Title: Title\nletters/A: MeshRenderer TapTitle\nletters/B: MeshRenderer TapTitle";
+	public const string Lamp = "Lamp: Lamp Animator\nlamp_toplit: MeshRenderer\nlamp_unlit: MeshRenderer";
+	public const string Bulb = "Bulb: Bulb";
+	public const string Roundcase = "Roundcase: Roundcase\nroundcase/lid/lock\nroundcase/socks/sock: Rigidbody MeshRenderer BoxCollider Sock";
+	public const string Paperboat = "Paperboat: Paperboat\npaperboat_1: MeshRenderer\npaperboat_2: MeshRenderer\npaperboat_3: MeshRenderer\npaperboat_4: MeshRenderer\npaperboat_5: MeshRenderer\nsparkles: ParticleSystem";
+	/// <summary>The vignettes that the shared paths (loading, ResetEvents, GoHome) reach by name.</summary>
+	public static readonly string[] Always = { Title, Lamp, Bulb, Roundcase, Paperboat };
+
+	/// <summary>Boots the scene with these vignettes: each is "Name: Types" then its children, one "path: Types" a line.</summary>
+	public static R Boot(params string[] vignettes)
+	{
+		Engine.Reset();
+		R.get = null;
+		Application.persistentDataPath = Directory.CreateTempSubdirectory("vignettes").FullName;
+		var names = new List<string>();
+		foreach (var v in vignettes.Concat(Always.Where(a => !vignettes.Any(v => v.Split(':')[0] == a.Split(':')[0]))))
+		{
+			var lines = v.Split(new[] { '\n' }, 2);
+			var prefab = Game.Root(lines[0].Trim(), lines.Length > 1 ? lines[1] : "");
+			Resources.Register(prefab.name, prefab);
+			names.Add(prefab.name);
+		}
+		// the shipped map, cut down to these vignettes and the ones their links lead to (plain ObjectBase stand-ins)
+		var map = JsonDocument.Parse(File.ReadAllText(Path.Combine(Resources.folder, "mapNewNew.txt"))).RootElement;
+		int real = names.Count;
+		foreach (var n in names.ToList())
+			foreach (var link in map.GetProperty(n).GetProperty("links").EnumerateArray())
+			{
+				var to = link.GetProperty("to").GetString();
+				if (names.Contains(to)) continue;
+				Resources.Register(to, Game.Root(to + ": ObjectBase"));
+				names.Add(to);
+			}
+		Resources.Register("mapNewNew", new TextAsset("{" + string.Join(",", names.Select((n, i) => "\"" + n + "\":" + (i < real ? map.GetProperty(n).GetRawText() : Entry(map.GetProperty(n))))) + "}"));
+		var sound = Game.Root("SoundManager: SoundManager", string.Join("\n", names.Select(n => n + ": AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource")));
+		var cam = Game.Root("Main Camera: Camera", @"
+FadeQuad: MeshRenderer
+CircleBackground: MeshRenderer
+KaleiBackground: MeshRenderer");
+		cam.tag = "MainCamera";
+		Game.Root("Main", @"
+MainMenuSparkles: ParticleSystem
+MainMenuSparkles2: ParticleSystem
+NightGradient/nightGradient: MeshRenderer NightGradient
+Naperon/naperon: MeshRenderer NightGradient");
+		var main = GameObject.Find("Main");
+		foreach (var t in new[] { "Main", "PaletteManager", "EventManager", "SaveManager", "PaletteMaker" })
+			main.AddComponent(System.Type.GetType(t + ", Vignettes"));
+		var palettes = main.GetComponent<PaletteManager>();
+		palettes.objectMat = new Material(); palettes.interfaceMat = new Material();
+		palettes.shinyMat = new Material(); palettes.gradientMat = new Material();
+		palettes.listPalette = Enumerable.Range(0, 17).Select(Palette).ToList();
+		Game.Root("Pool: Pool");
+		Game.Root("ObjectHolder: ObjectHolder");
+		Game.Root("EmptyTransform");
+		Game.Root("ContentCadre", string.Join("\n", Zones.Select(z => z + "/Camera: Camera\n" + z + "/FullScene/Objects")));
+		Game.Root("ContentLocket");
+		Game.Root("OverlayQuad: MeshRenderer BoxCollider");
+		Game.Root("EmptyMap");
+		Game.Root("MapHolder: Map", string.Join("\n", names.Select(n => "ObjectsMap/" + n + ": ObjectMap\nObjectsMap/" + n + "/Object: MeshRenderer MeshFilter\nObjectsMap/" + n + "/Mark: MeshRenderer")));
+		Game.Root("Kalei", @"
+KaleiCamera: Camera KaleidoscopeEffect
+KaleiCube: KaleiCube
+KaleiCubeSpooky: KaleiCube");
+		Game.Root("AdventureBackgrounds", "meadowRing\nforestRing\nmountainRing\nspookyRing\nmainmenuRing");
+		Game.Root("ColliderFocusCont");
+		Game.Root("Invocation: InvocationSpooky", "rotator/ghostSpin/ghosts/ghost\nrotator/Camera: Camera\nrotator/Camera/CameraBack: Camera");
+		var under = Game.Root("UnderwaterBackground: UnderwaterBackground", "particles: ParticleSystem\nray").GetComponent<UnderwaterBackground>();
+		under.lightrays = new[] { under.transform.Find("ray") };
+		var canvas = Game.Root("Canvas: UIManager CanvasScaler AudioSource AudioSource", CanvasSpec + SettingsSpec() + "\n" + string.Join("\n", Zones.Select(z =>
+			"PanelTestCadre/CadreCont/Pages/" + z + ": RectTransform BoxCollider CadreKey\nPanelTestCadre/CadreCont/Pages/" + z + "/Cadre/RenderFrame: MeshRenderer\nPanelTestCadre/CadreCont/Pages/" + z + "/Key\nPanelTestCadre/CadreCont/Pages/" + z + "/Fade: Image")));
+		var cadres = canvas.transform.Find("PanelTestCadre/CadreCont");
+		cadres.GetComponent<UnityEngine.UI.ScrollRect>().content = (RectTransform)cadres.Find("Pages");
+		((RectTransform)cadres).sizeDelta = new Vector2(800f, 600f);
+		var spiral = Game.Root("CreditsSpiral: CreditsSpiral", "Objs/A\nObjs/B").GetComponent<CreditsSpiral>();
+		spiral.objsScr = new[] { spiral.transform.Find("Objs/A"), spiral.transform.Find("Objs/B") };
+		Game.Root("CreditsText: CreditsText MeshFilter MeshRenderer", "Sphere: SphereCollider");
+		var tuto = Game.Root("TutoHelpers: TutoHelpers", "hand\narrow: TrailRenderer\nblipCont/blip\neyeoutline\neyepupil\ncarre\nphone\nbowl\npan").GetComponent<TutoHelpers>();
+
+		Game.Root("KaleiShards: KaleiShards");
+		Game.Root("FreeSnake: FreeSnake", "snake/tail_trailrend: TrailRenderer\ntrail: TrailRenderer");
+		Game.Root("DualTouchRotation: DualTouchRotation");
+		Game.Root("Carousel: Carousel", "Ring/Candy");
+		var linkSwitch = Game.Root("LinkSwitch: LineRenderer LinkSwitch", "Mesh: MeshRenderer\nLine\nArrow1: MeshRenderer\nArrow2: MeshRenderer\nHolderIcon: MeshRenderer MeshFilter");
+		Resources.Register("LinkSwitch", linkSwitch);
+		var host = Game.Root("R", "PhoneLoading: MeshRenderer\nTVLoading: MeshRenderer");
+		host.SetActive(false);
+		var r = host.AddComponent<R>();
+		r.prefabLinkSwitch = linkSwitch.GetComponent<LinkSwitch>();
+		r.texCursor = new Texture2D(1, 1); r.texCursorClick = new Texture2D(1, 1);
+		r.texCursorFocus = new Texture2D(1, 1); r.texCursorFocusQuit = new Texture2D(1, 1);
+		host.SetActive(true);
+		return r;
+	}
+
+	static string Entry(JsonElement e)
+	{
+		return "{\"title\":\"" + e.GetProperty("title").GetString() + "\",\"id\":\"" + e.GetProperty("id").GetString() + "\",\"tags\":\"" + e.GetProperty("tags").GetString() + "\",\"links\":[]}";
+	}
+
+	/// <summary>Palette art is not in the repository: palette i is a blank texture of one colour that tells i apart.</summary>
+	public static Texture2D Palette(int i)
+	{
+		var tex = new Texture2D(64, 64);
+		for (int x = 0; x < 64; x++)
+			for (int y = 0; y < 64; y++) tex.SetPixel(x, y, new Color(i / 20f, 0.5f, 1f - i / 20f, 1f));
+		return tex;
+	}
+
+	static readonly string[] Credits = { "MemberA", "MemberB", "MemberC", "MemberD", "Skeleton", "Zalmevel", "Draririx", "Font" };
+	static readonly string[] SettingsHeld = { "SpriteReset", "SpriteTuto", "SpriteCredits", "SpriteGameCenter", "SpriteRate", "SpriteWindow", "SpriteResolution",
+		"ResetCont", "SliderSound", "SliderSensitivity", "CreditsCont", "CreditsCont/ThanksCont", "ResetCont/SpriteResetYes", "ResetCont/SpriteResetNo", "ResetCont/TextReset" };
+	static string SettingsSpec()
+	{
+		return string.Join("\n", Credits.Select(m => "PanelSettings/SettingsCont/Cont/CreditsCont/" + m)
+			.Concat(new[] { "HolderMobile", "HolderDesktop" }.SelectMany(h => SettingsHeld.Concat(Credits.Select(m => "CreditsCont/" + m)).Select(n => "PanelSettings/SettingsCont/" + h + "/" + n)))
+			.Concat(new[] { "PanelSettings/SettingsCont: SettingsManager" }));
+	}
+
+	const string CanvasSpec = @"
+PanelMenu: RectTransform
+PanelMenu/ButtonMap/ButtonMapMesh: MeshRenderer BoxCollider ButtonUI
+PanelMenu/ButtonMap/ButtonMapMesh/Dot: MeshRenderer
+PanelUpdate: RectTransform
+PanelUpdate/ButtonSpooky/ButtonSpookyMesh: MeshRenderer BoxCollider ButtonUI
+PanelUpdate/ButtonComputer/ButtonComputerMesh: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuCont/HomeMesh: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuCont/HomeMesh/Dot: MeshRenderer
+PanelMenu/MenuCont/CadreMesh: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuCont/CadreMesh/Dot: MeshRenderer
+PanelMenu/MenuCont/SettingsMesh: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuCont/QuitMesh: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuCont/QuitYesMesh: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuCont/QuitNoMesh: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuCont/SecretsMesh: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuCont/SecretsMesh/Dot: MeshRenderer
+PanelMenu/MenuCont/CloseMapMesh: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuCadre/BackCadre: MeshRenderer BoxCollider ButtonUI
+PanelUnlock: RectTransform
+PanelUnlock/Grid: RectTransform
+PanelMenu/MenuSecret/BackSecret: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuSecret/GoCards: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuSecret/GoLockets: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuSettings/BackSettings: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuCredits/GoThanks: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuThanks/BackThanks: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuComputer/BackComputer: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuFocus/CloseFocus: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuLocket/BackLocket: MeshRenderer BoxCollider ButtonUI
+PanelMenu/MenuIng/Slot0
+PanelMenu/MenuIng/Slot1
+PanelTestCadre/CadreCont: RectTransform ScrollRect CadreManager
+PanelTestCadre/CadreCont/Background: Image
+PanelTestCadre/CadreCont/Pages: RectTransform
+PanelSecret/LocketCont: RectTransform Image SecretManager
+PanelSecret/LocketCont/Container
+PanelSecret/LocketCont/ContainerCards
+PanelSecret/LocketCont/HolderMobile
+PanelSecret/LocketCont/HolderDesktop
+PanelSettings/SettingsCont: Image
+PanelSettings/SettingsCont/Cont/SpriteReset/MeshReset: MeshRenderer BoxCollider ButtonUI
+PanelSettings/SettingsCont/Cont/SpriteTuto/MeshTuto: MeshRenderer BoxCollider ButtonUI
+PanelSettings/SettingsCont/Cont/SpriteCredits/MeshCredits: MeshRenderer BoxCollider ButtonUI
+PanelSettings/SettingsCont/Cont/SpriteGameCenter/MeshGameCenter: MeshRenderer BoxCollider ButtonUI
+PanelSettings/SettingsCont/Cont/SpriteRate/MeshRate: MeshRenderer BoxCollider ButtonUI
+PanelSettings/SettingsCont/Cont/SpriteWindow/MeshWindow: MeshRenderer BoxCollider ButtonUI
+PanelSettings/SettingsCont/Cont/SpriteResolution/MeshResolution/Text: Text
+PanelSettings/SettingsCont/Cont/SpriteResolution/MeshResolution: MeshRenderer BoxCollider ButtonUI
+PanelSettings/SettingsCont/Cont/Resolutions/ResoBase: BoxCollider ButtonResolution
+PanelSettings/SettingsCont/Cont/Resolutions/ResoBase/Text: Text
+PanelSettings/SettingsCont/Cont/SliderSound: Slider
+PanelSettings/SettingsCont/Cont/SliderSound/MeshSound: MeshRenderer MeshFilter BoxCollider ButtonUI
+PanelSettings/SettingsCont/Cont/SliderSensitivity: Slider
+PanelSettings/SettingsCont/Cont/SliderSensitivity/MeshSensi: MeshRenderer MeshFilter BoxCollider ButtonUI
+PanelSettings/SettingsCont/Cont/ResetCont/SpriteResetYes/MeshResetYes: MeshRenderer BoxCollider ButtonUI
+PanelSettings/SettingsCont/Cont/ResetCont/SpriteResetNo/MeshResetNo: MeshRenderer BoxCollider ButtonUI
+PanelSettings/SettingsCont/Cont/ResetCont/TextReset: Text
+PanelSettings/SettingsCont/Cont/CreditsCont/ThanksCont/Special: TextMeshProUGUI
+PanelSettings/SettingsCont/Cont/CreditsCont/ThanksCont/Name: TextMeshProUGUI
+PanelLoading/Point1: Image
+PanelLoading/Point2: Image
+PanelLoading/Point3: Image
+PanelLoading/LogoZalmevel: Image
+PanelUnlockLocket/SpinnyIcon/Symbol: MeshRenderer BoxCollider ButtonUI
+PanelUnlockLocket/Sparkles: ParticleSystem
+PanelDebugMenu/ScrollView: RectTransform
+PanelDebugMenu/ScrollView/Content/Background: Image
+PanelDebugMenu/ScrollView/Content/Grid: RectTransform
+";
+}
