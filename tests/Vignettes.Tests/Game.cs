@@ -44,7 +44,7 @@ public static class Game
 	public static Transform Node(Transform root, string path)
 	{
 		var t = root;
-		foreach (var name in path.Split('/'))
+		foreach (var name in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
 		{
 			var next = t.Find(name);
 			if (next == null)
@@ -89,6 +89,16 @@ public static class Game
 			if (d != null) return d;
 		}
 		return null;
+	}
+
+	/// <summary>A click as the player makes it: mouse down, a frame, mouse up (the messages reach the object's components).</summary>
+	public static void Click(Component c)
+	{
+		c.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+		Engine.Frame();
+		c.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+		c.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+		Engine.Frame();
 	}
 
 	/// <summary>Plays frames for the given game time.</summary>

@@ -17,13 +17,36 @@ public static class Scene
 	/// <summary>The vignettes that the shared paths (loading, ResetEvents, GoHome) reach by name.</summary>
 	public static readonly string[] Always = { Title, Lamp, Bulb, Roundcase, Paperboat };
 
-	/// <summary>Boots the scene with these vignettes: each is "Name: Types" then its children, one "path: Types" a line.</summary>
+	/// <summary>Boots, plays the loading through and taps: the title is shown, as after a launch.</summary>
+	public static R Play(params string[] vignettes)
+	{
+		var r = Boot(vignettes);
+		Game.Run(3f);
+		Input.SetMouseButton(0, true);
+		Engine.Frame();
+		Input.SetMouseButton(0, false);
+		Game.Run(2f);
+		return r;
+	}
+
+	/// <summary>Brings a vignette in as ChangeObject does (its OnStart runs) and lets its entry settle.</summary>
+	public static T Visit<T>(string name) where T : ObjectBase
+	{
+		R.get.objHolder.ChangeObject(R.get.getID[name], Vector3.zero);
+		Game.Run(1f);
+		return (T)R.get.objHolder.currentObject;
+	}
+
+	/// <summary>Boots the scene with these vignettes: each is "Name: Types" then its children, one "path: Types" a line;
+	/// an entry that starts with "+" adds scene objects instead ("+Root/path: Types" lines).</summary>
 	public static R Boot(params string[] vignettes)
 	{
 		Engine.Reset();
 		R.get = null;
 		Application.persistentDataPath = Directory.CreateTempSubdirectory("vignettes").FullName;
 		var names = new List<string>();
+		var extras = vignettes.Where(v => v.StartsWith("+")).ToList();
+		vignettes = vignettes.Except(extras).ToArray();
 		foreach (var v in vignettes.Concat(Always.Where(a => !vignettes.Any(v => v.Split(':')[0] == a.Split(':')[0]))))
 		{
 			var lines = v.Split(new[] { '\n' }, 2);
@@ -78,7 +101,8 @@ KaleiCubeSpooky: KaleiCube");
 		Game.Root("Invocation: InvocationSpooky", "rotator/ghostSpin/ghosts/ghost\nrotator/Camera: Camera\nrotator/Camera/CameraBack: Camera");
 		var under = Game.Root("UnderwaterBackground: UnderwaterBackground", "particles: ParticleSystem\nray").GetComponent<UnderwaterBackground>();
 		under.lightrays = new[] { under.transform.Find("ray") };
-		var canvas = Game.Root("Canvas: UIManager CanvasScaler AudioSource AudioSource", CanvasSpec + SettingsSpec() + "\n" + string.Join("\n", Zones.Select(z =>
+		var canvas = Game.Root("Canvas: UIManager CanvasScaler AudioSource AudioSource", CanvasSpec + SettingsSpec() + "\n" +
+			string.Join("\n", Enumerable.Range(0, 18).Select(i => "PanelUnlock/Grid/Icon" + i + "/Dot: Image\nPanelUnlock/Grid/Icon" + i + "/MiniDot: Image\nPanelUnlock/Grid/Icon" + i + ": IconUnlock")) + "\n" + string.Join("\n", Zones.Select(z =>
 			"PanelTestCadre/CadreCont/Pages/" + z + ": RectTransform BoxCollider CadreKey\nPanelTestCadre/CadreCont/Pages/" + z + "/Cadre/RenderFrame: MeshRenderer\nPanelTestCadre/CadreCont/Pages/" + z + "/Key\nPanelTestCadre/CadreCont/Pages/" + z + "/Fade: Image")));
 		var cadres = canvas.transform.Find("PanelTestCadre/CadreCont");
 		cadres.GetComponent<UnityEngine.UI.ScrollRect>().content = (RectTransform)cadres.Find("Pages");
@@ -92,6 +116,15 @@ KaleiCubeSpooky: KaleiCube");
 		Game.Root("FreeSnake: FreeSnake", "snake/tail_trailrend: TrailRenderer\ntrail: TrailRenderer");
 		Game.Root("DualTouchRotation: DualTouchRotation");
 		Game.Root("Carousel: Carousel", "Ring/Candy");
+		// "+Root/path: Types" entries add what a job's own code looks up in the scene (the root is found or made)
+		foreach (var line in extras.SelectMany(e => e.Substring(1).Split('\n')))
+		{
+			var path = line.Trim();
+			if (path.Length == 0) continue;
+			var rootName = path.Split('/', ':')[0].Trim();
+			var root = GameObject.Find(rootName) ?? new GameObject(rootName);
+			Game.Build(root.transform, path.Substring(rootName.Length).TrimStart('/'));
+		}
 		var linkSwitch = Game.Root("LinkSwitch: LineRenderer LinkSwitch", "Mesh: MeshRenderer\nLine\nArrow1: MeshRenderer\nArrow2: MeshRenderer\nHolderIcon: MeshRenderer MeshFilter");
 		Resources.Register("LinkSwitch", linkSwitch);
 		var host = Game.Root("R", "PhoneLoading: MeshRenderer\nTVLoading: MeshRenderer");
