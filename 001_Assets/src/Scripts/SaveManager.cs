@@ -548,6 +548,8 @@ sealed class GameSaveBinder : System.Runtime.Serialization.SerializationBinder
     public override System.Type BindToType(string assemblyName, string typeName)
     {
         System.Type[] allowed = { typeof(GameSave), typeof(List<int>), typeof(List<string>), typeof(int[]), typeof(string[]) };
+        // the formatter names core types by mscorlib (as Mono does); the runtime may keep them elsewhere
+        typeName = typeName.Replace("mscorlib, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089", typeof(int).Assembly.FullName);
         foreach (System.Type type in allowed)
         {
             if (type.FullName == typeName)
