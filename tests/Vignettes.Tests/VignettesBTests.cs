@@ -35,6 +35,12 @@ public class VignettesBTests
 		return obj;
 	}
 
+	// The unlock feedback's icon for a secret (UIManager.SpinSecretIcon finds it by the secret's name).
+	static string SecretIcon(string secret) { return "+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/" + secret + ": MeshRenderer"; }
+
+	// The kaleidoscope background's material (inspector data of the scene), which StartKalei reads.
+	static void KaleiMaterial() { GameObject.Find("Main Camera").transform.Find("KaleiBackground").GetComponent<MeshRenderer>().sharedMaterial = new Material(); }
+
 	static AudioSource Sound(string name, int n) { return R.get.sound.Get(name, n); }
 
 	[Fact]
@@ -250,5 +256,345 @@ public class VignettesBTests
 		Assert.False(clock.listLinks[0].okSwitch);
 		Assert.True(clock.listLinks[1].okSwitch);
 		Assert.Same(Sound("Mantelclock", 2), clock.currentLoop);
+	}
+
+	const string Candelabra = "Candelabra: Candelabra\ncandelabra_normal: MeshRenderer\ncandelabra_spooky: MeshRenderer\ncandelabra_spooky/ParticleFlame/flame: ParticleSystem";
+	const string Mortar = "Mortar: Mortar\nPestle\nsparkles1: ParticleSystem\nsparklesMiss: ParticleSystem\nIngMarks/m0\nIngMarks/m1\nIngMarks/m2\nIngMarks/m3\nIngMarks/m4";
+	const string Phone = "Phone: Phone AudioSource BoxCollider Animator\nNumpad/b0: PhoneButton BoxCollider\nNumpad/b1: PhoneButton BoxCollider\nNumpad/b2: PhoneButton BoxCollider\n" +
+		"Numpad/b3: PhoneButton BoxCollider\nNumpad/b4: PhoneButton BoxCollider\nNumpad/b5: PhoneButton BoxCollider\nNumpad/b6: PhoneButton BoxCollider\nNumpad/b7: PhoneButton BoxCollider\n" +
+		"Numpad/b8: PhoneButton BoxCollider\nNumpad/b9: PhoneButton BoxCollider\nNumpad/b99: PhoneButton BoxCollider\nphone_combi/bubble: MeshRenderer\nphone_handle";
+	const string Ouija = "Ouija: Ouija\nouijaPointer\nmarkers/leaf\nmarkers/eye\nmarkers/mushroom\nmarkers/tooth\nsymbols\nsymbols_knife\nKnifePrefab: KnifeDoll Rigidbody BoxCollider\nKnifes/k0/start\nKnifes/k1/start";
+
+	// Ingredients on the bar, as Flask, Mushroom, Pot and Sphinx leave them (IngredientSpooky.Init, EventManager.NewIngredient, SetOnMenu).
+	static IngredientSpooky[] Bar(string types)
+	{
+		return types.Select(c =>
+		{
+			var ing = new GameObject("ing" + c).AddComponent<IngredientSpooky>();
+			ing.Init(c.ToString());
+			R.get.eventManager.NewIngredient(ing);
+			ing.SetOnMenu();
+			return ing;
+		}).ToArray();
+	}
+
+	// Clicks the bar's ingredients into the Mortar, lets it close, then mixes.
+	static void Mix(Mortar mortar, IngredientSpooky[] ings)
+	{
+		foreach (var ing in ings) Game.Click(ing);
+		Assert.False(mortar.listLinks[0].okSwitch);
+		Game.Run(5f);
+		Game.Click(mortar);
+		Game.Run(3f);
+	}
+
+	static void Dial(Phone phone, string digits)
+	{
+		foreach (var d in digits) phone.transform.Find("Numpad/b" + d).SendMessage("OnMouseDown");
+		phone.transform.Find("Numpad/b99").SendMessage("OnMouseDown");
+	}
+
+	static Phone VisitPhone()
+	{
+		var phone = R.get.pool.listObjects[R.get.getID["Phone"]] as Phone;
+		foreach (var b in phone.GetComponentsInChildren<PhoneButton>()) b.buttonID = int.Parse(b.name.Substring(1));
+		R.get.saveManager.seenTuto = 4;
+		return Scene.Visit<Phone>("Phone");
+	}
+
+	[Fact]
+	public void J102_MicroscopeRuinZoomsOnTheSpiderAndWakingItGivesTheSpiderSecret()
+	{
+		Play("MicroscopeRuin: ObjectBase SphereCollider\nzoominRef\nmicroscope/microscope_spiderweb: SkinnedMeshRenderer\nmicroscope/lookHole\nspider/smallspider: SpiderMovement\nspider/smallspider/leg: SpiderLeg",
+			"+spiderWatch/peep: SkinnedMeshRenderer\nspiderWatch/Camera: Camera\nspiderWatch/bigSpider: BigSpiderInputDetect SphereCollider", SecretIcon("Spider"));
+		Rebuild<MicroscopeRuin>("MicroscopeRuin", "microscope/microscope_spiderweb");
+		var scope = Scene.Visit<MicroscopeRuin>("MicroscopeRuin");
+		var peep = GameObject.Find("spiderWatch").GetComponentInChildren<SkinnedMeshRenderer>();
+		var cam = GameObject.Find("spiderWatch").GetComponentInChildren<Camera>();
+		Assert.False(scope.transform.Find("spider").gameObject.activeSelf);
+		Game.Click(scope);
+		Game.Run(2.5f);
+		Assert.True(scope.onFocus);
+		Assert.Equal(0f, peep.GetBlendShapeWeight(0));
+		Assert.Same(Sound("MicroscopeRuin", 3), scope.currentLoop);
+		Assert.True(scope.currentLoop.isPlaying);
+		var big = GameObject.Find("spiderWatch").transform.Find("bigSpider");
+		for (int i = 0; i < 3; i++) { big.SendMessage("OnMouseDown"); Game.Run(0.4f); }
+		Assert.True(scope.spiderFound);
+		Assert.True(Sound("MicroscopeRuin", 6).isPlaying);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(1f);
+		Assert.Equal(99, R.get.saveManager.listSecrets["Spider"]);
+		Assert.True(scope.transform.Find("spider").gameObject.activeSelf);
+		Assert.Equal(100f, peep.GetBlendShapeWeight(0));
+		Assert.False(cam.enabled);
+	}
+
+	[Fact]
+	public void J103_MicroscopeZenithShowsThePetriZoomsAndTheSkullJewelCanBeTaken()
+	{
+		Play("MicroscopeZenith: MicroscopeZenith SphereCollider\nzoominRef\nmicroscope/lookHole\nmicroscope/microscope_petri",
+			"+virusWatch/peep: SkinnedMeshRenderer\nvirusWatch/Camera: Camera\nvirusWatch/manager: VirusWatchManager\nvirusWatch/zoom1/bacteria: Virus_bacteria SphereCollider\n" +
+			"virusWatch/zoom2/jewel: Virus_jewelHP ParticleSystem SphereCollider\nvirusWatch/zoom2/jewel/sparks: ParticleSystem\nvirusWatch/zoom3");
+		var watch = GameObject.Find("virusWatch").transform;
+		watch.GetComponentInChildren<VirusWatchManager>().curve = new AnimationCurve();
+		watch.Find("zoom2/jewel").GetComponent<Virus_jewelHP>().isForSkull = true;
+		var scope = Scene.Visit<MicroscopeZenith>("MicroscopeZenith");
+		Game.Click(scope);
+		Game.Run(0.3f);
+		Assert.False(scope.onFocus);
+		Game.Run(2.5f);
+		Assert.Equal(1f, scope.transform.Find("microscope/microscope_petri").localScale.x, 3);
+		Assert.True(scope.onFocus);
+		Assert.Equal(0f, watch.GetComponentInChildren<SkinnedMeshRenderer>().GetBlendShapeWeight(0));
+		Assert.True(watch.Find("zoom1").gameObject.activeSelf);
+		Assert.Same(Sound("MicroscopeZenith", 3), scope.currentLoop);
+		watch.Find("zoom1/bacteria").SendMessage("OnMouseDown");
+		Assert.Same(Sound("MicroscopeZenith", 6).clip, Sound("MicroscopeZenith", 6).lastOneShot);
+		// drag the slide to the left and let go: the next zoom
+		Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Input.SetMouseButton(0, true);
+		Engine.Frame();
+		Input.mousePosition = new Vector3(Screen.width * 0.1f, Screen.height / 2f, 0f);
+		Game.Run(1f);
+		Input.SetMouseButton(0, false);
+		Game.Run(0.5f);
+		Assert.False(watch.Find("zoom1").gameObject.activeSelf);
+		Assert.True(watch.Find("zoom2").gameObject.activeSelf);
+		watch.Find("zoom2/jewel").SendMessage("OnMouseDown");
+		Assert.True(R.get.eventManager.hasJewelMicroscope);
+		Game.Run(2f);
+		Assert.True(watch.Find("zoom2/jewel") == null);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(1f);
+		Assert.False(watch.GetComponentInChildren<Camera>().enabled);
+		Assert.False(watch.Find("zoom2").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void J104_MirrorShowsTheFlameWhenTurnedAndBreaksOutOfTheKaleidoscope()
+	{
+		Play("Mirror: Mirror\nmirror_glass: MeshRenderer\nmirror_glassBroken: MeshRenderer\nmirror_glassBreach: MeshRenderer\nmirrorBack: MeshRenderer\nmirrorOutside: MeshRenderer\nmirrorBackNormal: MeshRenderer\nflame: ParticleSystem",
+			"+KaleiShards/shard");
+		R.get.paletteManager.SetPalette(3);
+		var mirror = Scene.Visit<Mirror>("Mirror");
+		var back = mirror.transform.Find("mirrorBack").GetComponent<MeshRenderer>();
+		var flame = mirror.GetComponentInChildren<ParticleSystem>();
+		Assert.False(back.enabled);
+		mirror.transform.localRotation = Quaternion.Euler(45f, 0f, 0f);
+		Engine.Frame();
+		Assert.True(back.enabled && flame.isPlaying);
+		mirror.transform.localRotation = Quaternion.identity;
+		Engine.Frame();
+		Assert.False(back.enabled || flame.isPlaying);
+		Game.Click(mirror);
+		Assert.Equal(0, R.get.paletteManager.currentPalette);
+		Assert.True(GameObject.Find("KaleiShards").transform.Find("shard").gameObject.activeSelf);
+		Assert.False(mirror.transform.Find("mirror_glass").GetComponent<MeshRenderer>().enabled);
+		Assert.True(mirror.transform.Find("mirror_glassBroken").GetComponent<MeshRenderer>().enabled);
+		Assert.True(mirror.listLinks[0].okSwitch);
+		Assert.Same(Sound("Mirror", 4), mirror.currentLoop);
+		Assert.True(mirror.currentLoop.isPlaying && Sound("Mirror", 3).isPlaying);
+		Game.Run(1.5f);
+		Assert.False(GameObject.Find("KaleiShards").transform.Find("shard").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void J105_MoonPootsThenAfterTheLandingOpensTheRocketSceneAndGivesTheRocketSecret()
+	{
+		Play("Moon: Moon\nmoon: Animator\nrocketScene/rocket: MoonRocket BoxCollider\nrocketScene/rocket/ladderCont/ladder\nrocketScene/astronaut: MoonDude BoxCollider\nrocketScene/astronaut/astronaut_arm", SecretIcon("Rocket"));
+		var moon = Scene.Visit<Moon>("Moon");
+		var scene = moon.transform.Find("rocketScene");
+		Assert.False(scene.gameObject.activeSelf);
+		Game.Click(moon);
+		Assert.Equal("poot", moon.GetComponentInChildren<Animator>().lastTrigger);
+		Assert.False(moon.onFocus);
+		R.get.saveManager.listSecrets["Rocket"] = 1;
+		R.get.objHolder.ChangeObject(R.get.getID["Cat"], Vector3.zero);
+		Scene.Visit<Moon>("Moon");
+		Assert.True(scene.gameObject.activeSelf);
+		Game.Click(moon);
+		Game.Run(1f);
+		Assert.True(moon.onFocus);
+		Assert.Equal(3.9f, moon.transform.localScale.x, 2);
+		Assert.True(Sound("Moon", 4).isPlaying);
+		Game.Click(scene.Find("astronaut"));
+		Assert.True(Sound("Moon", 5).isPlaying);
+		Game.Click(scene.Find("rocket"));
+		Game.Run(0.5f);
+		Assert.Equal(-1.75f, scene.Find("rocket/ladderCont/ladder").localPosition.x, 2);
+		Assert.True(Sound("Moon", 6).isPlaying);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(1f);
+		Assert.True(Sound("Moon", 8).isPlaying);
+		Assert.Equal(99, R.get.saveManager.listSecrets["Rocket"]);
+	}
+
+	[Fact]
+	public void J106_MortarMixesTheIngredientsOfTheBarIntoAPotion()
+	{
+		Play(Mortar, Candelabra);
+		KaleiMaterial();
+		var mortar = Scene.Visit<Mortar>("Mortar");
+		var ings = Bar("LEM");
+		Mix(mortar, ings);
+		Assert.Equal(1, R.get.eventManager.activePotion);
+		Assert.Equal(10, R.get.paletteManager.currentPalette);
+		Assert.True(ings.All(i => i == null));
+		Assert.Empty(R.get.eventManager.listIng);
+		Assert.True(mortar.listLinks[0].okSwitch);
+		Assert.True(Sound("Mortar", 5).isPlaying && Sound("Mortar", 7).isPlaying);
+	}
+
+	[Fact]
+	public void J107_MushroomKnifeSlicesAMushroomPartOntoTheIngredientBar()
+	{
+		Play("Mushroom: Mushroom\nKnifeCont/Knife\nMushroomMesh/MushPart: IngredientSpooky");
+		var mush = Scene.Visit<Mushroom>("Mushroom");
+		Game.Click(mush);
+		Game.Run(4.5f);
+		var ing = Assert.Single(R.get.eventManager.listIng);
+		Assert.Equal("M", ing.ingredientType);
+		Assert.True(ing.onMenu);
+		Assert.True(Sound("Mushroom", 3).isPlaying);
+		Assert.False(R.get.objHolder.noSwitch);
+	}
+
+	[Fact]
+	public void J108_OuijaWithTheGhostPotionAndTheDaggerSummonsTheGhosts()
+	{
+		Play(Ouija, Candelabra, SecretIcon("Summon"), "+Invocation/rotator/ghostSpin/ghosts/ghost/body");
+		R.get.eventManager.SetPotion(2);
+		R.get.eventManager.hasDagger = true;
+		var ouija = Scene.Visit<Ouija>("Ouija");
+		Assert.True(ouija.transform.Find("symbols_knife").gameObject.activeSelf);
+		Game.Click(ouija);
+		Game.Run(4.5f);
+		Assert.Equal(2, ouija.transform.Find("Knifes").GetComponentsInChildren<KnifeDoll>().Length);
+		Assert.True(Sound("Ouija", 4).isPlaying);
+		Assert.Equal(11, R.get.paletteManager.currentPalette);
+		Assert.True(R.get.eventManager.onInvocation);
+		Assert.Equal(99, R.get.saveManager.listSecrets["Summon"]);
+		Assert.False(R.get.objHolder.noSwitch);
+	}
+
+	[Fact]
+	public void J109_PanLidClosesAndOpensTheWays()
+	{
+		Play("Pan: Pan Animator\ncasserole_lid: MeshRenderer");
+		R.get.saveManager.seenTuto = 4;
+		var pan = Scene.Visit<Pan>("Pan");
+		var lid = pan.transform.Find("casserole_lid").GetComponent<MeshRenderer>();
+		Game.Click(pan);
+		Assert.True(lid.enabled);
+		Assert.Equal(new[] { false, true, false }, pan.listLinks.Select(l => l.okSwitch));
+		Assert.True(Sound("Pan", 3).isPlaying);
+		Assert.Equal("close", pan.GetComponent<Animator>().lastTrigger);
+		Game.Click(pan);
+		Assert.Equal(new[] { true, false, true }, pan.listLinks.Select(l => l.okSwitch));
+		Assert.True(Sound("Pan", 4).isPlaying);
+		Game.Run(1f);
+		Assert.False(lid.enabled);
+	}
+
+	[Fact]
+	public void J110_PaperboatFoldsIntoTheAdventureAndBack()
+	{
+		Play();
+		var boat = Scene.Visit<Paperboat>("Paperboat");
+		for (int i = 0; i < 4; i++) Game.Click(boat);
+		Assert.Equal(4, boat.currentStage);
+		Assert.True(boat.transform.Find("paperboat_5").GetComponent<MeshRenderer>().enabled);
+		Assert.Equal(8, R.get.paletteManager.currentPalette);
+		Assert.Equal(2, R.get.eventManager.onAventure);
+		Assert.Same(Sound("Paperboat", 7), boat.currentLoop);
+		Assert.True(boat.currentLoop.isPlaying && Sound("Paperboat", 6).isPlaying);
+		Assert.True(boat.listLinks[1].okSwitch);
+		Game.Click(boat);
+		Assert.False(boat.listLinks[0].okSwitch || boat.listLinks[1].okSwitch);
+		for (int i = 0; i < 3; i++) Game.Click(boat);
+		Assert.Equal(0, boat.currentStage);
+		Assert.Equal(0, R.get.paletteManager.currentPalette);
+		Assert.Equal(0, R.get.eventManager.onAventure);
+		Assert.Same(Sound("Paperboat", 2), boat.currentLoop);
+		Assert.True(boat.listLinks[0].okSwitch);
+	}
+
+	[Fact]
+	public void J111_PhoneRightCodeWithAllBaseSecretsRingsTheSecretPage()
+	{
+		Play(Phone);
+		foreach (var s in new[] { "Moths", "Petals", "Trumpet", "Rocket", "Spider", "Box", "PhotoCamera", "TV", "Cockle" }) R.get.saveManager.listSecrets[s] = 99;
+		var phone = VisitPhone();
+		var buttons = phone.GetComponentsInChildren<PhoneButton>();
+		Assert.False(buttons[0].GetComponent<Collider>().enabled);
+		Game.Click(phone);
+		Game.Run(1f);
+		Assert.True(phone.onFocus);
+		Assert.True(buttons.All(b => b.GetComponent<Collider>().enabled));
+		Dial(phone, "530438617");
+		Assert.True(Sound("Phone", 3).isPlaying);
+		Game.Run(5f);
+		Assert.True(Sound("Phone", 5).isPlaying);
+		Assert.True(GameObject.Find("phone_combi").transform.Find("bubble").GetComponent<MeshRenderer>().enabled);
+		Assert.Equal("http://secret-page.example/hidden", Application.lastOpenedURL);
+	}
+
+	[Fact]
+	public void J112_PhotoCameraSelfieIsSavedForTheZone()
+	{
+		Play("PhotoCamera: PhotoCamera AudioSource BoxCollider\ncamera_objectif1/camera_objectif2\nPhoto/print: MeshRenderer\nflash: ParticleSystem");
+		var selfie = new Texture2D(1, 1);
+		Resources.Register("meadowSelfie", selfie);
+		R.get.eventManager.ActivateAventureZone("meadow");
+		var cam = Scene.Visit<PhotoCamera>("PhotoCamera");
+		Assert.Equal(2, R.get.eventManager.onAventure);
+		cam.transform.localRotation = Quaternion.Euler(45f, 0f, 0f);
+		Game.Click(cam);
+		Game.Run(3f);
+		Assert.True(cam.GetComponentInChildren<ParticleSystem>().isPlaying);
+		Assert.Same(selfie, cam.transform.Find("Photo/print").GetComponent<MeshRenderer>().material.mainTexture);
+		Assert.True(Sound("PhotoCamera", 5).isPlaying);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(1.5f);
+		Assert.True(Sound("PhotoCamera", 6).isPlaying);
+		Assert.True(R.get.saveManager.saveSelfie["meadow"]);
+		Assert.Equal(1f, cam.transform.Find("Photo").localScale.x, 2);
+	}
+
+	[Fact]
+	public void J113_PillboxReleasesThePillsAndPoots()
+	{
+		Play("Pillbox: Pillbox Animator\npillbox_base/pillbox_button\npill: Rigidbody");
+		var box = Scene.Visit<Pillbox>("Pillbox");
+		var pill = box.GetComponentInChildren<Rigidbody>();
+		pill.isKinematic = true;
+		Game.Click(box);
+		Assert.False(pill.isKinematic);
+		Assert.Equal("poot", box.GetComponent<Animator>().lastTrigger);
+		Assert.True(Sound("Pillbox", 5).isPlaying);
+		Assert.False(Sound("Pillbox", 3).isPlaying);
+		Game.Click(box);
+		Assert.True(Sound("Pillbox", 3).isPlaying);
+	}
+
+	[Fact]
+	public void J114_PlantGrowsBloomsAndShrinksIntoThePetalsSecret()
+	{
+		Play("Plant: Plant\nplant: Animator\npetals: ParticleSystem");
+		var plant = Scene.Visit<Plant>("Plant");
+		Assert.Equal(4, R.get.saveManager.seenTuto);
+		var anim = plant.GetComponentInChildren<Animator>();
+		Game.Click(plant);
+		Assert.True(Sound("Plant", 3).isPlaying);
+		Game.Click(plant);
+		Assert.True(Sound("Plant", 4).isPlaying);
+		Assert.Equal("poot", anim.lastTrigger);
+		Assert.Equal(0, R.get.saveManager.listSecrets["Petals"]);
+		Game.Click(plant);
+		Assert.True(Sound("Plant", 5).isPlaying);
+		Assert.Equal("poot2", anim.lastTrigger);
+		Assert.True(plant.GetComponentInChildren<ParticleSystem>().isPlaying);
+		Assert.Equal(1, R.get.saveManager.listSecrets["Petals"]);
 	}
 }
