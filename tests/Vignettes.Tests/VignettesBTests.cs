@@ -1,0 +1,600 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class VignettesBTests
+{
+	// Scene.Play, plus the menu sounds that focus and secrets play (inspector fields of SoundManager).
+	static R Play(params string[] entries)
+	{
+		var r = Scene.Play(entries);
+		var s = r.sound;
+		s.focusObject = s.gameObject.AddComponent<AudioSource>();
+		s.unfocusObject = s.gameObject.AddComponent<AudioSource>();
+		s.tapButton = s.gameObject.AddComponent<AudioSource>();
+		s.unlockNewSecret = s.gameObject.AddComponent<AudioSource>();
+		return r;
+	}
+
+	// Materials are inspector data that the harness cannot put on a prefab before R wakes (Init reads them):
+	// the vignette boots as a plain ObjectBase, then gets its real class with its materials, initialised as Pool does.
+	static T Rebuild<T>(string name, params string[] materialPaths) where T : ObjectBase
+	{
+		var pool = R.get.pool;
+		int id = R.get.getID[name];
+		var old = pool.listObjects[id];
+		foreach (var l in old.listLinks) UnityEngine.Object.DestroyImmediate(l.gameObject);
+		var go = old.gameObject;
+		UnityEngine.Object.DestroyImmediate(old);
+		foreach (var p in materialPaths) go.transform.Find(p).GetComponent<Renderer>().sharedMaterial = new Material();
+		var obj = go.AddComponent<T>();
+		obj.Init(pool.listData[id]);
+		obj.enabled = false;
+		pool.listObjects[id] = obj;
+		return obj;
+	}
+
+	// The unlock feedback's icon for a secret (UIManager.SpinSecretIcon finds it by the secret's name).
+	static string SecretIcon(string secret) { return "+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/" + secret + ": MeshRenderer"; }
+
+	// The kaleidoscope background's material (inspector data of the scene), which StartKalei reads.
+	static void KaleiMaterial() { GameObject.Find("Main Camera").transform.Find("KaleiBackground").GetComponent<MeshRenderer>().sharedMaterial = new Material(); }
+
+	static AudioSource Sound(string name, int n) { return R.get.sound.Get(name, n); }
+
+	[Fact]
+	public void J91_FancyTrayRingsOnTheCodeWithTheThreeSecretsOpenTheEyeAndTheRevealPage()
+	{
+		Play("Fancytray: ObjectBase SphereCollider\nplateEye/plateEyelid1: MeshRenderer\nplateEye/plateEyelid2: MeshRenderer\nplateEye/plateEyeInside: MeshRenderer\nblood: MeshRenderer\n" +
+			"NEW W 3 RINGS/plateRing0: TrayRing\nNEW W 3 RINGS/plateRing1: TrayRing\nNEW W 3 RINGS/plateRing2: TrayRing");
+		Rebuild<FancyTray>("Fancytray", "plateEye/plateEyeInside", "blood");
+		foreach (var s in new[] { "Ball", "Skull", "Summon" }) R.get.saveManager.listSecrets[s] = 99;
+		var tray = Scene.Visit<FancyTray>("Fancytray");
+		Game.Click(tray);
+		Game.Run(0.5f);
+		Assert.True(tray.onFocus);
+		var rings = new[] { 0, 1, 2 }.Select(i => tray.transform.Find("NEW W 3 RINGS/plateRing" + i).GetComponent<TrayRing>()).ToArray();
+		foreach (var (ring, n) in new[] { (rings[0], 3), (rings[1], 3), (rings[2], 4) })
+			for (int i = 0; i < n; i++) { Game.Click(ring); Game.Run(0.3f); }
+		Assert.Equal(new[] { 3, 3, 4 }, rings.Select(r => r.idSign));
+		Assert.True(Sound("Fancytray", 3).isPlaying);
+		Game.Run(8f);
+		Assert.Equal(1f, tray.transform.Find("blood").GetComponent<MeshRenderer>().sharedMaterial.GetFloat("_progression"), 3);
+		Assert.True(tray.transform.Find("plateEye/plateEyelid1").GetComponent<MeshRenderer>().enabled);
+		Assert.Equal(81f, tray.transform.localScale.x, 2);
+		Assert.Equal("http://trayreveal.example/spookyreveal", Application.lastOpenedURL);
+	}
+
+	[Fact]
+	public void J92_FlaskClickPopsTheCorkAndPutsAnEyeOnTheIngredientBar()
+	{
+		Play("Flask: Flask\nflask_plug\nFlaskPart: IngredientSpooky\nflask_glass: MeshRenderer");
+		var flask = Scene.Visit<Flask>("Flask");
+		Game.Click(flask);
+		Game.Run(3.5f);
+		var ing = Assert.Single(R.get.eventManager.listIng);
+		Assert.Equal("E", ing.ingredientType);
+		Assert.True(ing.onMenu);
+		Assert.Equal("MenuIng", ing.transform.parent.name);
+		Assert.True(Sound("Flask", 3).isPlaying);
+		Assert.False(R.get.objHolder.noSwitch);
+	}
+
+	[Fact]
+	public void J93_FlatbottleOpensPoursPopsTheFishWhenUprightAndCloses()
+	{
+		Play("Flatbottle: Flatbottle\nflatbottle_lid\npopfish\nneck: LineRenderer");
+		var bottle = Scene.Visit<Flatbottle>("Flatbottle");
+		var water = bottle.transform.Find("neck").GetComponent<LineRenderer>();
+		var fish = bottle.transform.Find("popfish");
+		Game.Click(bottle);
+		Game.Run(1f);
+		Assert.Equal(70f, bottle.transform.Find("flatbottle_lid").localEulerAngles.x, 1);
+		Assert.True(Sound("Flatbottle", 3).isPlaying);
+		Assert.True(R.get.objHolder.noSwitch);
+		Assert.True(water.enabled);
+		water.transform.localRotation = Quaternion.Euler(180f, 0f, 0f);
+		Engine.Frame();
+		Assert.True(fish.gameObject.activeSelf);
+		Game.Run(1f);
+		Assert.False(water.enabled);
+		Game.Click(bottle);
+		Assert.True(Sound("Flatbottle", 4).isPlaying);
+		Assert.False(R.get.objHolder.noSwitch);
+	}
+
+	[Fact]
+	public void J94_FrameShowsTheLiveButterflyEveryThirdChangeAndAClickFreesIt()
+	{
+		Play("Frame: Frame\nbutterfly1: MeshRenderer\nbutterfly2: MeshRenderer\nbutterfly3: MeshRenderer\nbutterfly4: MeshRenderer\nbutterfly5: MeshRenderer\n" +
+			"butterflyAnim: Animator\nbutterflyAnim/wing: MeshRenderer\nbutterflyAnim/butterflyAnim_fullModel: MeshRenderer\nbutterfly_nail\nbutterfly_glass");
+		var frame = Scene.Visit<Frame>("Frame");
+		var anim = frame.transform.Find("butterflyAnim");
+		Assert.False(anim.gameObject.activeSelf);
+		for (int flip = 0; flip < 2; flip++)
+		{
+			frame.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
+			Engine.Frame();
+			frame.transform.localRotation = Quaternion.identity;
+			Engine.Frame();
+			Assert.Equal(flip == 1, anim.gameObject.activeSelf);
+		}
+		Game.Click(frame);
+		Assert.Equal(5, R.get.paletteManager.currentPalette);
+		Assert.False(frame.listLinks[0].okSwitch);
+		Assert.True(frame.listLinks[1].okSwitch);
+		Assert.Same(Sound("Frame", 4), frame.currentLoop);
+		Assert.True(frame.currentLoop.isPlaying);
+		Game.Run(7f);
+		Assert.Equal("fly", anim.GetComponent<Animator>().lastTrigger);
+		Assert.False(frame.transform.Find("butterfly_glass").gameObject.activeSelf);
+		Assert.False(frame.transform.Find("butterfly_nail").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void J95_HatCardFliesOutInFocusAndGoingBackOpensTheTrumpetSecret()
+	{
+		Play("Hat: Hat\nHatCard: HatCard BoxCollider\nflower: hatFlower");
+		var hat = Scene.Visit<Hat>("Hat");
+		var card = hat.transform.Find("HatCard");
+		Game.Click(card);
+		Game.Run(2f);
+		Assert.True(hat.onFocus);
+		Assert.True(Sound("Hat", 3).isPlaying);
+		Assert.Equal(6f, card.localScale.x, 2);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(1.5f);
+		Assert.True(Sound("Hat", 4).isPlaying);
+		Assert.Equal(1f, card.localScale.x, 2);
+		Assert.Equal(1, R.get.saveManager.listSecrets["Trumpet"]);
+		Game.Click(hat.transform.Find("flower"));
+		Assert.Same(Sound("Hat", 5).clip, Sound("Hat", 5).lastOneShot);
+	}
+
+	[Fact]
+	public void J96_HourglassSetsGravityAndLinksByPaletteAndBlocksTheNeckUnlessUpright()
+	{
+		Play("Hourglass: Hourglass\nsablier_sableContener/grain: SableHourglass Rigidbody\nCenterBlocker: BoxCollider\nPositionSable1\nPositionSable2");
+		R.get.paletteManager.SetPalette(0);
+		var glass = Scene.Visit<Hourglass>("Hourglass");
+		Assert.Equal(-10f, Physics.gravity.y);
+		Assert.Equal(new[] { false, false, true }, glass.listLinks.Select(l => l.okSwitch));
+		var blocker = glass.transform.Find("CenterBlocker").GetComponent<BoxCollider>();
+		Engine.Frame();
+		Assert.True(blocker.enabled);
+		glass.transform.localRotation = Quaternion.Euler(-90f, 0f, 0f);
+		Engine.Frame();
+		Assert.False(blocker.enabled);
+		R.get.objHolder.ChangeObject(R.get.getID["Hat"], Vector3.zero);
+		Assert.Equal(-22f, Physics.gravity.y);
+	}
+
+	[Fact]
+	public void J97_HydrantSpraysWhileHeld()
+	{
+		Play("Hydrant: Hydrant Animator\nspray: ParticleSystem");
+		var hydrant = Scene.Visit<Hydrant>("Hydrant");
+		var spray = hydrant.GetComponentInChildren<ParticleSystem>();
+		hydrant.SendMessage("OnMouseDown");
+		Game.Run(0.5f);
+		Assert.True(hydrant.GetComponent<Animator>().GetBool("poot"));
+		Assert.True(spray.isPlaying);
+		Assert.True(Sound("Hydrant", 3).isPlaying && Sound("Hydrant", 3).loop);
+		hydrant.SendMessage("OnMouseUp");
+		Assert.False(hydrant.GetComponent<Animator>().GetBool("poot"));
+		Assert.False(spray.isPlaying);
+		Assert.False(Sound("Hydrant", 3).isPlaying);
+	}
+
+	[Fact]
+	public void J98_KnightClickOnlyGivesTheHapticTap()
+	{
+		Play("Knight: Knight");
+		var knight = Scene.Visit<Knight>("Knight");
+		int taps = iOSHapticFeedback.Instance.triggerCount;
+		Game.Click(knight);
+		Assert.Equal(taps + 1, iOSHapticFeedback.Instance.triggerCount);
+	}
+
+	[Fact]
+	public void J99_LampArrivalEndsTheTutorialAndAClickPoots()
+	{
+		Play();
+		var lamp = Scene.Visit<Lamp>("Lamp");
+		Assert.Equal(4, R.get.saveManager.seenTuto);
+		Game.Click(lamp);
+		Assert.Equal("poot", lamp.GetComponent<Animator>().lastTrigger);
+		Assert.True(Sound("Lamp", 3).isPlaying);
+	}
+
+	[Fact]
+	public void J100_LuthStringFollowsTheFingerAndPlucksOnRelease()
+	{
+		Play("Luth: Luth SphereCollider\nstrings/ref0\nstrings/noodle0\nsparks: ParticleSystem");
+		var luth = R.get.pool.listObjects[R.get.getID["Luth"]] as Luth;
+		var refT = luth.transform.Find("strings/ref0");
+		var noodle = luth.transform.Find("strings/noodle0");
+		refT.localPosition = noodle.localPosition = new Vector3(1f, 0f, 0f);
+		luth.noodles = new[] { noodle };
+		luth.noodleRefs = new[] { refT };
+		Camera.main.transform.position = new Vector3(0f, 0f, -10f);
+		Scene.Visit<Luth>("Luth");
+		Assert.Equal(4, R.get.saveManager.seenTuto);
+		Game.Click(luth);
+		Game.Run(1f);
+		Assert.True(luth.onFocus);
+		Input.mousePosition = Camera.main.WorldToScreenPoint(refT.position + refT.parent.up * 0.2f);
+		Input.SetMouseButton(0, true);
+		Game.Run(0.5f);
+		Assert.True(noodle.localPosition.y > 0.05f);
+		Input.SetMouseButton(0, false);
+		Engine.Frame();
+		Assert.True(luth.GetComponentInChildren<ParticleSystem>().isPlaying);
+		Assert.Same(Sound("Luth", 3).clip, Sound("Luth", 3).lastOneShot);
+		Assert.Equal(0.7f + 2f / 3f * 0.7f, Sound("Luth", 3).pitch, 1);
+		Game.Run(1f);
+		Assert.Equal(0f, noodle.localPosition.y, 2);
+	}
+
+	[Fact]
+	public void J101_MantelclockTurnsTheDayOnAndBackToDusk()
+	{
+		Play("Mantelclock: Mantelclock\nclock: Animator");
+		var clock = Scene.Visit<Mantelclock>("Mantelclock");
+		Game.Click(clock);
+		Game.Run(5f);
+		Assert.Equal("poot", clock.GetComponentInChildren<Animator>().lastTrigger);
+		Assert.Equal(0, R.get.paletteManager.currentPalette);
+		Assert.True(clock.listLinks[0].okSwitch);
+		Assert.False(clock.listLinks[1].okSwitch);
+		Assert.Same(Sound("Mantelclock", 4), clock.currentLoop);
+		Assert.True(clock.currentLoop.isPlaying);
+		Game.Click(clock);
+		Game.Run(5f);
+		Assert.Equal(5, R.get.paletteManager.currentPalette);
+		Assert.False(clock.listLinks[0].okSwitch);
+		Assert.True(clock.listLinks[1].okSwitch);
+		Assert.Same(Sound("Mantelclock", 2), clock.currentLoop);
+	}
+
+	const string Candelabra = "Candelabra: Candelabra\ncandelabra_normal: MeshRenderer\ncandelabra_spooky: MeshRenderer\ncandelabra_spooky/ParticleFlame/flame: ParticleSystem";
+	const string Mortar = "Mortar: Mortar\nPestle\nsparkles1: ParticleSystem\nsparklesMiss: ParticleSystem\nIngMarks/m0\nIngMarks/m1\nIngMarks/m2\nIngMarks/m3\nIngMarks/m4";
+	const string Phone = "Phone: Phone AudioSource BoxCollider Animator\nNumpad/b0: PhoneButton BoxCollider\nNumpad/b1: PhoneButton BoxCollider\nNumpad/b2: PhoneButton BoxCollider\n" +
+		"Numpad/b3: PhoneButton BoxCollider\nNumpad/b4: PhoneButton BoxCollider\nNumpad/b5: PhoneButton BoxCollider\nNumpad/b6: PhoneButton BoxCollider\nNumpad/b7: PhoneButton BoxCollider\n" +
+		"Numpad/b8: PhoneButton BoxCollider\nNumpad/b9: PhoneButton BoxCollider\nNumpad/b99: PhoneButton BoxCollider\nphone_combi/bubble: MeshRenderer\nphone_handle";
+	const string Ouija = "Ouija: Ouija\nouijaPointer\nmarkers/leaf\nmarkers/eye\nmarkers/mushroom\nmarkers/tooth\nsymbols\nsymbols_knife\nKnifePrefab: KnifeDoll Rigidbody BoxCollider\nKnifes/k0/start\nKnifes/k1/start";
+
+	// Ingredients on the bar, as Flask, Mushroom, Pot and Sphinx leave them (IngredientSpooky.Init, EventManager.NewIngredient, SetOnMenu).
+	static IngredientSpooky[] Bar(string types)
+	{
+		return types.Select(c =>
+		{
+			var ing = new GameObject("ing" + c).AddComponent<IngredientSpooky>();
+			ing.Init(c.ToString());
+			R.get.eventManager.NewIngredient(ing);
+			ing.SetOnMenu();
+			return ing;
+		}).ToArray();
+	}
+
+	// Clicks the bar's ingredients into the Mortar, lets it close, then mixes.
+	static void Mix(Mortar mortar, IngredientSpooky[] ings)
+	{
+		foreach (var ing in ings) Game.Click(ing);
+		Assert.False(mortar.listLinks[0].okSwitch);
+		Game.Run(5f);
+		Game.Click(mortar);
+		Game.Run(3f);
+	}
+
+	static void Dial(Phone phone, string digits)
+	{
+		foreach (var d in digits) phone.transform.Find("Numpad/b" + d).SendMessage("OnMouseDown");
+		phone.transform.Find("Numpad/b99").SendMessage("OnMouseDown");
+	}
+
+	static Phone VisitPhone()
+	{
+		var phone = R.get.pool.listObjects[R.get.getID["Phone"]] as Phone;
+		foreach (var b in phone.GetComponentsInChildren<PhoneButton>()) b.buttonID = int.Parse(b.name.Substring(1));
+		R.get.saveManager.seenTuto = 4;
+		return Scene.Visit<Phone>("Phone");
+	}
+
+	[Fact]
+	public void J102_MicroscopeRuinZoomsOnTheSpiderAndWakingItGivesTheSpiderSecret()
+	{
+		Play("MicroscopeRuin: ObjectBase SphereCollider\nzoominRef\nmicroscope/microscope_spiderweb: SkinnedMeshRenderer\nmicroscope/lookHole\nspider/smallspider: SpiderMovement\nspider/smallspider/leg: SpiderLeg",
+			"+spiderWatch/peep: SkinnedMeshRenderer\nspiderWatch/Camera: Camera\nspiderWatch/bigSpider: BigSpiderInputDetect SphereCollider", SecretIcon("Spider"));
+		Rebuild<MicroscopeRuin>("MicroscopeRuin", "microscope/microscope_spiderweb");
+		var scope = Scene.Visit<MicroscopeRuin>("MicroscopeRuin");
+		var peep = GameObject.Find("spiderWatch").GetComponentInChildren<SkinnedMeshRenderer>();
+		var cam = GameObject.Find("spiderWatch").GetComponentInChildren<Camera>();
+		Assert.False(scope.transform.Find("spider").gameObject.activeSelf);
+		Game.Click(scope);
+		Game.Run(2.5f);
+		Assert.True(scope.onFocus);
+		Assert.Equal(0f, peep.GetBlendShapeWeight(0));
+		Assert.Same(Sound("MicroscopeRuin", 3), scope.currentLoop);
+		Assert.True(scope.currentLoop.isPlaying);
+		var big = GameObject.Find("spiderWatch").transform.Find("bigSpider");
+		for (int i = 0; i < 3; i++) { big.SendMessage("OnMouseDown"); Game.Run(0.4f); }
+		Assert.True(scope.spiderFound);
+		Assert.True(Sound("MicroscopeRuin", 6).isPlaying);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(1f);
+		Assert.Equal(99, R.get.saveManager.listSecrets["Spider"]);
+		Assert.True(scope.transform.Find("spider").gameObject.activeSelf);
+		Assert.Equal(100f, peep.GetBlendShapeWeight(0));
+		Assert.False(cam.enabled);
+	}
+
+	[Fact]
+	public void J103_MicroscopeZenithShowsThePetriZoomsAndTheSkullJewelCanBeTaken()
+	{
+		Play("MicroscopeZenith: MicroscopeZenith SphereCollider\nzoominRef\nmicroscope/lookHole\nmicroscope/microscope_petri",
+			"+virusWatch/peep: SkinnedMeshRenderer\nvirusWatch/Camera: Camera\nvirusWatch/manager: VirusWatchManager\nvirusWatch/zoom1/bacteria: Virus_bacteria SphereCollider\n" +
+			"virusWatch/zoom2/jewel: Virus_jewelHP ParticleSystem SphereCollider\nvirusWatch/zoom2/jewel/sparks: ParticleSystem\nvirusWatch/zoom3");
+		var watch = GameObject.Find("virusWatch").transform;
+		watch.GetComponentInChildren<VirusWatchManager>().curve = new AnimationCurve();
+		watch.Find("zoom2/jewel").GetComponent<Virus_jewelHP>().isForSkull = true;
+		var scope = Scene.Visit<MicroscopeZenith>("MicroscopeZenith");
+		Game.Click(scope);
+		Game.Run(0.3f);
+		Assert.False(scope.onFocus);
+		Game.Run(2.5f);
+		Assert.Equal(1f, scope.transform.Find("microscope/microscope_petri").localScale.x, 3);
+		Assert.True(scope.onFocus);
+		Assert.Equal(0f, watch.GetComponentInChildren<SkinnedMeshRenderer>().GetBlendShapeWeight(0));
+		Assert.True(watch.Find("zoom1").gameObject.activeSelf);
+		Assert.Same(Sound("MicroscopeZenith", 3), scope.currentLoop);
+		watch.Find("zoom1/bacteria").SendMessage("OnMouseDown");
+		Assert.Same(Sound("MicroscopeZenith", 6).clip, Sound("MicroscopeZenith", 6).lastOneShot);
+		// drag the slide to the left and let go: the next zoom
+		Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Input.SetMouseButton(0, true);
+		Engine.Frame();
+		Input.mousePosition = new Vector3(Screen.width * 0.1f, Screen.height / 2f, 0f);
+		Game.Run(1f);
+		Input.SetMouseButton(0, false);
+		Game.Run(0.5f);
+		Assert.False(watch.Find("zoom1").gameObject.activeSelf);
+		Assert.True(watch.Find("zoom2").gameObject.activeSelf);
+		watch.Find("zoom2/jewel").SendMessage("OnMouseDown");
+		Assert.True(R.get.eventManager.hasJewelMicroscope);
+		Game.Run(2f);
+		Assert.True(watch.Find("zoom2/jewel") == null);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(1f);
+		Assert.False(watch.GetComponentInChildren<Camera>().enabled);
+		Assert.False(watch.Find("zoom2").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void J104_MirrorShowsTheFlameWhenTurnedAndBreaksOutOfTheKaleidoscope()
+	{
+		Play("Mirror: Mirror\nmirror_glass: MeshRenderer\nmirror_glassBroken: MeshRenderer\nmirror_glassBreach: MeshRenderer\nmirrorBack: MeshRenderer\nmirrorOutside: MeshRenderer\nmirrorBackNormal: MeshRenderer\nflame: ParticleSystem",
+			"+KaleiShards/shard");
+		R.get.paletteManager.SetPalette(3);
+		var mirror = Scene.Visit<Mirror>("Mirror");
+		var back = mirror.transform.Find("mirrorBack").GetComponent<MeshRenderer>();
+		var flame = mirror.GetComponentInChildren<ParticleSystem>();
+		Assert.False(back.enabled);
+		mirror.transform.localRotation = Quaternion.Euler(45f, 0f, 0f);
+		Engine.Frame();
+		Assert.True(back.enabled && flame.isPlaying);
+		mirror.transform.localRotation = Quaternion.identity;
+		Engine.Frame();
+		Assert.False(back.enabled || flame.isPlaying);
+		Game.Click(mirror);
+		Assert.Equal(0, R.get.paletteManager.currentPalette);
+		Assert.True(GameObject.Find("KaleiShards").transform.Find("shard").gameObject.activeSelf);
+		Assert.False(mirror.transform.Find("mirror_glass").GetComponent<MeshRenderer>().enabled);
+		Assert.True(mirror.transform.Find("mirror_glassBroken").GetComponent<MeshRenderer>().enabled);
+		Assert.True(mirror.listLinks[0].okSwitch);
+		Assert.Same(Sound("Mirror", 4), mirror.currentLoop);
+		Assert.True(mirror.currentLoop.isPlaying && Sound("Mirror", 3).isPlaying);
+		Game.Run(1.5f);
+		Assert.False(GameObject.Find("KaleiShards").transform.Find("shard").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void J105_MoonPootsThenAfterTheLandingOpensTheRocketSceneAndGivesTheRocketSecret()
+	{
+		Play("Moon: Moon\nmoon: Animator\nrocketScene/rocket: MoonRocket BoxCollider\nrocketScene/rocket/ladderCont/ladder\nrocketScene/astronaut: MoonDude BoxCollider\nrocketScene/astronaut/astronaut_arm", SecretIcon("Rocket"));
+		var moon = Scene.Visit<Moon>("Moon");
+		var scene = moon.transform.Find("rocketScene");
+		Assert.False(scene.gameObject.activeSelf);
+		Game.Click(moon);
+		Assert.Equal("poot", moon.GetComponentInChildren<Animator>().lastTrigger);
+		Assert.False(moon.onFocus);
+		R.get.saveManager.listSecrets["Rocket"] = 1;
+		R.get.objHolder.ChangeObject(R.get.getID["Cat"], Vector3.zero);
+		Scene.Visit<Moon>("Moon");
+		Assert.True(scene.gameObject.activeSelf);
+		Game.Click(moon);
+		Game.Run(1f);
+		Assert.True(moon.onFocus);
+		Assert.Equal(3.9f, moon.transform.localScale.x, 2);
+		Assert.True(Sound("Moon", 4).isPlaying);
+		Game.Click(scene.Find("astronaut"));
+		Assert.True(Sound("Moon", 5).isPlaying);
+		Game.Click(scene.Find("rocket"));
+		Game.Run(0.5f);
+		Assert.Equal(-1.75f, scene.Find("rocket/ladderCont/ladder").localPosition.x, 2);
+		Assert.True(Sound("Moon", 6).isPlaying);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(1f);
+		Assert.True(Sound("Moon", 8).isPlaying);
+		Assert.Equal(99, R.get.saveManager.listSecrets["Rocket"]);
+	}
+
+	[Fact]
+	public void J106_MortarMixesTheIngredientsOfTheBarIntoAPotion()
+	{
+		Play(Mortar, Candelabra);
+		KaleiMaterial();
+		var mortar = Scene.Visit<Mortar>("Mortar");
+		var ings = Bar("LEM");
+		Mix(mortar, ings);
+		Assert.Equal(1, R.get.eventManager.activePotion);
+		Assert.Equal(10, R.get.paletteManager.currentPalette);
+		Assert.True(ings.All(i => i == null));
+		Assert.Empty(R.get.eventManager.listIng);
+		Assert.True(mortar.listLinks[0].okSwitch);
+		Assert.True(Sound("Mortar", 5).isPlaying && Sound("Mortar", 7).isPlaying);
+	}
+
+	[Fact]
+	public void J107_MushroomKnifeSlicesAMushroomPartOntoTheIngredientBar()
+	{
+		Play("Mushroom: Mushroom\nKnifeCont/Knife\nMushroomMesh/MushPart: IngredientSpooky");
+		var mush = Scene.Visit<Mushroom>("Mushroom");
+		Game.Click(mush);
+		Game.Run(4.5f);
+		var ing = Assert.Single(R.get.eventManager.listIng);
+		Assert.Equal("M", ing.ingredientType);
+		Assert.True(ing.onMenu);
+		Assert.True(Sound("Mushroom", 3).isPlaying);
+		Assert.False(R.get.objHolder.noSwitch);
+	}
+
+	[Fact]
+	public void J108_OuijaWithTheGhostPotionAndTheDaggerSummonsTheGhosts()
+	{
+		Play(Ouija, Candelabra, SecretIcon("Summon"), "+Invocation/rotator/ghostSpin/ghosts/ghost/body");
+		R.get.eventManager.SetPotion(2);
+		R.get.eventManager.hasDagger = true;
+		var ouija = Scene.Visit<Ouija>("Ouija");
+		Assert.True(ouija.transform.Find("symbols_knife").gameObject.activeSelf);
+		Game.Click(ouija);
+		Game.Run(4.5f);
+		Assert.Equal(2, ouija.transform.Find("Knifes").GetComponentsInChildren<KnifeDoll>().Length);
+		Assert.True(Sound("Ouija", 4).isPlaying);
+		Assert.Equal(11, R.get.paletteManager.currentPalette);
+		Assert.True(R.get.eventManager.onInvocation);
+		Assert.Equal(99, R.get.saveManager.listSecrets["Summon"]);
+		Assert.False(R.get.objHolder.noSwitch);
+	}
+
+	[Fact]
+	public void J109_PanLidClosesAndOpensTheWays()
+	{
+		Play("Pan: Pan Animator\ncasserole_lid: MeshRenderer");
+		R.get.saveManager.seenTuto = 4;
+		var pan = Scene.Visit<Pan>("Pan");
+		var lid = pan.transform.Find("casserole_lid").GetComponent<MeshRenderer>();
+		Game.Click(pan);
+		Assert.True(lid.enabled);
+		Assert.Equal(new[] { false, true, false }, pan.listLinks.Select(l => l.okSwitch));
+		Assert.True(Sound("Pan", 3).isPlaying);
+		Assert.Equal("close", pan.GetComponent<Animator>().lastTrigger);
+		Game.Click(pan);
+		Assert.Equal(new[] { true, false, true }, pan.listLinks.Select(l => l.okSwitch));
+		Assert.True(Sound("Pan", 4).isPlaying);
+		Game.Run(1f);
+		Assert.False(lid.enabled);
+	}
+
+	[Fact]
+	public void J110_PaperboatFoldsIntoTheAdventureAndBack()
+	{
+		Play();
+		var boat = Scene.Visit<Paperboat>("Paperboat");
+		for (int i = 0; i < 4; i++) Game.Click(boat);
+		Assert.Equal(4, boat.currentStage);
+		Assert.True(boat.transform.Find("paperboat_5").GetComponent<MeshRenderer>().enabled);
+		Assert.Equal(8, R.get.paletteManager.currentPalette);
+		Assert.Equal(2, R.get.eventManager.onAventure);
+		Assert.Same(Sound("Paperboat", 7), boat.currentLoop);
+		Assert.True(boat.currentLoop.isPlaying && Sound("Paperboat", 6).isPlaying);
+		Assert.True(boat.listLinks[1].okSwitch);
+		Game.Click(boat);
+		Assert.False(boat.listLinks[0].okSwitch || boat.listLinks[1].okSwitch);
+		for (int i = 0; i < 3; i++) Game.Click(boat);
+		Assert.Equal(0, boat.currentStage);
+		Assert.Equal(0, R.get.paletteManager.currentPalette);
+		Assert.Equal(0, R.get.eventManager.onAventure);
+		Assert.Same(Sound("Paperboat", 2), boat.currentLoop);
+		Assert.True(boat.listLinks[0].okSwitch);
+	}
+
+	[Fact]
+	public void J111_PhoneRightCodeWithAllBaseSecretsRingsTheSecretPage()
+	{
+		Play(Phone);
+		foreach (var s in new[] { "Moths", "Petals", "Trumpet", "Rocket", "Spider", "Box", "PhotoCamera", "TV", "Cockle" }) R.get.saveManager.listSecrets[s] = 99;
+		var phone = VisitPhone();
+		var buttons = phone.GetComponentsInChildren<PhoneButton>();
+		Assert.False(buttons[0].GetComponent<Collider>().enabled);
+		Game.Click(phone);
+		Game.Run(1f);
+		Assert.True(phone.onFocus);
+		Assert.True(buttons.All(b => b.GetComponent<Collider>().enabled));
+		Dial(phone, "530438617");
+		Assert.True(Sound("Phone", 3).isPlaying);
+		Game.Run(5f);
+		Assert.True(Sound("Phone", 5).isPlaying);
+		Assert.True(GameObject.Find("phone_combi").transform.Find("bubble").GetComponent<MeshRenderer>().enabled);
+		Assert.Equal("http://secret-page.example/hidden", Application.lastOpenedURL);
+	}
+
+	[Fact]
+	public void J112_PhotoCameraSelfieIsSavedForTheZone()
+	{
+		Play("PhotoCamera: PhotoCamera AudioSource BoxCollider\ncamera_objectif1/camera_objectif2\nPhoto/print: MeshRenderer\nflash: ParticleSystem");
+		var selfie = new Texture2D(1, 1);
+		Resources.Register("meadowSelfie", selfie);
+		R.get.eventManager.ActivateAventureZone("meadow");
+		var cam = Scene.Visit<PhotoCamera>("PhotoCamera");
+		Assert.Equal(2, R.get.eventManager.onAventure);
+		cam.transform.localRotation = Quaternion.Euler(45f, 0f, 0f);
+		Game.Click(cam);
+		Game.Run(3f);
+		Assert.True(cam.GetComponentInChildren<ParticleSystem>().isPlaying);
+		Assert.Same(selfie, cam.transform.Find("Photo/print").GetComponent<MeshRenderer>().material.mainTexture);
+		Assert.True(Sound("PhotoCamera", 5).isPlaying);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(1.5f);
+		Assert.True(Sound("PhotoCamera", 6).isPlaying);
+		Assert.True(R.get.saveManager.saveSelfie["meadow"]);
+		Assert.Equal(1f, cam.transform.Find("Photo").localScale.x, 2);
+	}
+
+	[Fact]
+	public void J113_PillboxReleasesThePillsAndPoots()
+	{
+		Play("Pillbox: Pillbox Animator\npillbox_base/pillbox_button\npill: Rigidbody");
+		var box = Scene.Visit<Pillbox>("Pillbox");
+		var pill = box.GetComponentInChildren<Rigidbody>();
+		pill.isKinematic = true;
+		Game.Click(box);
+		Assert.False(pill.isKinematic);
+		Assert.Equal("poot", box.GetComponent<Animator>().lastTrigger);
+		Assert.True(Sound("Pillbox", 5).isPlaying);
+		Assert.False(Sound("Pillbox", 3).isPlaying);
+		Game.Click(box);
+		Assert.True(Sound("Pillbox", 3).isPlaying);
+	}
+
+	[Fact]
+	public void J114_PlantGrowsBloomsAndShrinksIntoThePetalsSecret()
+	{
+		Play("Plant: Plant\nplant: Animator\npetals: ParticleSystem");
+		var plant = Scene.Visit<Plant>("Plant");
+		Assert.Equal(4, R.get.saveManager.seenTuto);
+		var anim = plant.GetComponentInChildren<Animator>();
+		Game.Click(plant);
+		Assert.True(Sound("Plant", 3).isPlaying);
+		Game.Click(plant);
+		Assert.True(Sound("Plant", 4).isPlaying);
+		Assert.Equal("poot", anim.lastTrigger);
+		Assert.Equal(0, R.get.saveManager.listSecrets["Petals"]);
+		Game.Click(plant);
+		Assert.True(Sound("Plant", 5).isPlaying);
+		Assert.Equal("poot2", anim.lastTrigger);
+		Assert.True(plant.GetComponentInChildren<ParticleSystem>().isPlaying);
+		Assert.Equal(1, R.get.saveManager.listSecrets["Petals"]);
+	}
+}
