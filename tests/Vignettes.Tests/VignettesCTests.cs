@@ -238,4 +238,372 @@ public class VignettesCTests
 		Game.Run(3f);
 		Assert.Equal(99, R.get.saveManager.listSecrets["Skull"]);
 	}
+	[Fact]
+	public void J126_SphinxAnswersByThePotion()
+	{
+		Scene.Play("Sphinx: Sphinx\nsphinx_cap/sphinx_arm0: MeshRenderer\nsphinx_cap/sphinx_arm1: MeshRenderer\nsphinx_cap/sphinx_arm2: MeshRenderer\nbatsPoof: ParticleSystem\nsphinx_creatureBody: MeshRenderer\ntoothPart: IngredientSpooky");
+		var ev = R.get.eventManager;
+		var sph = Scene.Visit<Sphinx>("Sphinx");
+		var cap = sph.transform.Find("sphinx_cap");
+		var bats = sph.transform.Find("batsPoof").GetComponent<ParticleSystem>();
+		var creature = sph.transform.Find("sphinx_creatureBody").GetComponent<MeshRenderer>();
+		ev.activePotion = -1;
+		Game.Click(sph);
+		Game.Run(0.3f);
+		Assert.True(Near(Quaternion.identity, cap.localRotation) && sph.listLinks[0].okSwitch && !bats.isPlaying);
+		ev.activePotion = 0; // bats: the cap opens, then shuts
+		Game.Click(sph);
+		Game.Run(0.3f);
+		Assert.True(Near(Quaternion.Euler(-30, 0, 0), cap.localRotation));
+		Assert.False(sph.listLinks[0].okSwitch);
+		Assert.True(bats.isPlaying && S("Sphinx", 3).isPlaying);
+		Game.Click(sph);
+		Game.Run(0.3f);
+		Assert.True(Near(Quaternion.identity, cap.localRotation));
+		Assert.True(sph.listLinks[0].okSwitch);
+		Assert.True(!bats.isPlaying && S("Sphinx", 6).isPlaying);
+		ev.activePotion = 3; // the creature's arm grabs
+		Game.Click(sph);
+		Assert.True(creature.enabled && S("Sphinx", 4).isPlaying);
+		Assert.False(sph.listLinks[0].okSwitch);
+		Game.Run(1f);
+		Assert.True(!creature.enabled && sph.listLinks[0].okSwitch);
+		ev.activePotion = 1; // a tooth for the ingredients
+		Game.Click(sph);
+		Assert.True(S("Sphinx", 5).isPlaying);
+		Game.Run(3.5f);
+		var tooth = ev.listIng.Single();
+		Assert.Equal("T", tooth.ingredientType);
+		Assert.True(tooth.onMenu);
+	}
+
+	[Fact]
+	public void J127_SpookydollTakesKnivesAndLeavingGivesTheFirstDagger()
+	{
+		Scene.Play("Spookydoll: Spookydoll\nKnifeCont: Rigidbody BoxCollider KnifeDoll\nKnifeCont/inside\nCenterKnife\ncreepyDoll/joint: Rigidbody");
+		var ev = R.get.eventManager;
+		var doll = Scene.Visit<Spookydoll>("Spookydoll");
+		ev.activePotion = 3;
+		ev.hasDagger = false;
+		Game.Click(doll);
+		Assert.Equal(1, Enumerable.Range(3, 4).Count(n => S("Spookydoll", n).isPlaying));
+		Game.Click(doll);
+		Game.Run(0.4f);
+		var knives = doll.GetComponentsInChildren<KnifeDoll>();
+		Assert.Equal(2, knives.Length);
+		Assert.Equal(new[] { true, false }, knives.Select(k => k.isFirstDagger));
+		Assert.True(knives.All(k => k.inside.localScale == Vector3.one));
+		R.get.objHolder.ChangeObjectFromLink(doll.listLinks[0]);
+		Assert.True(ev.hasDagger);
+		Assert.True(knives.All(k => k.transform.parent == null));
+		Assert.False(knives[1].rig.isKinematic);
+		Assert.Empty(doll.GetComponentsInChildren<KnifeDoll>());
+	}
+
+	[Fact]
+	public void J129_StreetlightWithTheMothsSecretMakesThemFlyAndCompletesIt()
+	{
+		Scene.Play("Streetlight: Streetlight\nmothCont/m0: MothMovement ParticleSystem\nmothCont/m1: MothMovement ParticleSystem",
+			"+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/Moths: MeshRenderer");
+		Sounds();
+		R.get.saveManager.listSecrets["Moths"] = 1;
+		var light = Scene.Visit<Streetlight>("Streetlight");
+		var moth = light.transform.Find("mothCont/m0");
+		Assert.True(moth.gameObject.activeSelf);
+		var before = moth.localPosition;
+		Game.Run(0.5f);
+		Assert.NotEqual(before, moth.localPosition);
+		Assert.Equal(99, R.get.saveManager.listSecrets["Moths"]);
+	}
+
+	[Fact]
+	public void J130_TitleLettersDropInThenTheNightPaletteAndATapSquashesALetter()
+	{
+		Scene.Play();
+		Sounds();
+		var title = (Title)R.get.objHolder.currentObject;
+		var letter = title.transform.Find("letters/A");
+		Game.Run(1f); // the letters' anim ends 2.4 s after the tap
+		Assert.Equal(1, R.get.paletteManager.currentPalette);
+		Assert.Equal(new[] { false, false, true, true }, title.listLinks.Select(l => l.okSwitch));
+		Assert.Equal(1f, letter.GetComponent<MeshRenderer>().material.GetFloat("_alpha"));
+		Assert.Equal(0f, letter.localPosition.y, 3);
+		Game.Click(letter.GetComponent<TapTitle>());
+		Assert.True(letter.localScale.x < 1f);
+		var s = R.get.sound;
+		Assert.Equal(1, new[] { s.openLocket, s.closeLocket, s.zoomLocket, s.quitZoomLocket }.Count(a => a.isPlaying));
+		Game.Run(0.5f);
+		Assert.Equal(1f, letter.localScale.x, 3);
+	}
+
+	[Fact]
+	public void J131_ToasterPushesTheHandlesThenLaunchesTheToastsAndAToastTurns()
+	{
+		const string bread = ": Rigidbody BoxCollider MeshRenderer ParticleSystem ToasterToast\n";
+		Scene.Play("Toaster: Toaster\ntoaster/handles\nbread1" + bread + "bread1/v0\nbread1/v1\nbread1/v2\nbread2" + bread + "bread2/v0\nbread2/v1\nbread2/v2");
+		var toaster = Scene.Visit<Toaster>("Toaster");
+		Assert.Equal(4, R.get.saveManager.seenTuto);
+		var handles = toaster.transform.Find("toaster/handles");
+		var toast = toaster.transform.Find("bread1");
+		Game.Click(toaster);
+		Game.Run(0.3f);
+		Assert.Equal(2f, handles.localPosition.x, 3);
+		Assert.True(S("Toaster", 3).isPlaying);
+		Game.Click(toaster);
+		Game.Run(0.2f);
+		Assert.Equal(0f, handles.localPosition.x, 3);
+		Assert.True(S("Toaster", 4).isPlaying);
+		Assert.Null(toast.parent);
+		Assert.False(toast.GetComponent<Rigidbody>().isKinematic);
+		toast.SendMessage("OnMouseDown");
+		Assert.False(toast.GetComponent<MeshRenderer>().enabled);
+		Assert.Equal(1, Enumerable.Range(0, 3).Count(i => toast.GetChild(i).gameObject.activeSelf));
+		Assert.True(toast.GetComponent<ParticleSystem>().isPlaying);
+	}
+
+	const string TrumpetSpec = "Trumpet: Trumpet Animator BoxCollider\ntrumpet_body/trumpet_piston1: PistonTrumpet\ntrumpet_body/trumpet_piston2: PistonTrumpet\ntrumpet_body/trumpet_piston3: PistonTrumpet\nsnakeSpawner";
+
+	static void Pistons(Trumpet trumpet, params int[] ids)
+	{
+		foreach (var id in ids) Game.Click(trumpet.transform.Find("trumpet_body/trumpet_piston" + id).GetComponent<PistonTrumpet>());
+		Game.Run(0.4f);
+	}
+
+	[Fact]
+	public void J133_TrumpetPlayedOneThreeOneTwoOneLetsTheSnakeOut()
+	{
+		Scene.Play(TrumpetSpec, "+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/Trumpet: MeshRenderer");
+		Sounds();
+		R.get.saveManager.listSecrets["Trumpet"] = 1;
+		var trumpet = Scene.Visit<Trumpet>("Trumpet");
+		Game.Click(trumpet);
+		Assert.True(trumpet.onFocus);
+		Pistons(trumpet, 1);
+		Assert.True(S("Trumpet", 3).isPlaying);
+		Assert.Equal("poot", trumpet.anim.lastTrigger);
+		Pistons(trumpet, 3, 1, 2, 1);
+		Assert.True(S("Trumpet", 4).isPlaying && S("Trumpet", 5).isPlaying);
+		Assert.True(R.get.eventManager.onSnake);
+		Assert.True(R.get.freesnake.snake.gameObject.activeSelf);
+		Game.Run(6.2f);
+		Assert.False(trumpet.onFocus);
+		Assert.Equal(99, R.get.saveManager.listSecrets["Trumpet"]);
+	}
+
+	[Fact]
+	public void Trumpet_SequenceCountsOnlyInOrderAndOnlyOnceTheSecretIsKnown()
+	{
+		Scene.Play(TrumpetSpec, "+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/Trumpet: MeshRenderer");
+		Sounds();
+		var trumpet = Scene.Visit<Trumpet>("Trumpet");
+		Game.Click(trumpet);
+		Pistons(trumpet, 1, 3, 1, 2, 1); // secret not found yet
+		Assert.False(R.get.eventManager.onSnake);
+		R.get.saveManager.listSecrets["Trumpet"] = 1;
+		Pistons(trumpet, 1, 3, 1, 3, 2, 1); // the second 3 breaks the tune
+		Assert.False(R.get.eventManager.onSnake);
+		Pistons(trumpet, 1, 3, 2, 1, 3, 1, 2); // broken by the 2, then a fresh start
+		Assert.False(R.get.eventManager.onSnake);
+		Pistons(trumpet, 1);
+		Assert.True(R.get.eventManager.onSnake);
+	}
+
+	[Fact]
+	public void J134_Tuto1PlatesBounceAndTheEyeSwipeHintComes()
+	{
+		Scene.Play("Tuto1: Tuto1\nplate1\nplate2\nplate3\nplate4");
+		var tuto = Scene.Visit<Tuto1>("Tuto1");
+		var plate = tuto.transform.Find("plate1");
+		Game.Click(tuto);
+		Assert.True(S("Tuto1", 3).isPlaying);
+		Assert.True(plate.localPosition.z < 0f);
+		Game.Run(1.2f);
+		Assert.Equal(0f, plate.localPosition.z, 3);
+		Game.Run(1.5f); // 3.5 s after arriving
+		Assert.True(R.get.tutoHelpers.hand.localScale.x > 0f);
+	}
+
+	[Fact]
+	public void J135_Tuto2OpensItsDoorsShowsTheEyeAndThenItsLink()
+	{
+		Scene.Play("Tuto2: Tuto2 BoxCollider\ntuto2_door1\ntuto2_door2\ntuto2_plate1\ntuto2_plate2\ntuto2_button/tuto2_stick\ntuto2_eyeMask: MeshRenderer");
+		var tuto = Scene.Visit<Tuto2>("Tuto2");
+		Assert.False(tuto.listLinks[0].okSwitch);
+		Game.Click(tuto);
+		Assert.True(tuto.transform.Find("tuto2_eyeMask").GetComponent<MeshRenderer>().enabled);
+		Assert.False(tuto.GetComponent<BoxCollider>().enabled);
+		Assert.True(S("Tuto2", 3).isPlaying);
+		Assert.False(tuto.listLinks[0].okSwitch);
+		Game.Run(1.1f);
+		Assert.True(Near(Quaternion.Euler(0, -105, 0), tuto.transform.Find("tuto2_door1").localRotation));
+		Assert.True(tuto.listLinks[0].okSwitch);
+	}
+
+	static string Tuto3Spec()
+	{
+		var locks = Enumerable.Range(0, 4).Select(i => "lock" + i + "/tuto3_onOffSphere: MeshRenderer\nlock" + i + "/lock: SphereCollider tuto3_lock\nlock" + i + "/lock/tuto3_lock/Canvas/Text: TextMeshProUGUI\nlock" + i + "/lock/sparks: ParticleSystem");
+		return "Tuto3: Tuto3 SphereCollider\ntuto3_lobe1\ntuto3_lobe2\ntuto3_discL/tuto3_plate1L/tuto3_stickL\ntuto3_discL/tuto3_plate2L\ntuto3_discR/tuto3_plate1R/tuto3_stickR\ntuto3_discR/tuto3_plate2R\ntuto3_eyeHide: MeshRenderer\nbutton: SphereCollider tuto3_button\n" + string.Join("\n", locks);
+	}
+
+	[Fact]
+	public void J136_Tuto3FourLocksOpenTheLobesAndItsLinks()
+	{
+		Scene.Play(Tuto3Spec());
+		Sounds();
+		var tuto = Scene.Visit<Tuto3>("Tuto3");
+		var locks = tuto.GetComponentsInChildren<tuto3_lock>();
+		var button = tuto.GetComponentInChildren<tuto3_button>();
+		Game.Click(tuto);
+		Assert.True(tuto.onFocus);
+		Assert.True(locks.All(l => l.GetComponent<SphereCollider>().enabled) && button.GetComponent<SphereCollider>().enabled);
+		locks[0].SendMessage("OnMouseEnter");
+		Assert.Same(R.get.texCursorClick, Cursor.current);
+		Input.SetMouseButton(0, true); // the button only turns
+		button.SendMessage("OnMouseOver");
+		Engine.Frame();
+		Input.SetMouseButton(0, false);
+		Game.Run(0.2f);
+		Assert.True(Near(Quaternion.Euler(20.623f, -20.623f, 0f), button.transform.localRotation));
+		Game.Click(locks[0]);
+		Assert.True(locks[0].unlocked);
+		Assert.NotNull(S("Tuto3", 3).lastOneShot);
+		Assert.Equal(213 / 255f, locks[0].transform.parent.Find("tuto3_onOffSphere").GetComponent<MeshRenderer>().material.GetColor("_TintColor").g, 3);
+		foreach (var l in locks.Skip(1)) Game.Click(l);
+		Assert.True(S("Tuto3", 5).isPlaying);
+		Assert.False(tuto.transform.Find("tuto3_eyeHide").GetComponent<MeshRenderer>().enabled);
+		Assert.False(tuto.listLinks[0].okSwitch);
+		Game.Run(2f);
+		Assert.True(tuto.listLinks[0].okSwitch && tuto.listLinks[1].okSwitch);
+		Assert.Equal(1f, tuto.transform.Find("tuto3_discL/tuto3_plate1L/tuto3_stickL").localScale.x, 3);
+	}
+
+	static string UrchinSpec()
+	{
+		return "Urchin: Urchin SphereCollider\n" + string.Join("\n", Enumerable.Range(0, 6).SelectMany(i => Enumerable.Range(0, 4).Select(j => "spikes/spikeLine" + i + "/s" + j + ": MeshFilter SphereCollider UrchinSpike"))) + "\n" + Folk("SeasideFolk");
+	}
+
+	static readonly int[][] UrchinSides = { new[] { 1, 2 }, new[] { 5, 0 }, new[] { 3, 4 } };
+
+	static Urchin FocusUrchin()
+	{
+		Scene.Play(UrchinSpec());
+		Sounds();
+		var urchin = Scene.Visit<Urchin>("Urchin");
+		urchin.meshSpike1 = new Mesh();
+		urchin.meshSpike2 = new Mesh();
+		Game.Click(urchin);
+		Game.Run(0.6f);
+		return urchin;
+	}
+
+	/// <summary>Each spike of the row once: every spike is flipped by the other three (an odd count).</summary>
+	static void FlipRow(Urchin urchin, int row)
+	{
+		foreach (Transform spike in urchin.transform.Find("spikes/spikeLine" + row))
+		{
+			Game.Click(spike.GetComponent<UrchinSpike>());
+			Game.Run(0.9f);
+		}
+	}
+
+	[Fact]
+	public void J138_UrchinAllSpikesFlippedGivesTheCockleStepAndTheFolkSwims()
+	{
+		var urchin = FocusUrchin();
+		Assert.True(urchin.onFocus);
+		for (int side = 0; side < 3; side++)
+			foreach (var row in UrchinSides[urchin.closestAngle]) FlipRow(urchin, row);
+		Assert.True(urchin.CheckIfComplete());
+		Assert.Equal(1, R.get.saveManager.saveCockle[1]);
+		Game.Run(0.5f);
+		Assert.True(S("Urchin", 7).isPlaying);
+		Game.Run(8f);
+		Assert.False(urchin.onFocus);
+		Assert.False(urchin.transform.Find("SeasideFolk").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void Urchin_TurnsOnlyOnceTheFacingSideIsDoneAndIgnoresClicksWhileBumping()
+	{
+		var urchin = FocusUrchin();
+		int first = urchin.closestAngle;
+		var row = urchin.transform.Find("spikes/spikeLine" + UrchinSides[first][0]);
+		Game.Click(row.GetChild(0).GetComponent<UrchinSpike>());
+		Game.Click(row.GetChild(1).GetComponent<UrchinSpike>()); // still bumping: ignored
+		Game.Run(0.9f);
+		Assert.Equal(new[] { 1, 2, 2, 2 }, row.GetComponentsInChildren<UrchinSpike>().Select(s => s.meshId));
+		foreach (var r in UrchinSides[(first + 1) % 3]) FlipRow(urchin, r); // another side: no turn
+		Assert.Equal(first, urchin.closestAngle);
+		FlipRow(urchin, UrchinSides[first][1]);
+		Assert.Equal(first, urchin.closestAngle);
+		Game.Click(row.GetChild(1).GetComponent<UrchinSpike>()); // 1,2,2,2 -> 2,2,1,1: not done
+		Game.Run(0.9f);
+		Game.Click(row.GetChild(2).GetComponent<UrchinSpike>()); // -> 1,1,1,2
+		Game.Run(0.9f);
+		Assert.Equal(first, urchin.closestAngle);
+		Game.Click(row.GetChild(3).GetComponent<UrchinSpike>()); // -> 2,2,2,2
+		Game.Run(0.9f);
+		Assert.All(row.GetComponentsInChildren<UrchinSpike>(), s => Assert.Equal(2, s.meshId));
+		int next = urchin.closestAngle;
+		Assert.Equal(3 - first - (first + 1) % 3, next);
+		Assert.True(Near(Quaternion.Euler(urchin.listFocusAngles[next]), urchin.transform.rotation));
+		Assert.Equal(0, R.get.saveManager.saveCockle[1]);
+	}
+
+	static string VenuscombSpec()
+	{
+		return "Venuscomb: Venuscomb SphereCollider\nmodel\n" + Folk("model/folk") + "\n" + string.Join("\n", Enumerable.Range(0, 9).Select(i => "model/ribs/r" + i + ": MeshCollider VenuscombRib\nmodel/ribs/r" + i + "/mesh"));
+	}
+
+	static void Ribs(Venuscomb comb, params int[] ids)
+	{
+		var ribs = comb.GetComponentsInChildren<VenuscombRib>();
+		foreach (var id in ids) Game.Click(ribs[id]);
+	}
+
+	[Fact]
+	public void J139_VenuscombRepeatedInThreeRoundsGivesTheCockleStep()
+	{
+		Scene.Play(VenuscombSpec());
+		Sounds();
+		var comb = Scene.Visit<Venuscomb>("Venuscomb");
+		Game.Click(comb);
+		Assert.True(comb.onFocus);
+		Assert.True(comb.transform.Find("model/folk").gameObject.activeSelf);
+		Game.Run(3f);
+		Ribs(comb, 2, 7);
+		Game.Run(5f);
+		Ribs(comb, 2, 7, 4, 2);
+		Game.Run(6.5f);
+		Assert.Equal(0, R.get.saveManager.saveCockle[3]);
+		int played = S("Venuscomb", 11).playCount;
+		Ribs(comb, 2, 7, 4, 2, 8, 4);
+		Assert.Equal(played + 1, S("Venuscomb", 11).playCount);
+		Assert.Equal(1, R.get.saveManager.saveCockle[3]);
+		Game.Run(1f);
+		Assert.True(S("Venuscomb", 12).isPlaying);
+		Game.Run(8f);
+		Assert.False(comb.onFocus);
+		Assert.False(comb.transform.Find("model/folk").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void Venuscomb_EachRoundReplaysALongerTuneAndAWrongRibQuits()
+	{
+		Scene.Play(VenuscombSpec());
+		Sounds();
+		var comb = Scene.Visit<Venuscomb>("Venuscomb");
+		Game.Click(comb);
+		Game.Run(3f);
+		int two = S("Venuscomb", 5).playCount, four = S("Venuscomb", 7).playCount;
+		Ribs(comb, 2, 7);
+		Game.Run(5f);
+		Assert.Equal(two + 3, S("Venuscomb", 5).playCount); // the click, then 2,7,4,2 sung
+		Assert.Equal(four + 1, S("Venuscomb", 7).playCount);
+		Assert.True(comb.onFocus);
+		Ribs(comb, 2, 7, 2);
+		Game.Run(2.5f);
+		Assert.False(comb.onFocus);
+		Assert.Equal(0, R.get.saveManager.saveCockle[3]);
+	}
 }
