@@ -271,7 +271,7 @@ public class ObjectBase : MonoBehaviour
             if (Vector3.Angle(transform.rotation * Vector3.right, Quaternion.Euler(listFocusAngles[i]) * Vector3.right) < closestAngleDistance)
             {
                 Quaternion transformRotation = transform.rotation;
-                closestAngleDistance = Vector3.Angle(transformRotation.eulerAngles, listFocusAngles[i]);
+                closestAngleDistance = Vector3.Angle(transformRotation * Vector3.right, Quaternion.Euler(listFocusAngles[i]) * Vector3.right);
                 closestAngle = i;
             }
         }
