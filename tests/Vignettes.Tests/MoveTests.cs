@@ -115,6 +115,24 @@ public class MoveTests
 		Assert.Equal(0f, Quaternion.Angle(held, h.transform.rotation), 2);
 	}
 
+	[Fact]
+	public void J02_ADragCloseToALinkSnapsToItsAxisAndStillSwitches()
+	{
+		Scene.Play();
+		var bulb = Scene.Visit<Bulb>("Bulb");
+		var h = R.get.objHolder;
+		Aim(bulb.listLinks[0], 20f);
+		Engine.Frame();
+		var start = h.emptyTransform.rotation;
+		Drag(1f, 0.3f, 5);
+		float angle; Vector3 axis;
+		(h.emptyTransform.rotation * Quaternion.Inverse(start)).ToAngleAxis(out angle, out axis);
+		Assert.Equal(0f, Vector3.Angle(Vector3.down, axis), 1);
+		for (int i = 0; i < 200 && h.currentObject == bulb; i++) Drag(1f, 0.3f, 1);
+		Release();
+		Assert.Equal("Lamp", h.currentObject.name);
+	}
+
 	static void Twist()
 	{
 		Input.SetTouches(new Touch { phase = TouchPhase.Began, position = new Vector2(960f, 540f) }, new Touch { phase = TouchPhase.Began, position = new Vector2(1160f, 540f) });
@@ -278,6 +296,20 @@ public class MoveTests
 		Assert.False(h.freezed || h.noSwitch || h.freezeFocus || h.freezeGoMenu);
 		Assert.Equal(-200f, Y("PanelMenu/MenuFocus"), 2);
 		Assert.Equal(0f, Y("PanelMenu/ButtonMap"), 2);
+	}
+
+	[Fact]
+	public void J06_FocusTurnsToTheNearestOfSeveralFocusAngles()
+	{
+		Scene.Play();
+		Sounds();
+		var bulb = Scene.Visit<Bulb>("Bulb");
+		bulb.listFocusAngles = new List<Vector3> { new Vector3(0f, 0f, 21f), new Vector3(0f, 0f, 147f), new Vector3(0f, 0f, 265f) };
+		bulb.transform.rotation = Quaternion.Euler(0f, 0f, 100f);
+		bulb.SetFocus(1.5f);
+		Game.Run(0.5f);
+		Assert.Equal(1, bulb.closestAngle);
+		Assert.Equal(0f, Quaternion.Angle(Quaternion.Euler(0f, 0f, 147f), bulb.transform.rotation), 1);
 	}
 
 	[Fact]
