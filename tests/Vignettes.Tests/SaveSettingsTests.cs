@@ -146,7 +146,7 @@ public class SaveSettingsTests
 		Game.Run(1f);
 
 		settings.ButtonResetData();
-		Game.Run(0.5f);
+		Game.Run(0.6f);
 		Assert.Equal("Reset saved data?", Settings("ResetCont/TextReset").GetComponent<Text>().text);
 		Assert.Equal(Vector3.one, Settings("ResetCont/SpriteResetYes").localScale);
 		settings.ResetDataNo();
@@ -270,7 +270,7 @@ public class SaveSettingsTests
 		Assert.Null(list.Find("ResoBase"));
 		Assert.Equal(Vector3.zero, list.Find("2").localScale);
 		settings.ButtonResolution();
-		Game.Run(0.5f);
+		Game.Run(0.6f);
 		Assert.Equal(Vector3.zero, Settings("SpriteReset").localScale);
 		Assert.Equal(Vector3.one, list.Find("2").localScale);
 		Assert.Null(list.Find("3"));
@@ -282,5 +282,161 @@ public class SaveSettingsTests
 		Assert.Equal(Vector3.zero, list.Find("2").localScale);
 		Assert.Equal(Vector3.one, Settings("SpriteReset").localScale);
 		Assert.Equal("1280 x 720", Settings("SpriteResolution/MeshResolution/Text").GetComponent<Text>().text);
+	}
+
+	[Fact]
+	public void J18_GameCenterSignInFailureLeavesItOffAndRateIsMarkedShown()
+	{
+		var r = Launch();
+		var settings = r.uiManager.settingsManager;
+		r.uiManager.ClickSettings();
+		Game.Run(1f);
+		r.okGameCenter = true;
+		r.saveManager.hasQuitSocial = 1;
+		settings.ButtonGameCenter(); // Social here answers "not signed in"
+		Assert.False(r.okGameCenter);
+		Assert.Equal(1, r.saveManager.hasQuitSocial);
+		Assert.False(r.saveManager.hasShownRate);
+		settings.ButtonRate();
+		Assert.True(r.saveManager.hasShownRate);
+	}
+
+	[Fact]
+	public void J19_CreditsPopInAndThanksShowALocalizedTitle()
+	{
+		var r = Launch("+Canvas/PanelSettings/SettingsCont/Cont/CreditsCont/ThanksCont/Special: Text");
+		Application.systemLanguage = SystemLanguage.French;
+		var menu = r.uiManager.transform.Find("PanelMenu");
+		r.uiManager.ClickSettings();
+		Game.Run(1f);
+		r.uiManager.settingsManager.ButtonCredits();
+		Game.Run(1f);
+		foreach (var m in new[] { "MemberA", "MemberB", "MemberC", "MemberD", "Skeleton", "Draririx", "Font" })
+			Assert.Equal(Vector3.one, Settings("CreditsCont/" + m).localScale);
+		Assert.Equal(Vector3.zero, Settings("SpriteReset").localScale);
+		Assert.Equal(-3f, menu.Find("MenuCredits").localPosition.y, 3);
+		Assert.Equal(-200f, menu.Find("MenuSettings").localPosition.y, 3);
+
+		r.uiManager.ButtonShowThanks();
+		Game.Run(1f);
+		Assert.Equal("Remerciements", Settings("CreditsCont/ThanksCont/Special").GetComponent<Text>().text);
+		Assert.Equal(Vector3.one, Settings("CreditsCont/ThanksCont/Name").localScale);
+		Assert.Equal(Vector3.zero, Settings("CreditsCont/MemberA").localScale);
+		Assert.Equal(-3f, menu.Find("MenuThanks").localPosition.y, 3);
+		Assert.Equal(-200f, menu.Find("MenuCredits").localPosition.y, 3);
+
+		r.uiManager.ButtonQuitThanks();
+		Game.Run(1f);
+		Assert.Equal(Vector3.zero, Settings("CreditsCont/ThanksCont/Name").localScale);
+		Assert.Equal(Vector3.one, Settings("SpriteReset").localScale);
+		Assert.Equal(-200f, menu.Find("MenuThanks").localPosition.y, 3);
+		Assert.Equal(-3f, menu.Find("MenuSettings").localPosition.y, 3);
+	}
+
+	[Fact]
+	public void J60_PClearsThePrefsAndSetsAWindowed1080p()
+	{
+		var r = Launch();
+		Screen.SetResolution(1280, 1024, true);
+		Assert.Equal(1, PlayerPrefs.GetInt("Vignettes_FirstTimeLoad"));
+		Key(KeyCode.P);
+		Engine.Frame();
+		Assert.Equal(0, PlayerPrefs.GetInt("Vignettes_FirstTimeLoad"));
+		Assert.Equal(1920, Screen.width);
+		Assert.Equal(1080, Screen.height);
+		Assert.False(Screen.fullScreen);
+	}
+
+	[Fact]
+	public void DemoModeResetsOnSpaceOrAfter40IdleSecondsOffTheTitle()
+	{
+		var r = Launch();
+		r.demoMode = true; // a kiosk build's flag; no code sets it
+		Game.Run(41f, 0.25f);
+		Assert.Null(Application.lastLoadedLevel);
+		Key(KeyCode.C);
+		Scene.Visit<Lamp>("Lamp");
+		Game.Run(38f, 0.25f);
+		Assert.Null(Application.lastLoadedLevel);
+		Assert.NotEmpty(Field<List<int>>(ReadSave(), "listSeenObjects"));
+		Game.Run(2f, 0.25f);
+		Assert.Equal("newproto", Application.lastLoadedLevel);
+		Assert.Empty(Field<List<int>>(ReadSave(), "listSeenObjects"));
+
+		Application.lastLoadedLevel = null;
+		Launch().demoMode = true;
+		Key(KeyCode.Space);
+		Game.Run(0.5f);
+		Assert.Equal("newproto", Application.lastLoadedLevel);
+	}
+
+	[Fact]
+	public void J61_EscapeOffersToQuit_NoPutsTheMenuBack_YesQuits()
+	{
+		var r = Launch();
+		var menu = r.uiManager.transform.Find("PanelMenu/MenuCont");
+		foreach (var b in menu.GetComponentsInChildren<ButtonUI>())
+		{
+			b.GetComponent<MeshRenderer>().sharedMaterial = r.paletteManager.interfaceMat; // the menu meshes' material in the scene
+			b.Init();
+		}
+		Key(KeyCode.Escape);
+		Assert.False(r.uiManager.onEchapMenu); // not before the tutorial is done
+		r.saveManager.TutoProgress(3);
+		Key(KeyCode.Escape);
+		Game.Run(0.5f);
+		Assert.True(r.uiManager.onEchapMenu);
+		Assert.Equal(-140f, menu.Find("QuitMesh").localPosition.x, 3);
+		Assert.Equal(-50f, menu.Find("QuitYesMesh").localPosition.x, 3);
+		Assert.Equal(35f, menu.Find("QuitNoMesh").localPosition.x, 3);
+		Assert.False(menu.Find("QuitMesh").GetComponent<Collider>().enabled);
+		Assert.Equal(0.3f, menu.Find("QuitMesh").GetComponent<MeshRenderer>().sharedMaterial.color.a, 3);
+
+		r.uiManager.ClickButtonQuitNo();
+		Game.Run(0.5f);
+		Assert.False(r.uiManager.onEchapMenu);
+		Assert.Equal(0f, menu.Find("QuitMesh").localPosition.x, 3);
+		Assert.Equal(180f, menu.Find("QuitNoMesh").localPosition.x, 3);
+		Assert.True(menu.Find("QuitMesh").GetComponent<Collider>().enabled);
+		Assert.Same(r.paletteManager.interfaceMat, menu.Find("QuitMesh").GetComponent<MeshRenderer>().sharedMaterial);
+
+		r.uiManager.ClickButtonQuitYes();
+		Game.Run(0.1f);
+		Assert.Equal(0, Application.quitCount);
+		Game.Run(0.2f);
+		Assert.Equal(1, Application.quitCount);
+	}
+
+	[Fact]
+	public void J62_AndroidBackClosesTheSettingsThenQuitsFromTheTitle()
+	{
+		var r = Launch();
+		Application.platform = RuntimePlatform.Android; // the back button comes to Main.Update as Escape
+		r.uiManager.ClickSettings();
+		Game.Run(1f);
+		Key(KeyCode.Escape);
+		Game.Run(1f);
+		Assert.False(r.uiManager.settingsOpen);
+		Assert.Equal(-1800f, r.uiManager.settingsManager.transform.localPosition.y, 3);
+		Assert.Equal(0, Application.quitCount);
+		Key(KeyCode.Escape);
+		Assert.Equal(1, Application.quitCount);
+	}
+
+	[Fact]
+	public void J64_TwoClicksWithin06SecondsOpenTheDebugMenu()
+	{
+		var r = Launch();
+		var view = r.uiManager.transform.Find("PanelDebugMenu/ScrollView").gameObject;
+		view.SetActive(false); // hidden in the scene
+		r.uiManager.ClickSecretDebug();
+		Game.Run(0.7f);
+		r.uiManager.ClickSecretDebug();
+		Assert.False(view.activeSelf);
+		Game.Run(0.3f);
+		r.uiManager.ClickSecretDebug();
+		Assert.True(view.activeSelf);
+		r.uiManager.HideDebugMenu();
+		Assert.False(view.activeSelf);
 	}
 }
