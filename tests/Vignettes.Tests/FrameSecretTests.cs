@@ -43,14 +43,15 @@ public class FrameSecretTests
 		return GameObject.Find("ContentCadre").transform.Find(zone + "/FullScene/Objects/" + name);
 	}
 
-	/// <summary>A player past the tutorial on Paperboat (Travel, page 5) opens the frames menu.</summary>
-	static CadreManager OpenFrames(params string[] entries)
+	/// <summary>A player past the tutorial visits these Travel vignettes, then Paperboat (Travel, page 5), and opens the frames menu.</summary>
+	static CadreManager OpenFrames(params string[] travel)
 	{
-		Scene.Play(entries.Concat(OtherZones).Concat(new[] { FrameArt("Travel", "Paperboat") }).ToArray());
+		var seen = travel.Concat(new[] { "Paperboat" }).ToArray();
+		Scene.Play(OtherZones.Concat(new[] { FrameArt("Travel", seen) }).ToArray());
 		Inspector();
-		Art("Travel", "Paperboat").gameObject.SetActive(false);
+		foreach (var o in seen) Art("Travel", o).gameObject.SetActive(false);
 		R.get.saveManager.TutoProgress(4);
-		Scene.Visit<Paperboat>("Paperboat");
+		foreach (var o in seen) Scene.Visit<ObjectBase>(o);
 		R.get.uiManager.ClickCadre();
 		Game.Run(1.5f);
 		return R.get.uiManager.cadreManager;
@@ -139,5 +140,231 @@ public class FrameSecretTests
 		Assert.Null(R.get.listRenderTex);
 		Assert.True(R.get.map.isOn);
 		Assert.Equal(obj.baseVolumeLoop, obj.currentLoop.volume, 3);
+	}
+
+	[Fact]
+	public void J26_FramesTutorialBringsThePhoneInThenTheKeyTapEndsIt()
+	{
+		Scene.Play(OtherZones.Concat(new[] { "Phone: ObjectBase", FrameArt("Base", "Phone", "Bowl", "Pan") }).ToArray());
+		Inspector();
+		foreach (var o in new[] { "Phone", "Bowl", "Pan" }) Art("Base", o).gameObject.SetActive(false);
+		R.get.saveManager.TutoProgress(1);
+		Scene.Visit<ObjectBase>("Phone");
+		Scene.Visit<ObjectBase>("Bowl");
+		var cm = R.get.uiManager.cadreManager;
+		R.get.uiManager.ClickCadre();
+		Game.Run(0.5f);
+		Assert.False(cm.GetComponent<ScrollRect>().enabled);
+		Assert.True(Art("Base", "SpritePhone").gameObject.activeSelf);
+		Game.Run(3.5f);
+		Assert.Equal(2, R.get.saveManager.seenTuto);
+		Assert.True(cm.GetComponent<ScrollRect>().enabled);
+		foreach (var o in new[] { "Phone", "Bowl" })
+		{
+			Assert.True(Art("Base", o).gameObject.activeSelf);
+			Assert.Equal(Vector3.one, Art("Base", o).localScale);
+			Assert.False(Art("Base", "Sprite" + o).gameObject.activeSelf);
+		}
+		Assert.False(Art("Base", "Pan").gameObject.activeSelf);
+		Assert.True(R.get.sound.openLocket.isPlaying);
+		var hand = R.get.tutoHelpers.hand;
+		Game.Run(0.3f);
+		Assert.NotEqual(Vector3.zero, hand.localScale);
+		Game.Click(GameObject.Find("Canvas").transform.Find(Pages + "Base").GetComponent<CadreKey>());
+		Game.Run(0.5f);
+		Assert.Equal(3, R.get.saveManager.seenTuto);
+		Assert.Equal(-3f, GameObject.Find("Canvas").transform.Find("PanelMenu/MenuCadre").localPosition.y, 1);
+		Game.Run(3f);
+		Assert.Equal(Vector3.zero, hand.localScale);
+	}
+
+	[Fact]
+	public void J27_TappingTheKeyOfACompleteZoneEarnsIt()
+	{
+		OpenFrames("Roundcase", "Pocketknife", "Flatbottle");
+		var ui = R.get.uiManager;
+		Assert.True(ui.dotCadre.enabled);
+		Game.Click(GameObject.Find("Canvas").transform.Find(Pages + "Travel").GetComponent<CadreKey>());
+		Assert.Equal(1, R.get.saveManager.listKeyChest["Travel"]);
+		Assert.True(ui.dotHome.enabled);
+		Assert.False(ui.dotCadre.enabled);
+		Assert.StartsWith("UnlockKey", GameAnalyticsSDK.GameAnalytics.DesignEvents.Last().Key);
+		Assert.EndsWith(":Travel", GameAnalyticsSDK.GameAnalytics.DesignEvents.Last().Key);
+	}
+
+	[Fact]
+	public void ZoneKey_OfAnIncompleteZoneCannotBeTaken()
+	{
+		OpenFrames();
+		Game.Click(GameObject.Find("Canvas").transform.Find(Pages + "Travel").GetComponent<CadreKey>());
+		Assert.Equal(0, R.get.saveManager.listKeyChest["Travel"]);
+		Assert.False(R.get.uiManager.dotHome.enabled);
+	}
+
+	/// <summary>A locket (or card) of the secrets menu, its place on the desktop holder, and its scene under ContentLocket.</summary>
+	static string Secret(string name, string scene, bool card = false, string sceneSpec = "")
+	{
+		var c = "Canvas/PanelSecret/LocketCont/";
+		var d = c + (card ? "ContainerCards/" : "Container/") + name;
+		var parts = card ? new[] { "Icon: MeshRenderer", "BackCard", "BackCardLocked" } : new[] { "FrontLocket/Icon: MeshRenderer", "BackLocket" };
+		return "+" + d + ": " + (card ? "CardSecret" : "LocketSecret") + " BoxCollider\n" + string.Join("\n", new[] { "RenderFrame: MeshRenderer", "SpriteFrame: MeshRenderer", "Overlay: MeshRenderer", "OverlayLocked: MeshRenderer" }.Concat(parts).Select(p => d + "/" + p))
+			+ "\n" + c + "HolderDesktop/" + name + "\nContentLocket/" + name + ": " + scene + "\nContentLocket/" + name + "/Camera: Camera"
+			+ string.Concat(sceneSpec.Split('\n').Where(l => l.Trim().Length > 0).Select(l => "\nContentLocket/" + name + "/" + l.Trim()));
+	}
+
+	/// <summary>The PhotoCamera secret found (as a save holds it), the Box secret not, the Ball card found, the Skull card not; a player on Lamp opens the secrets menu.</summary>
+	static SecretManager OpenSecrets()
+	{
+		Scene.Play(Secret("PhotoCamera", "ScenePhotoCamera"), Secret("Box", "SceneBox", false, "Scene/box\nScene/targetlook/look"),
+			Secret("Ball", "SceneCrystalball", true, "Scene/orbits/orbit\nScene/sparkles: ParticleSystem"),
+			Secret("Skull", "SceneSkull", true, "Scene/skull/maw\nScene/skull/jewelRight\nScene/skull/jewelLeft"));
+		Inspector();
+		R.get.saveManager.TutoProgress(4);
+		R.get.saveManager.listSecrets["PhotoCamera"] = 99;
+		R.get.saveManager.listSecrets["Ball"] = 99;
+		Scene.Visit<Lamp>("Lamp");
+		R.get.uiManager.ClickSecret();
+		Game.Run(1.5f);
+		return R.get.uiManager.secretManager;
+	}
+
+	/// <summary>A click on a locket or card: its OnMouseOver sees the button go down.</summary>
+	static void Press(Component c)
+	{
+		Input.SetMouseButton(0, true);
+		c.SendMessage("OnMouseOver");
+		Engine.Frame();
+		Input.SetMouseButton(0, false);
+		Engine.Frame();
+	}
+
+	[Fact]
+	public void J28_SecretsMenuOpensTheFoundLocketsThenClosesThem()
+	{
+		var sm = OpenSecrets();
+		var found = sm.listLockets["PhotoCamera"];
+		var locked = sm.listLockets["Box"];
+		Assert.True(R.get.uiManager.secretOpen);
+		Assert.True(found.isOpen);
+		Assert.True(found.overlayNormal.enabled);
+		Assert.False(locked.isOpen);
+		Assert.True(locked.overlayLock.enabled);
+		Assert.True(sm.listCards["Ball"].isTurned);
+		Assert.Single(R.get.listRenderTex);
+		Assert.Equal(0f, sm.transform.Find("Container").localPosition.y, 1);
+		Assert.True(R.get.sound.loopSecretMenu.isPlaying);
+		R.get.uiManager.ButtonQuitSecret();
+		Game.Run(1.5f);
+		Assert.False(R.get.uiManager.secretOpen);
+		Assert.False(found.isOpen);
+		Assert.False(sm.listCards["Ball"].isTurned);
+		Assert.True(R.get.sound.closeLocket.isPlaying);
+		Assert.Null(R.get.listRenderTex);
+		Assert.Equal(-1800f, sm.transform.localPosition.y, 1);
+		Assert.False(R.get.sound.loopSecretMenu.isPlaying);
+	}
+
+	[Fact]
+	public void J29_CardsTabPutsTheLocketsAwayAndTurnsTheFoundCards()
+	{
+		var sm = OpenSecrets();
+		R.get.uiManager.ButtonGoCards();
+		Game.Run(0.6f);
+		Assert.False(sm.listLockets["PhotoCamera"].isOpen);
+		Assert.True(R.get.sound.closeLocket.isPlaying);
+		Game.Run(1f);
+		Assert.Equal(1, sm.currentCat);
+		Assert.True(sm.listCards["Ball"].isTurned);
+		Assert.Equal(-1800f, sm.transform.Find("Container").localPosition.y, 1);
+		Assert.Equal(0f, sm.transform.Find("ContainerCards").localPosition.y, 1);
+		R.get.uiManager.ButtonGoLockets();
+		Game.Run(0.6f);
+		Assert.False(sm.listCards["Ball"].isTurned);
+		Game.Run(1f);
+		Assert.Equal(0, sm.currentCat);
+		Assert.True(sm.listLockets["PhotoCamera"].isOpen);
+		Assert.Equal(0f, sm.transform.Find("Container").localPosition.y, 1);
+		Assert.Equal(-1800f, sm.transform.Find("ContainerCards").localPosition.y, 1);
+	}
+
+	[Fact]
+	public void J30_ZoomIntoAFoundLocketRendersItsSceneAndBackRestoresTheMenu()
+	{
+		var sm = OpenSecrets();
+		var found = sm.listLockets["PhotoCamera"];
+		var other = sm.listLockets["Box"];
+		Press(found);
+		Game.Run(0.6f);
+		Assert.Same(found, sm.secretZoom);
+		Assert.Equal(Vector3.zero, other.transform.localScale);
+		Assert.Equal(Vector3.zero, sm.listCards["Ball"].transform.localScale);
+		Assert.True(found.sceneCamera.enabled);
+		Assert.Same(R.get.listRenderTex[0], found.sceneCamera.targetTexture);
+		Assert.Same(R.get.listRenderTex[0], found.renderFrame.material.mainTexture);
+		Assert.True(found.renderFrame.enabled);
+		Assert.False(found.spriteFrame.enabled);
+		Assert.Equal(2.25f, found.transform.localScale.x, 3);
+		R.get.uiManager.ButtonQuitLocket();
+		Game.Run(0.6f);
+		Assert.Null(sm.secretZoom);
+		Assert.False(found.sceneCamera.enabled);
+		Assert.Null(found.sceneCamera.targetTexture);
+		Assert.True(found.spriteFrame.enabled);
+		Assert.False(found.renderFrame.enabled);
+		Assert.Equal(found.startScale, found.transform.localScale);
+		Assert.Equal(other.startScale, other.transform.localScale);
+		Assert.True(R.get.sound.quitZoomLocket.isPlaying);
+	}
+
+	[Fact]
+	public void J31_LockedLocketOpensAndShutsWithoutZoomingAndLockedCardTurnsBack()
+	{
+		var sm = OpenSecrets();
+		var locked = sm.listLockets["Box"];
+		var front = locked.transform.Find("FrontLocket");
+		Press(locked);
+		Game.Run(0.8f);
+		Assert.True(locked.isOpen);
+		Assert.InRange(front.localEulerAngles.y, 84f, 96f);
+		Assert.Null(sm.secretZoom);
+		Assert.False(locked.sceneCamera.enabled);
+		Assert.False(locked.renderFrame.enabled);
+		Game.Run(2.5f);
+		Assert.False(locked.isOpen);
+		Assert.Equal(0f, front.localEulerAngles.y, 1);
+		Assert.True(R.get.sound.closeLocket.isPlaying);
+		var card = sm.listCards["Skull"];
+		Press(card);
+		Game.Run(0.8f);
+		Assert.True(card.isTurned);
+		Assert.Null(sm.secretZoom);
+		Game.Run(2.5f);
+		Assert.False(card.isTurned);
+	}
+
+	[Fact]
+	public void J32_UnlockedSecretSpinsItsIconSavesAndItsClickOpensTheSecrets()
+	{
+		Scene.Play("+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/Moths: MeshRenderer", Secret("Moths", "SceneMoths", false, "Scene/streetlight/mothCont"));
+		Inspector();
+		R.get.saveManager.TutoProgress(4);
+		Scene.Visit<Lamp>("Lamp");
+		var ui = R.get.uiManager;
+		R.get.saveManager.UpdateSecret("Moths", 99);
+		Assert.True(R.get.sound.unlockNewSecret.isPlaying);
+		Assert.Contains("Moths", R.get.saveManager.listSecretsForSave);
+		Assert.True(ui.dotSecret.enabled);
+		Assert.EndsWith(":Moths", GameAnalyticsSDK.GameAnalytics.DesignEvents.Last().Key);
+		var panel = GameObject.Find("Canvas").transform.Find("PanelUnlockLocket");
+		Game.Run(1.5f);
+		Assert.Equal(0f, panel.localPosition.y, 1);
+		Assert.NotEqual(0.4f, GameObject.Find("Canvas").transform.Find("PanelMenu/MenuCont/SecretsMesh").localScale.x, 3);
+		ui.ClickSecretFromFeedback();
+		Game.Run(1.5f);
+		Assert.Equal(-200f, panel.localPosition.y, 1);
+		Assert.True(ui.secretOpen);
+		Assert.True(ui.secretManager.fromFeedback);
+		Assert.True(ui.secretManager.listLockets["Moths"].isOpen);
+		Assert.False(ui.dotSecret.enabled);
 	}
 }
