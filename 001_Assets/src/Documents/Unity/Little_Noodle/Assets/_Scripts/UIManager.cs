@@ -1483,7 +1483,7 @@ public class UIManager : MonoBehaviour
 		float baseScale = scale.x;
 		unlockFeedbackIcon.localScale = Vector3.zero;
 		unlockFeedbackIcon.DOScale(baseScale, 0.5f).SetEase(Ease.OutQuad);
-		unlockFeedbackIcon.DOLocalRotate(new Vector3(0, -745, 0), 4f).SetEase(Ease.InOutBack);
+		unlockFeedbackIcon.DOLocalRotate(new Vector3(0, -745, 0), 4f, RotateMode.FastBeyond360).SetEase(Ease.InOutBack);
 
 		bool hasPlayedParticles = false;
 		
