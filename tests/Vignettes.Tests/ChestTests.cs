@@ -33,9 +33,9 @@ public class ChestTests
 	}
 
 	/// <summary>Plays to the title with the chest (and these vignettes); sets the shortcuts' zones and the save, then visits the chest.</summary>
-	internal static Chest Visit(int seenTuto, int[] keys, string more = null, int spooky = 0)
+	static Chest Visit(int seenTuto, int[] keys, int spooky = 0, params string[] more)
 	{
-		Scene.Play(more == null ? new[] { Spec, Sounds } : new[] { Spec, Sounds, more });
+		Scene.Play(new[] { Spec, Sounds }.Concat(more).ToArray());
 		MenuSounds();
 		var chest = (Chest)R.get.pool.listObjects[R.get.getID["Chest"]];
 		foreach (var s in chest.GetComponentsInChildren<Shortcut>(true))
@@ -99,7 +99,7 @@ public class ChestTests
 	[Fact]
 	public void J36_AShortcutInTheOpenChestLeadsToItsVignetteInItsPalette()
 	{
-		var chest = Visit(2, new[] { 0, 0, 0, 2 }, "Doll: ObjectBase");
+		var chest = Visit(2, new[] { 0, 0, 0, 2 }, 0, "Doll: ObjectBase");
 		Game.Click(chest);
 		Game.Run(2.6f);
 		Assert.True(chest.okClickShortcut);
@@ -164,7 +164,7 @@ public class ChestTests
 	[Fact]
 	public void J39_TheUpdateButtonTakesTheShortcutToTheTorchlight()
 	{
-		Visit(1, new int[0], "Torchlight: ObjectBase", 1);
+		Visit(1, new int[0], 1, "Torchlight: ObjectBase");
 		var button = R.get.uiManager.transform.Find("PanelUpdate/ButtonSpooky");
 		Assert.Equal(0f, button.localPosition.y);
 		R.get.uiManager.ButtonGoUpdate();
@@ -184,5 +184,25 @@ public class ChestTests
 		Assert.False(Shortcut(chest, "Plant").activeSelf);
 		Assert.False(Shortcut(chest, "Heart").activeSelf);
 		Assert.False(chest.transform.Find("chest/GhostChest").GetComponent<MeshRenderer>().enabled);
+		// with the physics setting on, the chest falls as it is reached
+		R.get.eventManager.alwaysPhysics = true;
+		Scene.Visit<ObjectBase>("Lamp");
+		Scene.Visit<Chest>("Chest");
+		Assert.Equal(-17f, chest.transform.position.y, 3);
+		Assert.False(chest.GetComponent<BoxCollider>().enabled);
+	}
+
+	[Fact]
+	public void J40_TheComputerButtonLeadsFromTheOpenedChestToTheComputer()
+	{
+		Visit(2, new[] { 2, 2, 2, 2, 2, 2, 2, 2, 2 }, 0, ComputerTests.Entries);
+		var button = R.get.uiManager.transform.Find("PanelUpdate/ButtonComputer");
+		Assert.Equal(0f, button.localPosition.y);
+		R.get.uiManager.ButtonGoComputer();
+		Game.Run(1f);
+		Assert.Equal(-300f, button.localPosition.y);
+		var computer = Assert.IsType<Computer>(R.get.objHolder.currentObject);
+		Assert.Equal(Vector3.one, computer.transform.localScale);
+		Assert.True(Quaternion.Angle(Quaternion.Euler(-23.2f, 20.8f, -2.6f), computer.transform.rotation) < 0.1f);
 	}
 }
