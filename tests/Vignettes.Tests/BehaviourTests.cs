@@ -208,8 +208,8 @@ public class BehaviourTests
 		ball.transform.rotation = Quaternion.Euler(45f, 0f, 0f);
 		Engine.Frame();
 		Assert.Equal(0.5f, glass.GetFloat("_progGradient"), 2);
-		var swirl = flakes.rotation;
+		var swirl = flakes.localRotation;
 		Game.Run(0.5f);
-		Assert.NotEqual(swirl, flakes.rotation);
+		Assert.NotEqual(swirl, flakes.localRotation);
 	}
 }
