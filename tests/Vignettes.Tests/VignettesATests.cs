@@ -12,6 +12,7 @@ public class VignettesATests
 		s.unfocusObject = s.gameObject.AddComponent<AudioSource>();
 		s.tapButton = s.gameObject.AddComponent<AudioSource>();
 		s.unlockNewSecret = s.gameObject.AddComponent<AudioSource>();
+		s.loopSnake = s.gameObject.AddComponent<AudioSource>();
 	}
 
 	/// <summary>The icon that the unlock panel spins for this secret.</summary>
@@ -189,5 +190,201 @@ public class VignettesATests
 			Assert.True(bulb.currentLoop.isPlaying);
 		}
 		Assert.Equal(4, Sound("Bulb", 3).playCount);
+	}
+
+	[Fact]
+	public void J75_CageClickBreaksItScattersTheGibsAndFreesTheMoths()
+	{
+		Scene.Play("Cage: Cage\ninit\nbroken\ngibs/gib: Rigidbody CageFragment\nmothCont/moth: MothMovement ParticleSystem");
+		var cage = Scene.Visit<Cage>("Cage");
+		var gib = cage.transform.Find("gibs/gib");
+		var moths = cage.transform.Find("mothCont");
+		var moth = moths.Find("moth");
+		Game.Click(cage);
+		Assert.False(cage.transform.Find("init").gameObject.activeSelf);
+		Assert.True(cage.transform.Find("broken").gameObject.activeSelf);
+		Assert.Null(gib.parent);
+		Assert.False(gib.GetComponent<Rigidbody>().isKinematic);
+		Assert.Null(moth.parent);
+		Assert.Equal(1, R.get.saveManager.listSecrets["Moths"]);
+		Assert.True(Sound("Cage", 3).isPlaying);
+		Game.Run(5.2f);
+		Assert.Same(moths, moth.parent);
+		Assert.False(moth.gameObject.activeSelf);
+		Game.Run(2f);
+		Assert.True(gib == null);
+	}
+
+	[Fact]
+	public void J76_CanOpensOverItsLinksAndClosesBack()
+	{
+		Scene.Play("Can: Can Animator\npeas/pea: Rigidbody");
+		var pea = R.get.pool.listObjects[R.get.getID["Can"]].GetComponentInChildren<Rigidbody>();
+		pea.isKinematic = true;
+		var can = Scene.Visit<Can>("Can");
+		var animator = can.GetComponent<Animator>();
+		Assert.False(pea.isKinematic);
+		Game.Click(can);
+		Assert.True(animator.GetBool("open"));
+		Assert.False(can.listLinks[0].okSwitch);
+		Assert.False(can.listLinks[1].okSwitch);
+		Assert.True(Sound("Can", 3).isPlaying);
+		Game.Click(can);
+		Assert.False(animator.GetBool("open"));
+		Assert.True(can.listLinks[0].okSwitch);
+		Assert.True(can.listLinks[1].okSwitch);
+		Assert.True(Sound("Can", 4).isPlaying);
+	}
+
+	[Fact]
+	public void J77_CandelabraTurnsTheAdventureSpookyAndBack()
+	{
+		Scene.Play("Candelabra: Candelabra\ncandelabra_normal: MeshRenderer\ncandelabra_spooky: MeshRenderer\ncandelabra_spooky/ParticleFlame/flame: ParticleSystem");
+		R.get.eventManager.ActivateAventureZone("meadow");
+		R.get.saveManager.shortcutSpooky = 1;
+		var candelabra = Scene.Visit<Candelabra>("Candelabra");
+		var spooky = candelabra.transform.Find("candelabra_spooky").GetComponent<MeshRenderer>();
+		var flame = spooky.transform.Find("ParticleFlame/flame").GetComponent<ParticleSystem>();
+		Game.Click(candelabra);
+		Game.Run(0.6f);
+		Assert.Equal(9, R.get.paletteManager.currentPalette);
+		Assert.Equal(0, R.get.eventManager.activePotion);
+		Assert.True(spooky.enabled);
+		Assert.True(flame.isPlaying);
+		Assert.True(candelabra.listLinks[0].okSwitch);
+		Assert.False(candelabra.listLinks[1].okSwitch);
+		Assert.Same(Sound("Candelabra", 3), candelabra.currentLoop);
+		Assert.Equal(2, R.get.saveManager.shortcutSpooky);
+		Game.Run(1f);
+		Game.Click(candelabra);
+		Game.Run(0.6f);
+		Assert.Equal(8, R.get.paletteManager.currentPalette);
+		Assert.Equal(2, R.get.eventManager.onAventure);
+		Assert.Equal(-1, R.get.eventManager.activePotion);
+		Assert.False(spooky.enabled);
+		Assert.False(flame.isPlaying);
+		Assert.True(candelabra.listLinks[1].okSwitch);
+	}
+
+	[Fact]
+	public void J78_CandleClickBringsTheDay()
+	{
+		Scene.Play("Candle: Candle\nparticleFlame: ParticleSystem\nparticleFume: ParticleSystem");
+		var candle = Scene.Visit<Candle>("Candle");
+		Assert.True(candle.transform.Find("particleFume").GetComponent<ParticleSystem>().emission.enabled);
+		Assert.False(candle.transform.Find("particleFlame").GetComponent<ParticleSystem>().emission.enabled);
+		Assert.Equal(1, R.get.paletteManager.currentPalette);
+		Game.Click(candle);
+		Assert.Equal(0, R.get.paletteManager.currentPalette);
+	}
+
+	[Fact]
+	public void J79_CatPootsOnClickOncePerAnimation()
+	{
+		Scene.Play("Cat: Cat Animator");
+		var gradient = GameObject.Find("Main/NightGradient/nightGradient").GetComponent<MeshRenderer>();
+		Assert.False(gradient.enabled);
+		var cat = Scene.Visit<Cat>("Cat");
+		Assert.True(gradient.enabled);
+		Game.Click(cat);
+		Assert.Equal("poot", cat.GetComponent<Animator>().lastTrigger);
+		Game.Click(cat);
+		Assert.Equal(1, Sound("Cat", 3).playCount);
+		Game.Run(0.7f);
+		Game.Click(cat);
+		Assert.Equal(2, Sound("Cat", 3).playCount);
+	}
+
+	[Fact]
+	public void J80_ChaliceSpinsItsJewelsAndAfterTheTrumpetReleasesTheSnake()
+	{
+		Scene.Play("Chalice: Chalice\nchalice_jewels0\nchalice_jewels1\nsnakeSpawner");
+		MenuSounds();
+		R.get.saveManager.listSecrets["Trumpet"] = 99;
+		var chalice = Scene.Visit<Chalice>("Chalice");
+		var jewels = chalice.transform.Find("chalice_jewels0");
+		var before = jewels.localRotation;
+		Game.Click(chalice);
+		Assert.True(Sound("Chalice", 3).isPlaying);
+		Assert.True(R.get.objHolder.freezed);
+		Game.Run(1f);
+		Assert.True(Quaternion.Angle(before, jewels.localRotation) > 30f);
+		Assert.True(R.get.eventManager.onSnake);
+		Assert.True(R.get.objHolder.freezed);
+		Game.Run(5f);
+		Assert.False(R.get.objHolder.freezed);
+		Assert.False(R.get.objHolder.noSwitch);
+	}
+
+	[Fact]
+	public void J83_CompassOpensInFocusAndEachClickTurnsTheNeedleAnEighth()
+	{
+		Scene.Play("Compass: Compass\ncompass_lid\ncompass_needle");
+		MenuSounds();
+		var compass = Scene.Visit<Compass>("Compass");
+		Game.Click(compass);
+		Game.Run(1.2f);
+		Assert.True(compass.onFocus);
+		Assert.Equal(210f, compass.transform.Find("compass_lid").localEulerAngles.y, 1);
+		Assert.True(Sound("Compass", 3).isPlaying);
+		for (int i = 0; i < 3; i++)
+		{
+			Game.Click(compass);
+			Game.Run(0.2f);
+		}
+		Assert.Equal(new Vector2(1f, -1f), R.get.eventManager.GetCompassPosition());
+		Assert.Equal(225f, compass.transform.Find("compass_needle").localEulerAngles.z, 1);
+		Assert.Equal(3, Sound("Compass", 4).playCount);
+	}
+
+	const string Folk = "SeasideFolk: SeasideFolk\nSeasideFolk/Legs: SkinnedMeshRenderer\nSeasideFolk/Head/h0: MeshRenderer\nSeasideFolk/Head/h1: MeshRenderer\nSeasideFolk/Head/h2: MeshRenderer\nSeasideFolk/Head/h3: MeshRenderer\nSeasideFolk/Head/Head: MeshRenderer\n" +
+		"SeasideFolk/Head/Face/e0: MeshRenderer\nSeasideFolk/Head/Face/e1: MeshRenderer\nSeasideFolk/Head/Face/e2: MeshRenderer\nSeasideFolk/Head/Face/m0: MeshRenderer\nSeasideFolk/Head/Face/m1: MeshRenderer\nSeasideFolk/Head/Face/m2: MeshRenderer\nSeasideFolk/Head/Face/m3: MeshRenderer";
+
+	static Coral VisitCoralInFocus()
+	{
+		Scene.Play("Coral: Coral BoxCollider\n" + string.Join("\n", Enumerable.Range(0, 6).Select(i => "Flowers/f" + i + ": coralFlower BoxCollider")) + "\n" + Folk);
+		MenuSounds();
+		var coral = Scene.Visit<Coral>("Coral");
+		Game.Click(coral);
+		Game.Run(0.5f);
+		return coral;
+	}
+
+	static void ClickFlowers(Coral coral, params int[] ids)
+	{
+		foreach (var i in ids)
+			Game.Click(coral.transform.Find("Flowers/f" + i).GetComponent<coralFlower>());
+	}
+
+	[Fact]
+	public void J85_CoralFlowersOpenedInTurnFreeTheFolk()
+	{
+		var coral = VisitCoralInFocus();
+		ClickFlowers(coral, 2, 3, 4, 5, 0, 1);
+		Assert.Equal(1, R.get.saveManager.saveCockle[2]);
+		Game.Run(1.2f);
+		Assert.True(Sound("Coral", 9).isPlaying);
+		Game.Run(7.5f);
+		Assert.False(coral.transform.Find("SeasideFolk").gameObject.activeSelf);
+		Assert.False(coral.onFocus);
+	}
+
+	[Fact]
+	public void J86_CrownPootsAndGivesUpItsJewel()
+	{
+		Scene.Play("Crown: Crown Animator\ncrown/skull_jewel: JewelCrown\ncrown/skull_jewel/gem", "Skull: ObjectBase");
+		GameObject.Find("Main Camera/KaleiBackground").GetComponent<MeshRenderer>().sharedMaterial = new Material();
+		var crown = Scene.Visit<Crown>("Crown");
+		Assert.True(R.get.eventManager.isKaleiOn);
+		Game.Click(crown);
+		Assert.Equal("poot", crown.GetComponent<Animator>().lastTrigger);
+		Assert.True(Sound("Crown", 3).isPlaying);
+		var jewel = crown.transform.Find("crown/skull_jewel");
+		Game.Click(jewel.GetComponent<JewelCrown>());
+		Game.Run(3.7f);
+		Assert.True(R.get.eventManager.hasJewelCrown);
+		Assert.True(Sound("Skull", 5).isPlaying);
+		Assert.True(jewel == null);
+		Assert.False(R.get.objHolder.freezed);
 	}
 }
