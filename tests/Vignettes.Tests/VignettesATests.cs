@@ -387,4 +387,163 @@ public class VignettesATests
 		Assert.True(jewel == null);
 		Assert.False(R.get.objHolder.freezed);
 	}
+
+	/// <summary>The Cockle's prefab holds inspector arrays (instruments, spectators) and its folk's turn points, which its Init reads:
+	/// built here as the prefab has them, it takes the place of the stand-in that the pool made, as Pool.Init does.</summary>
+	static Cockle PoolCockle()
+	{
+		var prefab = Game.Root("Cockle: Cockle BoxCollider", "cocklePartUp\ncocklePartDown/cockleR/cockle foot animation/cockle_foot_pull: CockleFoot BoxCollider\n" +
+			"cocklePartDown/cockleR/cockle foot animation/cockle_foot_animated: SkinnedMeshRenderer BoxCollider CockleFoot\n" +
+			string.Join("\n", Enumerable.Range(0, 4).Select(i => "cocklePartDown/cockleR/finalPos/p" + i)) + "\npearl: CocklePearl BoxCollider\ninstruments/drum\nspectators/fish\nspinCenter\nturnPoint\n" + Folk);
+		var t = prefab.transform;
+		var cockle = prefab.GetComponent<Cockle>();
+		cockle.instruments = new[] { t.Find("instruments/drum") };
+		cockle.spectators = new[] { t.Find("spectators/fish") };
+		var folk = t.Find("SeasideFolk").GetComponent<SeasideFolk>();
+		folk.turnPoint = t.Find("turnPoint");
+		folk.spinCenter = t.Find("spinCenter");
+		folk.transform.localPosition = new Vector3(2f, 0f, 0f);
+		folk.turnPoint.localPosition = new Vector3(1f, 0f, 0f);
+		foreach (Transform p in t.Find("cocklePartDown/cockleR/finalPos")) p.localPosition = new Vector3(-1f, 0f, 0f);
+		Resources.Register("Cockle", prefab);
+		int id = R.get.getID["Cockle"];
+		var stand = R.get.pool.listObjects[id];
+		var obj = ((GameObject)Object.Instantiate(Resources.Load("Cockle"))).GetComponent<Cockle>();
+		obj.transform.parent = R.get.pool.transform;
+		obj.transform.localPosition = stand.transform.localPosition;
+		obj.Init(R.get.pool.listData[id]);
+		obj.InitFromSave();
+		obj.enabled = false;
+		R.get.pool.listObjects[id] = obj;
+		Object.Destroy(stand.gameObject);
+		return obj;
+	}
+
+	[Fact]
+	public void J82_CockleOpensItsFootTheFoundFolksWalkInAndThePearlStartsTheConcert()
+	{
+		Scene.Play("Cockle: ObjectBase", UnlockIcon("Cockle"));
+		MenuSounds();
+		PoolCockle();
+		var save = R.get.saveManager;
+		for (int i = 0; i < 4; i++) save.saveCockle[i] = 1;
+		var cockle = Scene.Visit<Cockle>("Cockle");
+		Game.Click(cockle);
+		Game.Run(1f);
+		Assert.Same(Sound("Cockle", 3), cockle.currentLoop);
+		Game.Click(cockle.GetComponentInChildren<CockleFoot>());
+		Assert.True(Sound("Cockle", 6).isPlaying);
+		Assert.True(cockle.listLinks[0].okSwitch);
+		Assert.True(cockle.listLinks[1].okSwitch);
+		Assert.False(cockle.listLinks[2].okSwitch);
+		Game.Run(14f);
+		Assert.Equal(new[] { 2, 2, 2, 2 }, save.saveCockle);
+		Assert.True(Sound("Cockle", 9).isPlaying);
+		Game.Click(cockle.GetComponentInChildren<CocklePearl>());
+		Assert.True(R.get.eventManager.onCarousel);
+		Assert.True(Sound("Cockle", 4).isPlaying);
+		Game.Run(1f);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(1f);
+		Assert.Equal(99, save.listSecrets["Cockle"]);
+		Assert.False(Sound("Cockle", 4).isPlaying);
+	}
+
+	[Fact]
+	public void J87_CrystalballSpunRoundRevealsTheOrbitsAndUnlocksTheBall()
+	{
+		Scene.Play("Crystalball: Crystalball BoxCollider\ncrystalBall_sphere: MeshRenderer\ntransitionDirection\nrenderTexture/line1\nrenderTexture/line2\nrenderTexture/line3\nrenderTexture/blips: ParticleSystem\nrenderTexture/blops: ParticleSystem",
+			"+SpinningInput: SpinningInput\nSpinningInput/cloud: MeshRenderer\nSpinningInput/spinParticles/spin: ParticleSystem\nSpinningInput/secret/orbits/orbit", UnlockIcon("Ball"));
+		MenuSounds();
+		var ball = Scene.Visit<Crystalball>("Crystalball");
+		var orbit = GameObject.Find("SpinningInput/secret/orbits/orbit").transform;
+		Assert.Equal(0f, orbit.localScale.x);
+		Game.Click(ball);
+		Game.Run(0.5f);
+		Input.SetMouseButton(0, true);
+		for (int f = 0; f < 600 && !Sound("Crystalball", 3).isPlaying; f++)
+		{
+			float a = f * (float)System.Math.PI / 6f;
+			Input.mousePosition = new Vector3(960f + 300f * Mathf.Cos(a), 540f + 300f * Mathf.Sin(a), 0f);
+			Engine.Frame();
+		}
+		Input.SetMouseButton(0, false);
+		Assert.True(Sound("Crystalball", 3).isPlaying);
+		Game.Run(1f);
+		Assert.Equal(1f, orbit.localScale.x, 3);
+		Assert.Equal(0, R.get.saveManager.listSecrets["Ball"]);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(0.5f);
+		Assert.Equal(99, R.get.saveManager.listSecrets["Ball"]);
+	}
+
+	[Fact]
+	public void J88_DollOpensDollByDollGivesTheBoxKeyAndClosesBack()
+	{
+		Scene.Play("Doll: Doll\n" + string.Join("\n", Enumerable.Range(1, 4).Select(i => "doll_" + i + "_top\ndoll_" + i + "_bottom")) + "\ndoll_key");
+		var doll = Scene.Visit<Doll>("Doll");
+		for (int i = 0; i < 4; i++)
+		{
+			Game.Click(doll);
+			Game.Run(0.3f);
+			Assert.True(Sound("Doll", 3 + i).isPlaying);
+		}
+		Assert.False(doll.listLinks[1].okSwitch);
+		Assert.Equal(-1.6f, doll.transform.Find("doll_1_top").localPosition.y, 3);
+		Game.Click(doll);
+		Assert.Equal(1, R.get.saveManager.listSecrets["Box"]);
+		Assert.True(Sound("Doll", 7).isPlaying);
+		Game.Run(2f);
+		Assert.False(doll.transform.Find("doll_key").gameObject.activeSelf);
+		Assert.False(R.get.objHolder.freezed);
+		for (int i = 0; i < 4; i++)
+		{
+			Game.Click(doll);
+			Game.Run(0.3f);
+		}
+		Assert.True(doll.listLinks[1].okSwitch);
+		Assert.Equal(0f, doll.transform.Find("doll_1_top").localPosition.y, 3);
+	}
+
+	[Fact]
+	public void J89_DumpsterPootsAndItsFirstClickOpensTheCatLink()
+	{
+		Scene.Play("Dumpster: Dumpster Animator");
+		var dumpster = Scene.Visit<Dumpster>("Dumpster");
+		Assert.False(dumpster.listLinks[0].okSwitch);
+		Game.Click(dumpster);
+		Assert.True(dumpster.listLinks[0].okSwitch);
+		Assert.Equal("poot", dumpster.GetComponent<Animator>().lastTrigger);
+		Assert.True(Sound("Dumpster", 3).isPlaying);
+	}
+
+	[Fact]
+	public void J90_FanSpinsUpBlowsThePetalsFreeAndSpinsDown()
+	{
+		Scene.Play("Fan: Fan\nfan/fan_helix\npetals: ParticleSystem\nwind: ParticleSystem", UnlockIcon("Petals"));
+		MenuSounds();
+		R.get.saveManager.listSecrets["Petals"] = 1;
+		var fan = Scene.Visit<Fan>("Fan");
+		var helix = fan.transform.Find("fan/fan_helix");
+		var petals = fan.transform.Find("petals").GetComponent<ParticleSystem>();
+		var wind = fan.transform.Find("wind").GetComponent<ParticleSystem>();
+		Game.Click(fan);
+		Assert.Same(Sound("Fan", 4), fan.currentLoop);
+		Assert.True(fan.currentLoop.isPlaying);
+		Assert.True(wind.isPlaying);
+		Assert.True(petals.isPlaying);
+		Assert.Equal(99, R.get.saveManager.listSecrets["Petals"]);
+		Game.Run(3f);
+		var turn = helix.localRotation;
+		Engine.Frame();
+		Assert.Equal(7.5f, Quaternion.Angle(turn, helix.localRotation), 1);
+		Game.Click(fan);
+		Assert.False(wind.isPlaying);
+		Assert.False(petals.isPlaying);
+		Assert.Same(Sound("Fan", 2), fan.currentLoop);
+		Game.Run(3.1f);
+		turn = helix.localRotation;
+		Engine.Frame();
+		Assert.Equal(turn, helix.localRotation);
+	}
 }
