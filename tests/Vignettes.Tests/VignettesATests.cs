@@ -546,4 +546,131 @@ public class VignettesATests
 		Engine.Frame();
 		Assert.Equal(turn, helix.localRotation);
 	}
+
+	// Rules the jobs rest on
+
+	[Fact]
+	public void AstrolabeReleasedBetweenTheEndsOpensNoLinkAndBackAtTheMiddleOpensTheMantelclock()
+	{
+		Scene.Play("Astrolabe: Astrolabe Animation BoxCollider");
+		MenuSounds();
+		var astro = Scene.Visit<Astrolabe>("Astrolabe");
+		foreach (var x in new[] { -5f, 5f })
+		{
+			Game.Click(astro);
+			Game.Run(0.5f);
+			Input.SetMouseButton(0, true);
+			Input.SetAxis("Mouse X", x);
+			Game.Run(0.25f);
+			Input.SetAxis("Mouse X", 0f);
+			Input.SetMouseButton(0, false);
+			Game.Run(1f);
+			R.get.uiManager.ButtonQuitFocus();
+			Game.Run(0.5f);
+			if (x < 0f) Assert.True(astro.listLinks.All(l => !l.okSwitch));
+		}
+		Assert.Equal(5, R.get.paletteManager.currentPalette);
+		Assert.True(astro.listLinks[2].okSwitch);
+		Assert.Same(astro.loopClip, astro.currentLoop);
+	}
+
+	[Fact]
+	public void BookPastesOnlyTheSelfiesTakenAndTheCameraSecretWantsAllThree()
+	{
+		var text = string.Join("\n", new[] { "book_back/book_cover2", "book_back/book_page1", "book_back/book_page2" }.SelectMany(p =>
+			Enumerable.Range(1, 4).Select(i => p + "/Text/line" + i + ": LineRenderer\n" + p + "/Text/line" + i + "/cursor\n" + p + "/Text/line" + i + "/goal")));
+		Scene.Play("Book: Book BoxCollider\nbook_back/book_cover1/locketarm/locket\nbook_back/book_cover1/markerSelfie\nbook_back/book_page1/markerSelfie\nbook_back/book_page2/markerSelfie\nphoto/picture: MeshRenderer\n" + text);
+		MenuSounds();
+		var save = R.get.saveManager;
+		save.saveSelfie["meadow"] = true;
+		save.saveSelfie["mountain"] = true;
+		R.get.eventManager.ActivateAventureZone("meadow");
+		var book = Scene.Visit<Book>("Book");
+		Game.Click(book);
+		Game.Run(5f);
+		Game.Click(book);
+		Game.Run(1f);
+		Assert.Equal(1, save.saveBook["meadow"]);
+		Assert.Equal(0, save.saveBook["forest"]);
+		Assert.Equal(1, Sound("Book", 5).playCount);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(0.5f);
+		Assert.Equal(0, save.listSecrets["PhotoCamera"]);
+	}
+
+	[Fact]
+	public void BowlAfterTheTutorialLeavesTheLinksAndHintsTheSwipeEvery3Point6Seconds()
+	{
+		Scene.Play("Bowl: Bowl");
+		R.get.saveManager.seenTuto = 3;
+		Scene.Visit<Bowl>("Bowl");
+		Assert.False(R.get.objHolder.noSwitch);
+		var hand = R.get.tutoHelpers.hand;
+		Assert.Equal(0f, hand.localScale.x);
+		Game.Run(2.5f);
+		Assert.Equal(0f, hand.localScale.x);
+		Game.Run(0.5f);
+		Assert.Equal(1f, hand.localScale.x, 3);
+	}
+
+	[Fact]
+	public void BoxWithoutTheKeyOnlyWigglesItsLocket()
+	{
+		Scene.Play("Box: Box\nroundBox/roundBox_top/Object/key\nroundBox/roundBox_bottom/lys/leafs/leaf\n" +
+			string.Join("\n", new[] { "high", "low" }.SelectMany(h => Enumerable.Range(1, 3).Select(i => "roundBox/roundBox_bottom/lys/lys_base/lys_" + h + "petal" + i))));
+		var box = Scene.Visit<Box>("Box");
+		for (int i = 0; i < 2; i++)
+		{
+			Game.Click(box);
+			Game.Run(5f);
+		}
+		Assert.Equal(2, Sound("Box", 3).playCount);
+		Assert.Equal(0, Sound("Box", 4).playCount);
+		Assert.Equal(0, Sound("Box", 5).playCount);
+		Assert.Equal(0f, box.transform.Find("roundBox/roundBox_top").localPosition.x);
+		Assert.True(box.listLinks[0].okSwitch);
+		Assert.Equal(0, R.get.saveManager.listSecrets["Box"]);
+	}
+
+	[Fact]
+	public void ChaliceBeforeTheTrumpetSecretReleasesNoSnake()
+	{
+		Scene.Play("Chalice: Chalice\nchalice_jewels0\nchalice_jewels1\nsnakeSpawner");
+		MenuSounds();
+		var chalice = Scene.Visit<Chalice>("Chalice");
+		Game.Click(chalice);
+		Game.Run(1f);
+		Assert.True(Sound("Chalice", 3).isPlaying);
+		Assert.False(R.get.objHolder.freezed);
+		Assert.False(R.get.eventManager.onSnake);
+	}
+
+	[Fact]
+	public void CoralFlowerOutOfTurnClosesAllTheOpenOnesAndTheRowStartsAgain()
+	{
+		var coral = VisitCoralInFocus();
+		var flower = coral.transform.Find("Flowers/f1");
+		ClickFlowers(coral, 1, 2, 4);
+		Assert.Empty(coral.activeFlowers);
+		Assert.True(Sound("Coral", 10).isPlaying);
+		Game.Run(0.5f);
+		Assert.Equal(1f, flower.localScale.x, 3);
+		ClickFlowers(coral, 4, 5, 0, 1, 2);
+		Game.Run(0.5f);
+		Assert.Equal(1.35f, flower.localScale.x, 3);
+		Assert.Equal(0, R.get.saveManager.saveCockle[2]);
+		ClickFlowers(coral, 3);
+		Assert.Equal(1, R.get.saveManager.saveCockle[2]);
+	}
+
+	[Fact]
+	public void FanBeforeThePetalsAreFoundBlowsOnlyWind()
+	{
+		Scene.Play("Fan: Fan\nfan/fan_helix\npetals: ParticleSystem\nwind: ParticleSystem");
+		var fan = Scene.Visit<Fan>("Fan");
+		Game.Click(fan);
+		Assert.True(fan.transform.Find("wind").GetComponent<ParticleSystem>().isPlaying);
+		Assert.False(fan.transform.Find("petals").GetComponent<ParticleSystem>().isPlaying);
+		Assert.Equal(0, R.get.saveManager.listSecrets["Petals"]);
+	}
 }
