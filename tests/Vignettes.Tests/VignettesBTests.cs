@@ -597,4 +597,119 @@ public class VignettesBTests
 		Assert.True(plant.GetComponentInChildren<ParticleSystem>().isPlaying);
 		Assert.Equal(1, R.get.saveManager.listSecrets["Petals"]);
 	}
+
+	// Rules the puzzles rest on
+
+	[Fact]
+	public void MortarRecipesNeedTheExactIngredientsInAnyOrderElseTheMixFails()
+	{
+		Play(Mortar, Candelabra, Phone);
+		var mortar = Scene.Visit<Mortar>("Mortar");
+		Mix(mortar, Bar("TMLEM"));
+		Assert.Equal(2, R.get.eventManager.activePotion);
+		Assert.Equal(14, R.get.paletteManager.currentPalette);
+		Mix(mortar, Bar("LELE"));
+		Assert.Equal(3, R.get.eventManager.activePotion);
+		Assert.Equal(12, R.get.paletteManager.currentPalette);
+		Assert.False(mortar.transform.Find("sparklesMiss").GetComponent<ParticleSystem>().isPlaying);
+		Mix(mortar, Bar("EMLM"));
+		Assert.Equal(0, R.get.eventManager.activePotion);
+		Assert.Equal(9, R.get.paletteManager.currentPalette);
+		Assert.True(mortar.transform.Find("sparklesMiss").GetComponent<ParticleSystem>().isPlaying);
+		Assert.True(Sound("Mortar", 6).isPlaying);
+		Assert.True(Sound("Phone", 4).isPlaying);
+		Assert.True(mortar.listLinks[0].okSwitch);
+	}
+
+	[Fact]
+	public void OuijaPointerSpellsTheThreeRecipesInTurn()
+	{
+		Play(Ouija);
+		var ouija = R.get.pool.listObjects[R.get.getID["Ouija"]] as Ouija;
+		var markers = ouija.transform.Find("markers");
+		var at = new[] { "leaf", "eye", "mushroom", "tooth" };
+		for (int i = 0; i < 4; i++) markers.Find(at[i]).localPosition = new Vector3(i + 1, 0f, 0f);
+		var lens = ouija.transform.Find("ouijaPointer");
+		Scene.Visit<Ouija>("Ouija");
+		Game.Click(ouija);
+		Game.Run(1f);
+		Assert.True(ouija.onFocus);
+		foreach (var hint in new[] { "LELE", "ELM", "LTMEM", "LELE" })
+		{
+			Game.Click(ouija);
+			Game.Run(0.5f);
+			var spelled = "";
+			for (int i = 0; i < hint.Length; i++)
+			{
+				spelled += char.ToUpper(at[Mathf.RoundToInt(lens.localPosition.x) - 1][0]);
+				Game.Run(0.7f);
+			}
+			Assert.Equal(hint, spelled);
+			Game.Run(0.5f);
+			Assert.Equal(0f, lens.localPosition.x, 2);
+		}
+	}
+
+	[Fact]
+	public void PhoneWrongCodeOrMissingSecretsOnlyShakesTheHandset()
+	{
+		Play(Phone);
+		var phone = VisitPhone();
+		Game.Click(phone);
+		Game.Run(1f);
+		var combi = phone.transform.Find("phone_combi");
+		Dial(phone, "123");
+		Game.Run(3f);
+		Assert.True(Sound("Phone", 4).isPlaying);
+		Assert.False(phone.playingAnim);
+		Assert.Equal(0f, combi.localPosition.x, 2);
+		Dial(phone, "530438617");
+		Game.Run(3f);
+		Assert.Equal(2, Sound("Phone", 4).playCount);
+		Assert.False(Sound("Phone", 5).isPlaying);
+		Assert.Same(phone.transform, combi.parent);
+		Assert.False(combi.Find("bubble").GetComponent<MeshRenderer>().enabled);
+		Assert.Null(Application.lastOpenedURL);
+		Assert.True(phone.onFocus);
+	}
+
+	[Fact]
+	public void IngredientBarHoldsFiveDropsTheOldestAndKeepsItsIngredientsAwayFromTheMortar()
+	{
+		Play("Flask: Flask\nflask_plug\nFlaskPart: IngredientSpooky\nflask_glass: MeshRenderer");
+		var flask = Scene.Visit<Flask>("Flask");
+		var old = Bar("MMMMM");
+		Game.Click(old[0]);
+		Assert.True(old[0].onMenu);
+		Assert.Equal(5, R.get.eventManager.listIng.Count);
+		Game.Click(flask);
+		Game.Run(3.5f);
+		var bar = R.get.eventManager.listIng;
+		Assert.Equal(5, bar.Count);
+		Assert.Same(old[1], bar[0]);
+		Assert.Equal("E", bar[4].ingredientType);
+		Assert.True(old[0] == null);
+	}
+
+	[Fact]
+	public void FancyTrayStaysShutOnTheRightSignsWithoutTheSummonSecret()
+	{
+		Play("Fancytray: ObjectBase SphereCollider\nplateEye/plateEyelid1: MeshRenderer\nplateEye/plateEyelid2: MeshRenderer\nplateEye/plateEyeInside: MeshRenderer\nblood: MeshRenderer\n" +
+			"NEW W 3 RINGS/plateRing0: TrayRing\nNEW W 3 RINGS/plateRing1: TrayRing\nNEW W 3 RINGS/plateRing2: TrayRing");
+		Rebuild<FancyTray>("Fancytray", "plateEye/plateEyeInside", "blood");
+		foreach (var s in new[] { "Ball", "Skull" }) R.get.saveManager.listSecrets[s] = 99;
+		var tray = Scene.Visit<FancyTray>("Fancytray");
+		Game.Click(tray);
+		Game.Run(0.5f);
+		var ring0 = tray.transform.Find("NEW W 3 RINGS/plateRing0").GetComponent<TrayRing>();
+		for (int i = 0; i < 9; i++) { Game.Click(ring0); Game.Run(0.3f); }
+		Assert.Equal(3, ring0.idSign);
+		foreach (var (name, n) in new[] { ("plateRing1", 3), ("plateRing2", 4) })
+			for (int i = 0; i < n; i++) { Game.Click(tray.transform.Find("NEW W 3 RINGS/" + name)); Game.Run(0.3f); }
+		Game.Run(8f);
+		Assert.Equal(0f, tray.transform.Find("blood").GetComponent<MeshRenderer>().sharedMaterial.GetFloat("_progression"));
+		Assert.False(tray.transform.Find("plateEye/plateEyelid1").GetComponent<MeshRenderer>().enabled);
+		Assert.Null(Application.lastOpenedURL);
+		Assert.True(tray.onFocus);
+	}
 }
