@@ -712,4 +712,28 @@ public class VignettesBTests
 		Assert.Null(Application.lastOpenedURL);
 		Assert.True(tray.onFocus);
 	}
+
+	[Fact]
+	public void MicroscopeRuinSpiderNeedsThreePokesElseNoSecret()
+	{
+		Play("MicroscopeRuin: ObjectBase SphereCollider\nzoominRef\nmicroscope/microscope_spiderweb: SkinnedMeshRenderer\nmicroscope/lookHole\nspider/smallspider: SpiderMovement\nspider/smallspider/leg: SpiderLeg",
+			"+spiderWatch/peep: SkinnedMeshRenderer\nspiderWatch/Camera: Camera\nspiderWatch/bigSpider: BigSpiderInputDetect SphereCollider", SecretIcon("Spider"));
+		Rebuild<MicroscopeRuin>("MicroscopeRuin", "microscope/microscope_spiderweb");
+		var scope = Scene.Visit<MicroscopeRuin>("MicroscopeRuin");
+		var big = GameObject.Find("spiderWatch").transform.Find("bigSpider");
+		Game.Click(scope);
+		Game.Run(2.5f);
+		for (int i = 0; i < 2; i++) { big.SendMessage("OnMouseDown"); Game.Run(0.4f); }
+		Assert.False(scope.spiderFound);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(4f);
+		Assert.Equal(0, R.get.saveManager.listSecrets["Spider"]);
+		Assert.False(scope.transform.Find("spider").gameObject.activeSelf);
+		// the peephole closed: the big spider sleeps again, two pokes are not enough the next time either
+		Game.Click(scope);
+		Game.Run(2.5f);
+		Assert.True(scope.onFocus);
+		for (int i = 0; i < 2; i++) { big.SendMessage("OnMouseDown"); Game.Run(0.4f); }
+		Assert.False(scope.spiderFound);
+	}
 }
