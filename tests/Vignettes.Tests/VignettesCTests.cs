@@ -70,6 +70,51 @@ public class VignettesCTests
 		Assert.Same(knife.blades[1], blade.GetComponent<MeshFilter>().mesh);
 	}
 
+	/// <summary>The Pot with its pattern's material, set in the prefab's inspector (Init keeps the shared material).</summary>
+	static Pot PlayPot()
+	{
+		Scene.Play("Pot: Pot\nLid\nPotPart: IngredientSpooky\npattern: MeshRenderer");
+		var pot = (Pot)R.get.pool.listObjects[R.get.getID["Pot"]];
+		var mat = new Material();
+		pot.transform.Find("pattern").GetComponent<MeshRenderer>().sharedMaterial = mat;
+		Set(pot, "patternMat", mat);
+		return Scene.Visit<Pot>("Pot");
+	}
+
+	[Fact]
+	public void J116_PotLiftsItsLidAndGivesALeafIngredient()
+	{
+		var pot = PlayPot();
+		var mat = pot.transform.Find("pattern").GetComponent<MeshRenderer>().sharedMaterial;
+		Assert.Contains(mat.GetTexture("_tex"), R.get.paletteManager.listPalette);
+		Assert.Equal(Mathf.Clamp01(1 - Vector3.Dot(Vector3.forward, pot.listLinks[1].transform.forward)), mat.GetFloat("_progGradient"), 4);
+		var lid = pot.transform.Find("Lid");
+		Game.Click(pot);
+		Assert.True(S("Pot", 3).isPlaying);
+		Assert.True(R.get.objHolder.freezed);
+		Game.Run(1.1f);
+		Assert.Equal(2f, lid.localPosition.z, 2);
+		Game.Run(1.9f);
+		Assert.Equal(0f, lid.localPosition.z, 3);
+		var leaf = R.get.eventManager.listIng.Single();
+		Assert.Equal("L", leaf.ingredientType);
+		Assert.True(leaf.onMenu);
+		Assert.False(R.get.objHolder.freezed);
+	}
+
+	[Fact]
+	public void Pot_ASixthIngredientPushesOutTheOldest()
+	{
+		var pot = PlayPot();
+		for (int i = 0; i < 5; i++) { Game.Click(pot); Game.Run(2.6f); }
+		var first = R.get.eventManager.listIng[0];
+		Game.Click(pot);
+		Game.Run(3f);
+		Assert.Equal(5, R.get.eventManager.listIng.Count);
+		Assert.DoesNotContain(first, R.get.eventManager.listIng);
+		Assert.False(first);
+	}
+
 	[Fact]
 	public void J117_RadiolariaAllBubblesPoppedGivesTheCockleStepAndTheFolkSwims()
 	{
@@ -94,6 +139,52 @@ public class VignettesCTests
 		Game.Run(8f);
 		Assert.False(radio.onFocus);
 		Assert.False(radio.transform.Find("SeasideFolk").gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void Radiolaria_ABubbleLeftTooLongFailsAndQuitsTheFocus()
+	{
+		// enough bubbles that none is shown again before the first one's time runs out
+		Scene.Play("Radiolaria: Radiolaria SphereCollider\n" + string.Join("\n", Enumerable.Range(0, 10).Select(i => "bumpers/b" + i + ": MeshRenderer SphereCollider RadiolariaBumper")) + "\npop: ParticleSystem\nfail: ParticleSystem\n" + Folk("SeasideFolk"));
+		Sounds();
+		var radio = Scene.Visit<Radiolaria>("Radiolaria");
+		Set(radio, "popParticles", radio.transform.Find("pop").GetComponent<ParticleSystem>());
+		Set(radio, "FailParticles", radio.transform.Find("fail").GetComponent<ParticleSystem>());
+		var bumpers = radio.GetComponentsInChildren<RadiolariaBumper>();
+		Game.Click(radio);
+		Game.Run(1.7f);
+		var shown = bumpers.Single(b => !b.isFree);
+		Game.Run(5f); // its shake (90 steps of 0.04 s, 3 frames each) ends: fail
+		Assert.True(S("Radiolaria", 5).isPlaying);
+		Assert.True(radio.transform.Find("fail").GetComponent<ParticleSystem>().isPlaying);
+		Game.Run(1f);
+		Assert.False(radio.onFocus);
+		Assert.True(bumpers.All(b => b.isFree && !b.GetComponent<MeshRenderer>().enabled));
+		Game.Run(3f); // no more bubbles
+		Assert.True(bumpers.All(b => b.isFree));
+		Assert.Equal(0, R.get.saveManager.saveCockle[0]);
+	}
+
+	[Fact]
+	public void Roundcase_AfterTheAdventureItsSocksTipOutBeforeTheFocus()
+	{
+		Scene.Play();
+		Sounds();
+		R.get.eventManager.ActivateAventureZone("meadow"); // as a shortcut into the adventure leaves it
+		R.get.eventManager.onAventure = 2;
+		var rc = Scene.Visit<Roundcase>("Roundcase");
+		var socks = rc.GetComponentsInChildren<Sock>();
+		Assert.Equal(9, socks.Length);
+		Assert.True(socks.All(s => s.isIn && s.rig.isKinematic));
+		Assert.True(rc.listLinks[0].okSwitch);
+		Assert.False(rc.listLinks[1].okSwitch);
+		Game.Click(rc);
+		Game.Run(0.5f);
+		Assert.True(S("Roundcase", 4).isPlaying);
+		Assert.True(socks.All(s => s.transform.parent == null && !s.rig.isKinematic));
+		Assert.False(rc.onFocus);
+		Game.Run(1.5f);
+		Assert.True(rc.onFocus);
 	}
 
 	[Fact]
