@@ -425,6 +425,10 @@ public class VignettesCTests
 		Assert.Equal(1, new[] { s.openLocket, s.closeLocket, s.zoomLocket, s.quitZoomLocket }.Count(a => a.isPlaying));
 		Game.Run(0.5f);
 		Assert.Equal(1f, letter.localScale.x, 3);
+		var hand = R.get.tutoHelpers.hand;
+		Assert.Equal(0f, hand.localScale.x);
+		Game.Run(3.5f); // the swipe hint, 4 s after the anim (the tutorial is not seen)
+		Assert.Equal(1f, hand.localScale.x, 3);
 	}
 
 	[Fact]
