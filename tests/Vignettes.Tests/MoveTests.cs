@@ -99,7 +99,9 @@ public class MoveTests
 	public void J02_FrozenHolderDoesNotTurnAndVerticalDragWaitsUntilTheTitleIsLeft()
 	{
 		Scene.Play();
+		Game.Run(1f);
 		var h = R.get.objHolder;
+		Assert.False(h.freezed);
 		var start = h.emptyTransform.rotation;
 		Drag(0f, 1f, 10); Release();
 		Assert.Equal(0f, Quaternion.Angle(start, h.emptyTransform.rotation), 2);
@@ -147,11 +149,24 @@ public class MoveTests
 	public void J03_TwoFingerTwistTurnsAboutTheViewAxisOnlyWhenFree()
 	{
 		Scene.Play();
+		Game.Run(1f);
+		Assert.False(R.get.objHolder.freezed);
 		var twist = R.get.dualTouchRot.transform;
 		Twist();
 		Assert.Equal(0f, Quaternion.Angle(Quaternion.identity, twist.rotation), 2);
 		Scene.Visit<Bulb>("Bulb");
 		Twist();
+		Assert.Equal(90f, twist.eulerAngles.z, 1);
+		twist.rotation = Quaternion.identity;
+		Input.SetKey(KeyCode.F, true);
+		Input.mousePosition = new Vector3(1160f, 540f, 0f);
+		Input.SetMouseButton(0, true);
+		Engine.Frame();
+		Input.mousePosition = new Vector3(960f, 740f, 0f);
+		Engine.Frame();
+		Input.SetMouseButton(0, false);
+		Input.SetKey(KeyCode.F, false);
+		Engine.Frame();
 		Assert.Equal(90f, twist.eulerAngles.z, 1);
 		twist.rotation = Quaternion.identity;
 		R.get.objHolder.FreezeRotation();
@@ -200,9 +215,12 @@ public class MoveTests
 		Game.Run(0.3f);
 		Assert.Same(bulb, h.currentObject);
 		h.AllowSwitch();
+		R.get.eventManager.onSnake = true;
 		Aim(link, 0.5f);
 		Engine.Frame();
 		Assert.Equal("Lamp", h.currentObject.name);
+		Assert.True(R.get.sound.Get("Lamp", 1).isPlaying);
+		Assert.False(R.get.sound.Get("Lamp", 2).isPlaying);
 	}
 
 	[Fact]
@@ -351,6 +369,7 @@ public class MoveTests
 		Assert.False(objs.Find("Paperboat").gameObject.activeSelf);
 		Assert.Equal(5, Lines().Length);
 		Assert.Single(Lines(), l => l.isDouble);
+		Assert.Equal(2, Lines().Count(l => l.line.startWidth == 0.2f));
 		Assert.Equal(0f, Vector3.Distance(map.transform.Find("MapPlacement/BulbMap/Bulb").position, bulb.transform.position), 2);
 	}
 
