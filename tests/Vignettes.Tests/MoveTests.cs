@@ -181,8 +181,10 @@ public class MoveTests
 		var bulb = Scene.Visit<Bulb>("Bulb");
 		var h = R.get.objHolder;
 		for (int i = 0; i < 400 && h.currentObject == bulb; i++) Drag(1f, 0f, 1);
-		Release();
 		var lamp = h.currentObject;
+		// the new vignette arrives turned so that its link back (Lamp link 0 → Bulb) matches the silhouette
+		Assert.InRange(Vector3.Angle(lamp.listLinks[0].transform.forward, Vector3.forward), 0f, 3f);
+		Release();
 		Assert.Equal("Lamp", lamp.name);
 		Assert.Equal(bulb.id, R.get.map.lastVisitedObject1);
 		Assert.False(bulb.enabled);
