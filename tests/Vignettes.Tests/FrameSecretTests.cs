@@ -356,8 +356,9 @@ public class FrameSecretTests
 		Assert.True(ui.dotSecret.enabled);
 		Assert.EndsWith(":Moths", GameAnalyticsSDK.GameAnalytics.DesignEvents.Last().Key);
 		var panel = GameObject.Find("Canvas").transform.Find("PanelUnlockLocket");
-		Game.Run(1.5f);
+		Game.Run(2.5f);
 		Assert.Equal(0f, panel.localPosition.y, 1);
+		Assert.True(panel.Find("Sparkles").GetComponent<ParticleSystem>().isPlaying);
 		Assert.NotEqual(0.4f, GameObject.Find("Canvas").transform.Find("PanelMenu/MenuCont/SecretsMesh").localScale.x, 3);
 		ui.ClickSecretFromFeedback();
 		Game.Run(1.5f);
