@@ -95,7 +95,7 @@ public class FrameSecretTests
 	}
 
 	[Fact]
-	public void J24_FastSwipeTurnsToTheNextFrameAndItsZoneColour()
+	public void J24_FastSwipeTurnsToTheNeighbourFrameAndItsZoneColour()
 	{
 		var cm = OpenFrames();
 		Swipe(cm, 300f, 0.1f);
@@ -167,8 +167,10 @@ public class FrameSecretTests
 		}
 		Assert.False(Art("Base", "Pan").gameObject.activeSelf);
 		Assert.True(R.get.sound.openLocket.isPlaying);
+		R.get.uiManager.ButtonQuitCadre();
 		var hand = R.get.tutoHelpers.hand;
 		Game.Run(0.3f);
+		Assert.True(R.get.uiManager.cadreOpen);
 		Assert.NotEqual(Vector3.zero, hand.localScale);
 		Game.Click(GameObject.Find("Canvas").transform.Find(Pages + "Base").GetComponent<CadreKey>());
 		Game.Run(0.5f);
