@@ -95,7 +95,7 @@ public class FrameSecretTests
 	}
 
 	[Fact]
-	public void J24_FastSwipeTurnsToTheNextFrameAndItsZoneColour()
+	public void J24_FastSwipeTurnsToTheNeighbourFrameAndItsZoneColour()
 	{
 		var cm = OpenFrames();
 		Swipe(cm, 300f, 0.1f);
@@ -167,8 +167,10 @@ public class FrameSecretTests
 		}
 		Assert.False(Art("Base", "Pan").gameObject.activeSelf);
 		Assert.True(R.get.sound.openLocket.isPlaying);
+		R.get.uiManager.ButtonQuitCadre();
 		var hand = R.get.tutoHelpers.hand;
 		Game.Run(0.3f);
+		Assert.True(R.get.uiManager.cadreOpen);
 		Assert.NotEqual(Vector3.zero, hand.localScale);
 		Game.Click(GameObject.Find("Canvas").transform.Find(Pages + "Base").GetComponent<CadreKey>());
 		Game.Run(0.5f);
@@ -356,8 +358,9 @@ public class FrameSecretTests
 		Assert.True(ui.dotSecret.enabled);
 		Assert.EndsWith(":Moths", GameAnalyticsSDK.GameAnalytics.DesignEvents.Last().Key);
 		var panel = GameObject.Find("Canvas").transform.Find("PanelUnlockLocket");
-		Game.Run(1.5f);
+		Game.Run(2.5f);
 		Assert.Equal(0f, panel.localPosition.y, 1);
+		Assert.True(panel.Find("Sparkles").GetComponent<ParticleSystem>().isPlaying);
 		Assert.NotEqual(0.4f, GameObject.Find("Canvas").transform.Find("PanelMenu/MenuCont/SecretsMesh").localScale.x, 3);
 		ui.ClickSecretFromFeedback();
 		Game.Run(1.5f);
