@@ -69,6 +69,17 @@ public class ChestTests
 	}
 
 	[Fact]
+	public void Chest_AfterATutorialResetTheFirstOpeningSetsTheTutorialTo10()
+	{
+		var chest = Visit(0, new int[0]);
+		var ring = chest.transform.Find("KeyRingCont");
+		R.get.saveManager.fromResetTuto = true;
+		Game.Click(chest);
+		Assert.Equal(10, R.get.saveManager.seenTuto);
+		Assert.True(ring.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void J34_WithoutKeysTheChestDivesIntoThePhone()
 	{
 		var chest = Visit(1, new int[0]);

@@ -257,6 +257,16 @@ computer/OS/paint/content/Viewer/ChaliceCont
 		return Part<OSWindowSnake>(computer, "OS/snake");
 	}
 
+	/// <summary>Puts the snake's head beside the target, on its way (the right arrow steps it along -Y), and plays until it is eaten.</summary>
+	static void Eat(Computer computer, OSWindowSnake window)
+	{
+		int cell = window.gridCollider.SelectMany(c => c).ToList().IndexOf(2);
+		var head = Part<OSSnake>(computer, "OS/snake/content/Snake");
+		head.currentPosX = cell / 12;
+		head.currentPosY = cell % 12 + 1;
+		for (int f = 0; f < 40 && window.gridCollider[cell / 12][cell % 12] == 2; f++) Engine.Frame();
+	}
+
 	[Fact]
 	public void J46_TheSnakeEatsTheTargetSpeedsUpAndItsGameOverSavesTheBestScore()
 	{
@@ -268,12 +278,7 @@ computer/OS/paint/content/Viewer/ChaliceCont
 		Assert.Equal(12, window.gridCollider[0].Count);
 		Assert.Equal("SCORE: 0", score.text);
 		Assert.True(R.get.sound.Get("Computer", 3).isPlaying);
-		// the head is put beside the target, on its way (the right arrow steps it along -Y)
-		int cell = window.gridCollider.SelectMany(c => c).ToList().IndexOf(2);
-		var head = Part<OSSnake>(computer, "OS/snake/content/Snake");
-		head.currentPosX = cell / 12;
-		head.currentPosY = cell % 12 + 1;
-		Game.Run(0.4f);
+		Eat(computer, window);
 		Assert.Equal("SCORE: 1", score.text);
 		Assert.Equal(1, R.get.sound.Get("Can", 1).playCount);
 		Assert.Equal(4.125f, window.time);
@@ -296,5 +301,20 @@ computer/OS/paint/content/Viewer/ChaliceCont
 		Assert.False(window.onGame);
 		Assert.False(window.gameObject.activeSelf);
 		Assert.Equal(50, PlayerPrefs.GetInt("Vignettes_BestScoreSnake"));
+	}
+
+	[Fact]
+	public void Snake_TheSecondTargetLeavesAGhostThatTheThirdMakesDeadly()
+	{
+		var computer = Visit();
+		var window = StartSnake(computer);
+		Eat(computer, window);
+		Assert.DoesNotContain(3, window.gridCollider.SelectMany(c => c));
+		Eat(computer, window);
+		int ghost = window.gridCollider.SelectMany(c => c).ToList().IndexOf(3);
+		Assert.True(ghost >= 0);
+		Eat(computer, window);
+		Assert.Equal(4, window.gridCollider[ghost / 12][ghost % 12]);
+		Assert.Equal("SCORE: 3", Part<TMPro.TextMeshPro>(computer, "OS/snake/content/CurrentScore").text);
 	}
 }
