@@ -183,7 +183,7 @@ computer/OS/paint/content/Viewer/ChaliceCont
 	}
 
 	[Fact]
-	public void J44_SettingsTicksKeepTheSummonsAndPhysicsMakesTheChestFall()
+	public void J44_SettingsTicksTurnOnTheAlwaysFlagsAndTheirEffectsAndUntickingKaleiResetsThePalette()
 	{
 		var computer = Visit();
 		var os = PowerOn(computer);
