@@ -36,6 +36,8 @@ public static class Game
 					var c = node.gameObject.AddComponent(TypeNamed(type));
 					var audio = c as AudioSource;
 					if (audio != null) audio.clip = new AudioClip();
+					var renderer = c as Renderer;
+					if (renderer != null) renderer.sharedMaterial = new Material();
 				}
 		}
 		return root;
@@ -68,15 +70,24 @@ public static class Game
 		return go;
 	}
 
-	/// <summary>As the inspector would: each public field naming a child (a Transform, component or GameObject) gets it.</summary>
+	/// <summary>As the inspector would: each public field naming a child (a Transform, component or GameObject) gets it;
+	/// an array or list of components gets the children of the child named like it.</summary>
 	public static void Wire(Component c)
 	{
 		foreach (var f in c.GetType().GetFields())
 		{
-			if (f.GetValue(c) as UnityEngine.Object != null || !(typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameObject))) continue;
 			var t = Descendant(c.transform, f.Name);
 			if (t == null) continue;
-			f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)t.gameObject : f.FieldType == typeof(Transform) ? t : t.GetComponent(f.FieldType));
+			var element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : null;
+			if (element != null && typeof(Component).IsAssignableFrom(element) && f.GetValue(c) == null)
+			{
+				var items = t.Cast<Transform>().Select(child => (object)child.GetComponent(element)).ToArray();
+				var array = Array.CreateInstance(element, items.Length);
+				Array.Copy(items, array, items.Length);
+				f.SetValue(c, f.FieldType.IsArray ? array : Activator.CreateInstance(f.FieldType, array));
+			}
+			else if (f.GetValue(c) as UnityEngine.Object == null && (typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameObject)))
+				f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)t.gameObject : f.FieldType == typeof(Transform) ? t : t.GetComponent(f.FieldType));
 		}
 	}
 

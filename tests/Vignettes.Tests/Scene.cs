@@ -25,9 +25,17 @@ public static class Scene
 		Input.SetMouseButton(0, true);
 		Engine.Frame();
 		Input.SetMouseButton(0, false);
-		Game.Run(2f);
+		Game.Run(2.5f);
 		return r;
 	}
+
+	/// <summary>Runs once, just before R wakes, for what a scene or prefab sets in the inspector (cleared by each Boot).</summary>
+	public static System.Action BeforeWake;
+
+	/// <summary>The menu sounds that SoundManager's inspector names.</summary>
+	static readonly string[] MenuSounds = { "tapButton", "openAnyMenu", "closeAnyMenu", "openMap", "closeMap", "loopFrameMenu", "loopSecretMenu", "loopSnake",
+		"openLocket", "closeLocket", "zoomLocket", "quitZoomLocket", "swipeFrame", "creditsSong", "focusObject", "unfocusObject", "unlockNewSecret" };
+	static readonly string[] Secrets = { "Moths", "Petals", "Trumpet", "Rocket", "Spider", "Box", "PhotoCamera", "TV", "Ball", "Skull", "Summon", "Cockle" };
 
 	/// <summary>Brings a vignette in as ChangeObject does (its OnStart runs) and lets its entry settle.</summary>
 	public static T Visit<T>(string name) where T : ObjectBase
@@ -66,7 +74,8 @@ public static class Scene
 				names.Add(to);
 			}
 		Resources.Register("mapNewNew", new TextAsset("{" + string.Join(",", names.Select((n, i) => "\"" + n + "\":" + (i < real ? map.GetProperty(n).GetRawText() : Entry(map.GetProperty(n))))) + "}"));
-		var sound = Game.Root("SoundManager: SoundManager", string.Join("\n", names.Select(n => n + ": AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource")));
+		var sound = Game.Root("SoundManager: SoundManager", string.Join("\n", names.Select(n => n + ": AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource AudioSource")
+			.Concat(MenuSounds.Select(m => "Menu/" + m + ": AudioSource"))));
 		var cam = Game.Root("Main Camera: Camera", @"
 FadeQuad: MeshRenderer
 CircleBackground: MeshRenderer
@@ -98,7 +107,7 @@ KaleiCube: KaleiCube
 KaleiCubeSpooky: KaleiCube");
 		Game.Root("AdventureBackgrounds", "meadowRing\nforestRing\nmountainRing\nspookyRing\nmainmenuRing");
 		Game.Root("ColliderFocusCont");
-		Game.Root("Invocation: InvocationSpooky", "rotator/ghostSpin/ghosts/ghost\nrotator/Camera: Camera\nrotator/Camera/CameraBack: Camera");
+		Game.Root("Invocation: InvocationSpooky", "rotator/ghostSpin/ghosts/ghost/body\nrotator/Camera: Camera\nrotator/Camera/CameraBack: Camera");
 		var under = Game.Root("UnderwaterBackground: UnderwaterBackground", "particles: ParticleSystem\nray").GetComponent<UnderwaterBackground>();
 		under.lightrays = new[] { under.transform.Find("ray") };
 		var canvas = Game.Root("Canvas: UIManager CanvasScaler AudioSource AudioSource", CanvasSpec + SettingsSpec() + "\n" +
@@ -133,6 +142,8 @@ KaleiCubeSpooky: KaleiCube");
 		r.prefabLinkSwitch = linkSwitch.GetComponent<LinkSwitch>();
 		r.texCursor = new Texture2D(1, 1); r.texCursorClick = new Texture2D(1, 1);
 		r.texCursorFocus = new Texture2D(1, 1); r.texCursorFocusQuit = new Texture2D(1, 1);
+		if (BeforeWake != null) BeforeWake();
+		BeforeWake = null;
 		host.SetActive(true);
 		return r;
 	}
@@ -161,7 +172,7 @@ KaleiCubeSpooky: KaleiCube");
 			.Concat(new[] { "PanelSettings/SettingsCont: SettingsManager" }));
 	}
 
-	const string CanvasSpec = @"
+	static readonly string CanvasSpec = @"
 PanelMenu: RectTransform
 PanelMenu/ButtonMap/ButtonMapMesh: MeshRenderer BoxCollider ButtonUI
 PanelMenu/ButtonMap/ButtonMapMesh/Dot: MeshRenderer
@@ -225,7 +236,7 @@ PanelLoading/Point1: Image
 PanelLoading/Point2: Image
 PanelLoading/Point3: Image
 PanelLoading/LogoZalmevel: Image
-PanelUnlockLocket/SpinnyIcon/Symbol: MeshRenderer BoxCollider ButtonUI
+PanelUnlockLocket/SpinnyIcon/Symbol: MeshRenderer BoxCollider ButtonUI" + string.Join("", Secrets.Select(n => "\nPanelUnlockLocket/SpinnyIcon/Symbol/" + n + ": MeshRenderer")) + @"
 PanelUnlockLocket/Sparkles: ParticleSystem
 PanelDebugMenu/ScrollView: RectTransform
 PanelDebugMenu/ScrollView/Content/Background: Image
