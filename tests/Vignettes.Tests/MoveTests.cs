@@ -42,17 +42,6 @@ public class MoveTests
 		Game.Click(b);
 	}
 
-	static void Sounds()
-	{
-		var s = R.get.sound;
-		s.tapButton = s.gameObject.AddComponent<AudioSource>();
-		s.openMap = s.gameObject.AddComponent<AudioSource>();
-		s.closeMap = s.gameObject.AddComponent<AudioSource>();
-		s.focusObject = s.gameObject.AddComponent<AudioSource>();
-		s.unfocusObject = s.gameObject.AddComponent<AudioSource>();
-		foreach (var a in s.GetComponents<AudioSource>()) a.clip = new AudioClip();
-	}
-
 	// Lamp then Bulb seen (Lamp brings the tutorial to 4), map prefab and materials as the scene sets them.
 	static Bulb OnBulbWithMap()
 	{
@@ -62,13 +51,6 @@ public class MoveTests
 		map.linePrefab = line.GetComponent<LineRenderer>();
 		map.linkMat = new Material(); map.linkDotMat = new Material();
 		map.transform.Find("MapPlacement/BulbMap/Bulb").localPosition = new Vector3(1f, 2f, 0f);
-		Sounds();
-		// the buttons' meshes carry a material in the scene; ButtonUI keeps it at Init
-		foreach (var b in R.get.uiManager.GetComponentsInChildren<ButtonUI>(true))
-		{
-			b.GetComponent<MeshRenderer>().sharedMaterial = new Material();
-			b.Init();
-		}
 		Scene.Visit<Lamp>("Lamp");
 		return Scene.Visit<Bulb>("Bulb");
 	}
@@ -99,7 +81,6 @@ public class MoveTests
 	public void J02_FrozenHolderDoesNotTurnAndVerticalDragWaitsUntilTheTitleIsLeft()
 	{
 		Scene.Play();
-		Game.Run(1f);
 		var h = R.get.objHolder;
 		Assert.False(h.freezed);
 		var start = h.emptyTransform.rotation;
@@ -149,7 +130,6 @@ public class MoveTests
 	public void J03_TwoFingerTwistTurnsAboutTheViewAxisOnlyWhenFree()
 	{
 		Scene.Play();
-		Game.Run(1f);
 		Assert.False(R.get.objHolder.freezed);
 		var twist = R.get.dualTouchRot.transform;
 		Twist();
@@ -322,7 +302,6 @@ public class MoveTests
 	public void J06_FocusTurnsToTheNearestOfSeveralFocusAngles()
 	{
 		Scene.Play();
-		Sounds();
 		var bulb = Scene.Visit<Bulb>("Bulb");
 		bulb.listFocusAngles = new List<Vector3> { new Vector3(0f, 0f, 21f), new Vector3(0f, 0f, 147f), new Vector3(0f, 0f, 265f) };
 		bulb.transform.rotation = Quaternion.Euler(0f, 0f, 100f);
@@ -336,7 +315,6 @@ public class MoveTests
 	public void J07_ClickingOutsideAFocusDoesNothingAsItsCollidersAreNeverSwitchedOn()
 	{
 		Scene.Play("+ColliderFocusCont/Left: ColliderFocus Collider2D");
-		Sounds();
 		var bulb = Scene.Visit<Bulb>("Bulb");
 		bulb.SetFocus(1.5f);
 		Game.Run(0.5f);

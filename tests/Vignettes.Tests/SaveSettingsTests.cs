@@ -10,22 +10,14 @@ using Xunit;
 public class SaveSettingsTests
 {
 	const string SaveName = "SaveVignettesItch101.dat";
-	// the title's letters take clicks (collider); the secret-unlock icon shows the Box symbol
+	// the title's letters take clicks (collider)
 	const string Title = "Title: Title\nletters/A: MeshRenderer BoxCollider TapTitle\nletters/B: MeshRenderer BoxCollider TapTitle";
-	const string BoxIcon = "+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/Box: MeshRenderer";
 
-	/// <summary>Launches to the title (intro played); the menu sounds are inspector fields, given here.</summary>
+	/// <summary>Launches to the title.</summary>
 	static R Launch(params string[] vignettes)
 	{
 		var all = new List<string>(vignettes) { Title };
-		var r = Scene.Play(all.ToArray());
-		Game.Run(1f); // the title's intro ends
-		var s = r.sound;
-		s.tapButton = s.gameObject.AddComponent<AudioSource>();
-		s.openAnyMenu = s.gameObject.AddComponent<AudioSource>();
-		s.closeAnyMenu = s.gameObject.AddComponent<AudioSource>();
-		s.unlockNewSecret = s.gameObject.AddComponent<AudioSource>();
-		return r;
+		return Scene.Play(all.ToArray());
 	}
 
 	/// <summary>A later launch on the save folder of an earlier one: what R.Awake does with it (SaveManager.Init, Pool.InitFromSave).</summary>
@@ -71,7 +63,7 @@ public class SaveSettingsTests
 	[Fact]
 	public void J11_DiscoveringAVignetteWritesItToTheSaveFile()
 	{
-		var r = Launch(BoxIcon);
+		var r = Launch();
 		int lamp = r.getID["Lamp"];
 		Assert.DoesNotContain(lamp, Field<List<int>>(ReadSave(), "listSeenObjects"));
 		Scene.Visit<Lamp>("Lamp");
@@ -90,7 +82,7 @@ public class SaveSettingsTests
 	[Fact]
 	public void J12_ANewLaunchLoadsTheSavedProgress()
 	{
-		var r = Launch(BoxIcon);
+		var r = Launch();
 		var path = Application.persistentDataPath;
 		Scene.Visit<Lamp>("Lamp");
 		r.saveManager.UpdateSecret("Box", 99);
@@ -137,7 +129,7 @@ public class SaveSettingsTests
 	[Fact]
 	public void J13_ResetSavedDataAsksThenEmptiesTheSaveAndRestarts()
 	{
-		var r = Launch(BoxIcon);
+		var r = Launch();
 		var path = Application.persistentDataPath;
 		Scene.Visit<Lamp>("Lamp");
 		r.saveManager.UpdateSecret("Box", 99);
@@ -375,11 +367,7 @@ public class SaveSettingsTests
 	{
 		var r = Launch();
 		var menu = r.uiManager.transform.Find("PanelMenu/MenuCont");
-		foreach (var b in menu.GetComponentsInChildren<ButtonUI>())
-		{
-			b.GetComponent<MeshRenderer>().sharedMaterial = r.paletteManager.interfaceMat; // the menu meshes' material in the scene
-			b.Init();
-		}
+		var mat = menu.Find("QuitMesh").GetComponent<MeshRenderer>().sharedMaterial;
 		Key(KeyCode.Escape);
 		Assert.False(r.uiManager.onEchapMenu); // not before the tutorial is done
 		r.saveManager.TutoProgress(3);
@@ -398,7 +386,7 @@ public class SaveSettingsTests
 		Assert.Equal(0f, menu.Find("QuitMesh").localPosition.x, 3);
 		Assert.Equal(180f, menu.Find("QuitNoMesh").localPosition.x, 3);
 		Assert.True(menu.Find("QuitMesh").GetComponent<Collider>().enabled);
-		Assert.Same(r.paletteManager.interfaceMat, menu.Find("QuitMesh").GetComponent<MeshRenderer>().sharedMaterial);
+		Assert.Same(mat, menu.Find("QuitMesh").GetComponent<MeshRenderer>().sharedMaterial);
 
 		r.uiManager.ClickButtonQuitYes();
 		Game.Run(0.1f);

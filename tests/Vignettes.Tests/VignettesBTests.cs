@@ -5,50 +5,13 @@ using Xunit;
 
 public class VignettesBTests
 {
-	// Scene.Play, plus the menu sounds that focus and secrets play (inspector fields of SoundManager).
-	static R Play(params string[] entries)
-	{
-		var r = Scene.Play(entries);
-		var s = r.sound;
-		s.focusObject = s.gameObject.AddComponent<AudioSource>();
-		s.unfocusObject = s.gameObject.AddComponent<AudioSource>();
-		s.tapButton = s.gameObject.AddComponent<AudioSource>();
-		s.unlockNewSecret = s.gameObject.AddComponent<AudioSource>();
-		return r;
-	}
-
-	// Materials are inspector data that the harness cannot put on a prefab before R wakes (Init reads them):
-	// the vignette boots as a plain ObjectBase, then gets its real class with its materials, initialised as Pool does.
-	static T Rebuild<T>(string name, params string[] materialPaths) where T : ObjectBase
-	{
-		var pool = R.get.pool;
-		int id = R.get.getID[name];
-		var old = pool.listObjects[id];
-		foreach (var l in old.listLinks) UnityEngine.Object.DestroyImmediate(l.gameObject);
-		var go = old.gameObject;
-		UnityEngine.Object.DestroyImmediate(old);
-		foreach (var p in materialPaths) go.transform.Find(p).GetComponent<Renderer>().sharedMaterial = new Material();
-		var obj = go.AddComponent<T>();
-		obj.Init(pool.listData[id]);
-		obj.enabled = false;
-		pool.listObjects[id] = obj;
-		return obj;
-	}
-
-	// The unlock feedback's icon for a secret (UIManager.SpinSecretIcon finds it by the secret's name).
-	static string SecretIcon(string secret) { return "+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/" + secret + ": MeshRenderer"; }
-
-	// The kaleidoscope background's material (inspector data of the scene), which StartKalei reads.
-	static void KaleiMaterial() { GameObject.Find("Main Camera").transform.Find("KaleiBackground").GetComponent<MeshRenderer>().sharedMaterial = new Material(); }
-
 	static AudioSource Sound(string name, int n) { return R.get.sound.Get(name, n); }
 
 	[Fact]
 	public void J91_FancyTrayRingsOnTheCodeWithTheThreeSecretsOpenTheEyeAndTheRevealPage()
 	{
-		Play("Fancytray: ObjectBase SphereCollider\nplateEye/plateEyelid1: MeshRenderer\nplateEye/plateEyelid2: MeshRenderer\nplateEye/plateEyeInside: MeshRenderer\nblood: MeshRenderer\n" +
+		Scene.Play("Fancytray: FancyTray SphereCollider\nplateEye/plateEyelid1: MeshRenderer\nplateEye/plateEyelid2: MeshRenderer\nplateEye/plateEyeInside: MeshRenderer\nblood: MeshRenderer\n" +
 			"NEW W 3 RINGS/plateRing0: TrayRing\nNEW W 3 RINGS/plateRing1: TrayRing\nNEW W 3 RINGS/plateRing2: TrayRing");
-		Rebuild<FancyTray>("Fancytray", "plateEye/plateEyeInside", "blood");
 		foreach (var s in new[] { "Ball", "Skull", "Summon" }) R.get.saveManager.listSecrets[s] = 99;
 		var tray = Scene.Visit<FancyTray>("Fancytray");
 		Game.Click(tray);
@@ -69,7 +32,7 @@ public class VignettesBTests
 	[Fact]
 	public void J92_FlaskClickPopsTheCorkAndPutsAnEyeOnTheIngredientBar()
 	{
-		Play("Flask: Flask\nflask_plug\nFlaskPart: IngredientSpooky\nflask_glass: MeshRenderer");
+		Scene.Play("Flask: Flask\nflask_plug\nFlaskPart: IngredientSpooky\nflask_glass: MeshRenderer");
 		var flask = Scene.Visit<Flask>("Flask");
 		Game.Click(flask);
 		Game.Run(3.5f);
@@ -84,7 +47,7 @@ public class VignettesBTests
 	[Fact]
 	public void J93_FlatbottleOpensPoursPopsTheFishWhenUprightAndCloses()
 	{
-		Play("Flatbottle: Flatbottle\nflatbottle_lid\npopfish\nneck: LineRenderer");
+		Scene.Play("Flatbottle: Flatbottle\nflatbottle_lid\npopfish\nneck: LineRenderer");
 		var bottle = Scene.Visit<Flatbottle>("Flatbottle");
 		var water = bottle.transform.Find("neck").GetComponent<LineRenderer>();
 		var fish = bottle.transform.Find("popfish");
@@ -107,7 +70,7 @@ public class VignettesBTests
 	[Fact]
 	public void J94_FrameShowsTheLiveButterflyEveryThirdChangeAndAClickFreesIt()
 	{
-		Play("Frame: Frame\nbutterfly1: MeshRenderer\nbutterfly2: MeshRenderer\nbutterfly3: MeshRenderer\nbutterfly4: MeshRenderer\nbutterfly5: MeshRenderer\n" +
+		Scene.Play("Frame: Frame\nbutterfly1: MeshRenderer\nbutterfly2: MeshRenderer\nbutterfly3: MeshRenderer\nbutterfly4: MeshRenderer\nbutterfly5: MeshRenderer\n" +
 			"butterflyAnim: Animator\nbutterflyAnim/wing: MeshRenderer\nbutterflyAnim/butterflyAnim_fullModel: MeshRenderer\nbutterfly_nail\nbutterfly_glass");
 		var frame = Scene.Visit<Frame>("Frame");
 		var anim = frame.transform.Find("butterflyAnim");
@@ -135,7 +98,7 @@ public class VignettesBTests
 	[Fact]
 	public void J95_HatCardFliesOutInFocusAndGoingBackOpensTheTrumpetSecret()
 	{
-		Play("Hat: Hat\nHatCard: HatCard BoxCollider\nflower: hatFlower");
+		Scene.Play("Hat: Hat\nHatCard: HatCard BoxCollider\nflower: hatFlower");
 		var hat = Scene.Visit<Hat>("Hat");
 		var card = hat.transform.Find("HatCard");
 		Game.Click(card);
@@ -155,7 +118,7 @@ public class VignettesBTests
 	[Fact]
 	public void J96_HourglassSetsGravityAndLinksByPaletteAndBlocksTheNeckUnlessUpright()
 	{
-		Play("Hourglass: Hourglass\nsablier_sableContener/grain: SableHourglass Rigidbody\nCenterBlocker: BoxCollider\nPositionSable1\nPositionSable2");
+		Scene.Play("Hourglass: Hourglass\nsablier_sableContener/grain: SableHourglass Rigidbody\nCenterBlocker: BoxCollider\nPositionSable1\nPositionSable2");
 		R.get.paletteManager.SetPalette(0);
 		var glass = Scene.Visit<Hourglass>("Hourglass");
 		Assert.Equal(-10f, Physics.gravity.y);
@@ -173,7 +136,7 @@ public class VignettesBTests
 	[Fact]
 	public void J97_HydrantSpraysWhileHeld()
 	{
-		Play("Hydrant: Hydrant Animator\nspray: ParticleSystem");
+		Scene.Play("Hydrant: Hydrant Animator\nspray: ParticleSystem");
 		var hydrant = Scene.Visit<Hydrant>("Hydrant");
 		var spray = hydrant.GetComponentInChildren<ParticleSystem>();
 		hydrant.SendMessage("OnMouseDown");
@@ -190,7 +153,7 @@ public class VignettesBTests
 	[Fact]
 	public void J98_KnightClickOnlyGivesTheHapticTap()
 	{
-		Play("Knight: Knight");
+		Scene.Play("Knight: Knight");
 		var knight = Scene.Visit<Knight>("Knight");
 		int taps = iOSHapticFeedback.Instance.triggerCount;
 		Game.Click(knight);
@@ -200,7 +163,7 @@ public class VignettesBTests
 	[Fact]
 	public void J99_LampArrivalEndsTheTutorialAndAClickPoots()
 	{
-		Play();
+		Scene.Play();
 		var lamp = Scene.Visit<Lamp>("Lamp");
 		Assert.Equal(4, R.get.saveManager.seenTuto);
 		Game.Click(lamp);
@@ -211,13 +174,11 @@ public class VignettesBTests
 	[Fact]
 	public void J100_LuthStringFollowsTheFingerAndPlucksOnRelease()
 	{
-		Play("Luth: Luth SphereCollider\nstrings/ref0\nstrings/noodle0\nsparks: ParticleSystem");
+		Scene.Play("Luth: Luth SphereCollider\nnoodleRefs/ref0\nnoodles/noodle0\nsparks: ParticleSystem");
 		var luth = R.get.pool.listObjects[R.get.getID["Luth"]] as Luth;
-		var refT = luth.transform.Find("strings/ref0");
-		var noodle = luth.transform.Find("strings/noodle0");
+		var refT = luth.noodleRefs[0];
+		var noodle = luth.noodles[0];
 		refT.localPosition = noodle.localPosition = new Vector3(1f, 0f, 0f);
-		luth.noodles = new[] { noodle };
-		luth.noodleRefs = new[] { refT };
 		Camera.main.transform.position = new Vector3(0f, 0f, -10f);
 		Scene.Visit<Luth>("Luth");
 		Assert.Equal(4, R.get.saveManager.seenTuto);
@@ -240,7 +201,7 @@ public class VignettesBTests
 	[Fact]
 	public void J101_MantelclockTurnsTheDayOnAndBackToDusk()
 	{
-		Play("Mantelclock: Mantelclock\nclock: Animator");
+		Scene.Play("Mantelclock: Mantelclock\nclock: Animator");
 		var clock = Scene.Visit<Mantelclock>("Mantelclock");
 		Game.Click(clock);
 		Game.Run(5f);
@@ -305,9 +266,8 @@ public class VignettesBTests
 	[Fact]
 	public void J102_MicroscopeRuinZoomsOnTheSpiderAndWakingItGivesTheSpiderSecret()
 	{
-		Play("MicroscopeRuin: ObjectBase SphereCollider\nzoominRef\nmicroscope/microscope_spiderweb: SkinnedMeshRenderer\nmicroscope/lookHole\nspider/smallspider: SpiderMovement\nspider/smallspider/leg: SpiderLeg",
-			"+spiderWatch/peep: SkinnedMeshRenderer\nspiderWatch/Camera: Camera\nspiderWatch/bigSpider: BigSpiderInputDetect SphereCollider", SecretIcon("Spider"));
-		Rebuild<MicroscopeRuin>("MicroscopeRuin", "microscope/microscope_spiderweb");
+		Scene.Play("MicroscopeRuin: MicroscopeRuin SphereCollider\nzoominRef\nmicroscope/microscope_spiderweb: SkinnedMeshRenderer\nmicroscope/lookHole\nspider/smallspider: SpiderMovement\nspider/smallspider/leg: SpiderLeg",
+			"+spiderWatch/peep: SkinnedMeshRenderer\nspiderWatch/Camera: Camera\nspiderWatch/bigSpider: BigSpiderInputDetect SphereCollider");
 		var scope = Scene.Visit<MicroscopeRuin>("MicroscopeRuin");
 		var peep = GameObject.Find("spiderWatch").GetComponentInChildren<SkinnedMeshRenderer>();
 		var cam = GameObject.Find("spiderWatch").GetComponentInChildren<Camera>();
@@ -333,7 +293,7 @@ public class VignettesBTests
 	[Fact]
 	public void J103_MicroscopeZenithShowsThePetriZoomsAndTheSkullJewelCanBeTaken()
 	{
-		Play("MicroscopeZenith: MicroscopeZenith SphereCollider\nzoominRef\nmicroscope/lookHole\nmicroscope/microscope_petri",
+		Scene.Play("MicroscopeZenith: MicroscopeZenith SphereCollider\nzoominRef\nmicroscope/lookHole\nmicroscope/microscope_petri",
 			"+virusWatch/peep: SkinnedMeshRenderer\nvirusWatch/Camera: Camera\nvirusWatch/manager: VirusWatchManager\nvirusWatch/zoom1/bacteria: Virus_bacteria SphereCollider\n" +
 			"virusWatch/zoom2/jewel: Virus_jewelHP ParticleSystem SphereCollider\nvirusWatch/zoom2/jewel/sparks: ParticleSystem\nvirusWatch/zoom3");
 		var watch = GameObject.Find("virusWatch").transform;
@@ -374,7 +334,7 @@ public class VignettesBTests
 	[Fact]
 	public void J104_MirrorShowsTheFlameWhenTurnedAndBreaksOutOfTheKaleidoscope()
 	{
-		Play("Mirror: Mirror\nmirror_glass: MeshRenderer\nmirror_glassBroken: MeshRenderer\nmirror_glassBreach: MeshRenderer\nmirrorBack: MeshRenderer\nmirrorOutside: MeshRenderer\nmirrorBackNormal: MeshRenderer\nflame: ParticleSystem",
+		Scene.Play("Mirror: Mirror\nmirror_glass: MeshRenderer\nmirror_glassBroken: MeshRenderer\nmirror_glassBreach: MeshRenderer\nmirrorBack: MeshRenderer\nmirrorOutside: MeshRenderer\nmirrorBackNormal: MeshRenderer\nflame: ParticleSystem",
 			"+KaleiShards/shard");
 		R.get.paletteManager.SetPalette(3);
 		var mirror = Scene.Visit<Mirror>("Mirror");
@@ -402,7 +362,7 @@ public class VignettesBTests
 	[Fact]
 	public void J105_MoonPootsThenAfterTheLandingOpensTheRocketSceneAndGivesTheRocketSecret()
 	{
-		Play("Moon: Moon\nmoon: Animator\nrocketScene/rocket: MoonRocket BoxCollider\nrocketScene/rocket/ladderCont/ladder\nrocketScene/astronaut: MoonDude BoxCollider\nrocketScene/astronaut/astronaut_arm", SecretIcon("Rocket"));
+		Scene.Play("Moon: Moon\nmoon: Animator\nrocketScene/rocket: MoonRocket BoxCollider\nrocketScene/rocket/ladderCont/ladder\nrocketScene/astronaut: MoonDude BoxCollider\nrocketScene/astronaut/astronaut_arm");
 		var moon = Scene.Visit<Moon>("Moon");
 		var scene = moon.transform.Find("rocketScene");
 		Assert.False(scene.gameObject.activeSelf);
@@ -433,8 +393,7 @@ public class VignettesBTests
 	[Fact]
 	public void J106_MortarMixesTheIngredientsOfTheBarIntoAPotion()
 	{
-		Play(Mortar, Candelabra);
-		KaleiMaterial();
+		Scene.Play(Mortar, Candelabra);
 		var mortar = Scene.Visit<Mortar>("Mortar");
 		var ings = Bar("LEM");
 		Mix(mortar, ings);
@@ -449,7 +408,7 @@ public class VignettesBTests
 	[Fact]
 	public void J107_MushroomKnifeSlicesAMushroomPartOntoTheIngredientBar()
 	{
-		Play("Mushroom: Mushroom\nKnifeCont/Knife\nMushroomMesh/MushPart: IngredientSpooky");
+		Scene.Play("Mushroom: Mushroom\nKnifeCont/Knife\nMushroomMesh/MushPart: IngredientSpooky");
 		var mush = Scene.Visit<Mushroom>("Mushroom");
 		Game.Click(mush);
 		Game.Run(4.5f);
@@ -463,7 +422,7 @@ public class VignettesBTests
 	[Fact]
 	public void J108_OuijaWithTheGhostPotionAndTheDaggerSummonsTheGhosts()
 	{
-		Play(Ouija, Candelabra, SecretIcon("Summon"), "+Invocation/rotator/ghostSpin/ghosts/ghost/body");
+		Scene.Play(Ouija, Candelabra);
 		R.get.eventManager.SetPotion(2);
 		R.get.eventManager.hasDagger = true;
 		var ouija = Scene.Visit<Ouija>("Ouija");
@@ -481,7 +440,7 @@ public class VignettesBTests
 	[Fact]
 	public void J109_PanLidClosesAndOpensTheWays()
 	{
-		Play("Pan: Pan Animator\ncasserole_lid: MeshRenderer");
+		Scene.Play("Pan: Pan Animator\ncasserole_lid: MeshRenderer");
 		R.get.saveManager.seenTuto = 4;
 		var pan = Scene.Visit<Pan>("Pan");
 		var lid = pan.transform.Find("casserole_lid").GetComponent<MeshRenderer>();
@@ -500,7 +459,7 @@ public class VignettesBTests
 	[Fact]
 	public void J110_PaperboatFoldsIntoTheAdventureAndBack()
 	{
-		Play();
+		Scene.Play();
 		var boat = Scene.Visit<Paperboat>("Paperboat");
 		for (int i = 0; i < 4; i++) Game.Click(boat);
 		Assert.Equal(4, boat.currentStage);
@@ -523,7 +482,7 @@ public class VignettesBTests
 	[Fact]
 	public void J111_PhoneRightCodeWithAllBaseSecretsRingsTheSecretPage()
 	{
-		Play(Phone);
+		Scene.Play(Phone);
 		foreach (var s in new[] { "Moths", "Petals", "Trumpet", "Rocket", "Spider", "Box", "PhotoCamera", "TV", "Cockle" }) R.get.saveManager.listSecrets[s] = 99;
 		var phone = VisitPhone();
 		var buttons = phone.GetComponentsInChildren<PhoneButton>();
@@ -543,7 +502,7 @@ public class VignettesBTests
 	[Fact]
 	public void J112_PhotoCameraSelfieIsSavedForTheZone()
 	{
-		Play("PhotoCamera: PhotoCamera AudioSource BoxCollider\ncamera_objectif1/camera_objectif2\nPhoto/print: MeshRenderer\nflash: ParticleSystem");
+		Scene.Play("PhotoCamera: PhotoCamera AudioSource BoxCollider\ncamera_objectif1/camera_objectif2\nPhoto/print: MeshRenderer\nflash: ParticleSystem");
 		var selfie = new Texture2D(1, 1);
 		Resources.Register("meadowSelfie", selfie);
 		R.get.eventManager.ActivateAventureZone("meadow");
@@ -565,7 +524,7 @@ public class VignettesBTests
 	[Fact]
 	public void J113_PillboxReleasesThePillsAndPoots()
 	{
-		Play("Pillbox: Pillbox Animator\npillbox_base/pillbox_button\npill: Rigidbody");
+		Scene.Play("Pillbox: Pillbox Animator\npillbox_base/pillbox_button\npill: Rigidbody");
 		var box = Scene.Visit<Pillbox>("Pillbox");
 		var pill = box.GetComponentInChildren<Rigidbody>();
 		pill.isKinematic = true;
@@ -581,7 +540,7 @@ public class VignettesBTests
 	[Fact]
 	public void J114_PlantGrowsBloomsAndShrinksIntoThePetalsSecret()
 	{
-		Play("Plant: Plant\nplant: Animator\npetals: ParticleSystem");
+		Scene.Play("Plant: Plant\nplant: Animator\npetals: ParticleSystem");
 		var plant = Scene.Visit<Plant>("Plant");
 		Assert.Equal(4, R.get.saveManager.seenTuto);
 		var anim = plant.GetComponentInChildren<Animator>();
@@ -603,7 +562,7 @@ public class VignettesBTests
 	[Fact]
 	public void MortarRecipesNeedTheExactIngredientsInAnyOrderElseTheMixFails()
 	{
-		Play(Mortar, Candelabra, Phone);
+		Scene.Play(Mortar, Candelabra, Phone);
 		var mortar = Scene.Visit<Mortar>("Mortar");
 		Mix(mortar, Bar("TMLEM"));
 		Assert.Equal(2, R.get.eventManager.activePotion);
@@ -624,7 +583,7 @@ public class VignettesBTests
 	[Fact]
 	public void OuijaPointerSpellsTheThreeRecipesInTurn()
 	{
-		Play(Ouija);
+		Scene.Play(Ouija);
 		var ouija = R.get.pool.listObjects[R.get.getID["Ouija"]] as Ouija;
 		var markers = ouija.transform.Find("markers");
 		var at = new[] { "leaf", "eye", "mushroom", "tooth" };
@@ -653,7 +612,7 @@ public class VignettesBTests
 	[Fact]
 	public void PhoneWrongCodeOrMissingSecretsOnlyShakesTheHandset()
 	{
-		Play(Phone);
+		Scene.Play(Phone);
 		var phone = VisitPhone();
 		Game.Click(phone);
 		Game.Run(1f);
@@ -676,7 +635,7 @@ public class VignettesBTests
 	[Fact]
 	public void IngredientBarHoldsFiveDropsTheOldestAndKeepsItsIngredientsAwayFromTheMortar()
 	{
-		Play("Flask: Flask\nflask_plug\nFlaskPart: IngredientSpooky\nflask_glass: MeshRenderer");
+		Scene.Play("Flask: Flask\nflask_plug\nFlaskPart: IngredientSpooky\nflask_glass: MeshRenderer");
 		var flask = Scene.Visit<Flask>("Flask");
 		var old = Bar("MMMMM");
 		Game.Click(old[0]);
@@ -694,9 +653,8 @@ public class VignettesBTests
 	[Fact]
 	public void FancyTrayStaysShutOnTheRightSignsWithoutTheSummonSecret()
 	{
-		Play("Fancytray: ObjectBase SphereCollider\nplateEye/plateEyelid1: MeshRenderer\nplateEye/plateEyelid2: MeshRenderer\nplateEye/plateEyeInside: MeshRenderer\nblood: MeshRenderer\n" +
+		Scene.Play("Fancytray: FancyTray SphereCollider\nplateEye/plateEyelid1: MeshRenderer\nplateEye/plateEyelid2: MeshRenderer\nplateEye/plateEyeInside: MeshRenderer\nblood: MeshRenderer\n" +
 			"NEW W 3 RINGS/plateRing0: TrayRing\nNEW W 3 RINGS/plateRing1: TrayRing\nNEW W 3 RINGS/plateRing2: TrayRing");
-		Rebuild<FancyTray>("Fancytray", "plateEye/plateEyeInside", "blood");
 		foreach (var s in new[] { "Ball", "Skull" }) R.get.saveManager.listSecrets[s] = 99;
 		var tray = Scene.Visit<FancyTray>("Fancytray");
 		Game.Click(tray);
@@ -716,9 +674,8 @@ public class VignettesBTests
 	[Fact]
 	public void MicroscopeRuinSpiderNeedsThreePokesElseNoSecret()
 	{
-		Play("MicroscopeRuin: ObjectBase SphereCollider\nzoominRef\nmicroscope/microscope_spiderweb: SkinnedMeshRenderer\nmicroscope/lookHole\nspider/smallspider: SpiderMovement\nspider/smallspider/leg: SpiderLeg",
-			"+spiderWatch/peep: SkinnedMeshRenderer\nspiderWatch/Camera: Camera\nspiderWatch/bigSpider: BigSpiderInputDetect SphereCollider", SecretIcon("Spider"));
-		Rebuild<MicroscopeRuin>("MicroscopeRuin", "microscope/microscope_spiderweb");
+		Scene.Play("MicroscopeRuin: MicroscopeRuin SphereCollider\nzoominRef\nmicroscope/microscope_spiderweb: SkinnedMeshRenderer\nmicroscope/lookHole\nspider/smallspider: SpiderMovement\nspider/smallspider/leg: SpiderLeg",
+			"+spiderWatch/peep: SkinnedMeshRenderer\nspiderWatch/Camera: Camera\nspiderWatch/bigSpider: BigSpiderInputDetect SphereCollider");
 		var scope = Scene.Visit<MicroscopeRuin>("MicroscopeRuin");
 		var big = GameObject.Find("spiderWatch").transform.Find("bigSpider");
 		Game.Click(scope);
