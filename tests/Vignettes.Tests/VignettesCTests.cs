@@ -7,19 +7,6 @@ public class VignettesCTests
 {
 	static AudioSource S(string name, int n) { return R.get.sound.Get(name, n); }
 
-	/// <summary>The menu sounds set in the scene's inspector that these jobs play (focus, buttons, secret feedback, letters).</summary>
-	static void Sounds()
-	{
-		var s = R.get.sound;
-		var g = new GameObject("MenuSounds");
-		foreach (var f in typeof(SoundManager).GetFields().Where(f => f.FieldType == typeof(AudioSource)))
-		{
-			var a = g.AddComponent<AudioSource>();
-			a.clip = new AudioClip();
-			f.SetValue(s, a);
-		}
-	}
-
 	/// <summary>A private inspector field ([SerializeField]) set as the scene would.</summary>
 	static void Set(object o, string field, object value)
 	{
@@ -70,14 +57,9 @@ public class VignettesCTests
 		Assert.Same(knife.blades[1], blade.GetComponent<MeshFilter>().mesh);
 	}
 
-	/// <summary>The Pot with its pattern's material, set in the prefab's inspector (Init keeps the shared material).</summary>
 	static Pot PlayPot()
 	{
 		Scene.Play("Pot: Pot\nLid\nPotPart: IngredientSpooky\npattern: MeshRenderer");
-		var pot = (Pot)R.get.pool.listObjects[R.get.getID["Pot"]];
-		var mat = new Material();
-		pot.transform.Find("pattern").GetComponent<MeshRenderer>().sharedMaterial = mat;
-		Set(pot, "patternMat", mat);
 		return Scene.Visit<Pot>("Pot");
 	}
 
@@ -115,15 +97,20 @@ public class VignettesCTests
 		Assert.False(first);
 	}
 
-	[Fact]
-	public void J117_RadiolariaAllBubblesPoppedGivesTheCockleStepAndTheFolkSwims()
+	/// <summary>The Radiolaria with n bubbles and its particles, private inspector fields.</summary>
+	static Radiolaria PlayRadiolaria(int n)
 	{
-		Scene.Play("Radiolaria: Radiolaria SphereCollider\nbumpers/b0: MeshRenderer SphereCollider RadiolariaBumper\nbumpers/b1: MeshRenderer SphereCollider RadiolariaBumper\n" +
-			"bumpers/b2: MeshRenderer SphereCollider RadiolariaBumper\nbumpers/b3: MeshRenderer SphereCollider RadiolariaBumper\npop: ParticleSystem\nfail: ParticleSystem\n" + Folk("SeasideFolk"));
-		Sounds();
+		Scene.Play("Radiolaria: Radiolaria SphereCollider\n" + string.Join("\n", Enumerable.Range(0, n).Select(i => "bumpers/b" + i + ": MeshRenderer SphereCollider RadiolariaBumper")) + "\npop: ParticleSystem\nfail: ParticleSystem\n" + Folk("SeasideFolk"));
 		var radio = Scene.Visit<Radiolaria>("Radiolaria");
 		Set(radio, "popParticles", radio.transform.Find("pop").GetComponent<ParticleSystem>());
 		Set(radio, "FailParticles", radio.transform.Find("fail").GetComponent<ParticleSystem>());
+		return radio;
+	}
+
+	[Fact]
+	public void J117_RadiolariaAllBubblesPoppedGivesTheCockleStepAndTheFolkSwims()
+	{
+		var radio = PlayRadiolaria(4);
 		var bumpers = radio.GetComponentsInChildren<RadiolariaBumper>();
 		Game.Click(radio);
 		Assert.True(radio.onFocus);
@@ -145,11 +132,7 @@ public class VignettesCTests
 	public void Radiolaria_ABubbleLeftTooLongFailsAndQuitsTheFocus()
 	{
 		// enough bubbles that none is shown again before the first one's time runs out
-		Scene.Play("Radiolaria: Radiolaria SphereCollider\n" + string.Join("\n", Enumerable.Range(0, 10).Select(i => "bumpers/b" + i + ": MeshRenderer SphereCollider RadiolariaBumper")) + "\npop: ParticleSystem\nfail: ParticleSystem\n" + Folk("SeasideFolk"));
-		Sounds();
-		var radio = Scene.Visit<Radiolaria>("Radiolaria");
-		Set(radio, "popParticles", radio.transform.Find("pop").GetComponent<ParticleSystem>());
-		Set(radio, "FailParticles", radio.transform.Find("fail").GetComponent<ParticleSystem>());
+		var radio = PlayRadiolaria(10);
 		var bumpers = radio.GetComponentsInChildren<RadiolariaBumper>();
 		Game.Click(radio);
 		Game.Run(1.7f);
@@ -169,7 +152,6 @@ public class VignettesCTests
 	public void Roundcase_AfterTheAdventureItsSocksTipOutBeforeTheFocus()
 	{
 		Scene.Play();
-		Sounds();
 		R.get.eventManager.ActivateAventureZone("meadow"); // as a shortcut into the adventure leaves it
 		R.get.eventManager.onAventure = 2;
 		var rc = Scene.Visit<Roundcase>("Roundcase");
@@ -207,7 +189,6 @@ public class VignettesCTests
 	{
 		Scene.Play("Roadmap: Roadmap SkinnedMeshRenderer BoxCollider\nroadMapCenter\nroadMapTexture: SkinnedMeshRenderer",
 			"+ContentRoadmap/CursorPosition/SpriteCursor1: SpriteRenderer\nContentRoadmap/CursorPosition/SpriteCursor2: SpriteRenderer\nContentRoadmap/WitchHouse: SpriteRenderer\nContentRoadmap/Camera: Camera");
-		Sounds();
 		var map = Scene.Visit<Roadmap>("Roadmap");
 		var ev = R.get.eventManager;
 		ev.ActivateAventureZone("meadow");
@@ -265,7 +246,6 @@ public class VignettesCTests
 	public void J122_RoundcaseOpensItsLidInFocusAndThenLaunchesSocks()
 	{
 		Scene.Play();
-		Sounds();
 		var rc = Scene.Visit<Roundcase>("Roundcase");
 		Game.Click(rc);
 		Game.Run(0.5f);
@@ -296,9 +276,7 @@ public class VignettesCTests
 	[Fact]
 	public void J124_SkullTakesBothJewelsThenLaughsAndUnlocksItsSecret()
 	{
-		Scene.Play("Skull: Skull\nskull_normal: MeshRenderer\nskull_sad: MeshRenderer\nskull_evil: MeshRenderer\nleftEye\nrightEye\njewelLeft/gem: MeshRenderer\njewelRight/gem: MeshRenderer\nmaw",
-			"+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/Skull: MeshRenderer");
-		Sounds();
+		Scene.Play("Skull: Skull\nskull_normal: MeshRenderer\nskull_sad: MeshRenderer\nskull_evil: MeshRenderer\nleftEye\nrightEye\njewelLeft/gem: MeshRenderer\njewelRight/gem: MeshRenderer\nmaw");
 		var ev = R.get.eventManager;
 		ev.activePotion = 3;
 		var skull = Scene.Visit<Skull>("Skull");
@@ -392,11 +370,24 @@ public class VignettesCTests
 	}
 
 	[Fact]
+	public void J128_StatueRuinLeavesSwayWithTheTurnAndSettle()
+	{
+		// the leaves are the children placed away from the centre (set in the prefab)
+		Scene.BeforeWake = () => ((GameObject)Resources.Load("StatueRuin")).transform.Find("leaf").localPosition = new Vector3(1f, 2f, 0f);
+		Scene.Play("StatueRuin: StatueRuin MeshCollider\nleaf\nstatue\nleafParticles: ParticleSystem");
+		var statue = Scene.Visit<StatueRuin>("StatueRuin");
+		var leaf = statue.transform.Find("leaf");
+		Drag(3f, 0f, 0.5f);
+		Assert.True(Quaternion.Angle(Quaternion.identity, leaf.localRotation) > 1f);
+		Assert.True(Near(Quaternion.identity, statue.transform.Find("statue").localRotation));
+		Game.Run(3f);
+		Assert.True(Near(Quaternion.identity, leaf.localRotation));
+	}
+
+	[Fact]
 	public void J129_StreetlightWithTheMothsSecretMakesThemFlyAndCompletesIt()
 	{
-		Scene.Play("Streetlight: Streetlight\nmothCont/m0: MothMovement ParticleSystem\nmothCont/m1: MothMovement ParticleSystem",
-			"+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/Moths: MeshRenderer");
-		Sounds();
+		Scene.Play("Streetlight: Streetlight\nmothCont/m0: MothMovement ParticleSystem\nmothCont/m1: MothMovement ParticleSystem");
 		R.get.saveManager.listSecrets["Moths"] = 1;
 		var light = Scene.Visit<Streetlight>("Streetlight");
 		var moth = light.transform.Find("mothCont/m0");
@@ -411,10 +402,8 @@ public class VignettesCTests
 	public void J130_TitleLettersDropInThenTheNightPaletteAndATapSquashesALetter()
 	{
 		Scene.Play();
-		Sounds();
 		var title = (Title)R.get.objHolder.currentObject;
 		var letter = title.transform.Find("letters/A");
-		Game.Run(1f); // the letters' anim ends 2.4 s after the tap
 		Assert.Equal(1, R.get.paletteManager.currentPalette);
 		Assert.Equal(new[] { false, false, true, true }, title.listLinks.Select(l => l.okSwitch));
 		Assert.Equal(1f, letter.GetComponent<MeshRenderer>().material.GetFloat("_alpha"));
@@ -427,7 +416,7 @@ public class VignettesCTests
 		Assert.Equal(1f, letter.localScale.x, 3);
 		var hand = R.get.tutoHelpers.hand;
 		Assert.Equal(0f, hand.localScale.x);
-		Game.Run(3.5f); // the swipe hint, 4 s after the anim (the tutorial is not seen)
+		Game.Run(4f); // the swipe hint, 4 s after the anim (the tutorial is not seen)
 		Assert.Equal(1f, hand.localScale.x, 3);
 	}
 
@@ -456,6 +445,41 @@ public class VignettesCTests
 		Assert.True(toast.GetComponent<ParticleSystem>().isPlaying);
 	}
 
+	[Fact]
+	public void J132_TorchlightLightsThePathPansItAndTheAmphoraLeadsUnderwater()
+	{
+		var mats = new[] { new Material(), new Material() };
+		Scene.BeforeWake = () =>
+		{
+			var t = ((GameObject)Resources.Load("Torchlight")).GetComponent<Torchlight>();
+			Set(t, "pathMats", mats);
+			Set(t, "radiuses", new[] { 2f, 3f });
+		};
+		Scene.Play("Torchlight: Torchlight MeshRenderer BoxCollider\nmobileModel: MeshRenderer\npath/pathelmt: MeshRenderer\npath/pathelmt/destination/amphora: AmphoraClick BoxCollider");
+		R.get.eventManager.ActivateAventureZone("meadow");
+		var torch = Scene.Visit<Torchlight>("Torchlight");
+		var palettes = R.get.paletteManager;
+		Assert.Same(palettes.listPalette[8], palettes.gradientMat.GetTexture("_tex0"));
+		Assert.Same(palettes.listPalette[15], palettes.gradientMat.GetTexture("_tex1"));
+		Game.Click(torch);
+		Game.Run(1f);
+		Assert.True(torch.onFocus && S("Torchlight", 3).isPlaying);
+		Assert.True(torch.transform.Find("mobileModel").GetComponent<MeshRenderer>().enabled && !torch.GetComponent<MeshRenderer>().enabled);
+		Assert.Equal(new[] { 2f, 3f }, mats.Select(m => m.GetFloat("_radius")));
+		Assert.Equal(1f, mats[0].GetFloat("_alphaLerp"), 3);
+		var path = torch.transform.Find("path/pathelmt");
+		Assert.True(path.GetComponent<MeshRenderer>().enabled);
+		Input.mousePosition = new Vector3(Screen.width * 0.9f, Screen.height * 0.5f, 0f); // the spotlight to the right: the path pans left
+		Drag(0f, 0f, 1f);
+		Assert.True(path.position.x < -0.1f);
+		Game.Click(torch.GetComponentInChildren<AmphoraClick>());
+		Assert.True(Object.FindObjectOfType<UnderwaterBackground>().isOn);
+		Game.Run(2f);
+		Assert.Equal(15, palettes.currentPalette);
+		Assert.Equal(0, R.get.eventManager.onAventure);
+		Assert.Equal("Amphora", R.get.objHolder.currentObject.name);
+	}
+
 	const string TrumpetSpec = "Trumpet: Trumpet Animator BoxCollider\ntrumpet_body/trumpet_piston1: PistonTrumpet\ntrumpet_body/trumpet_piston2: PistonTrumpet\ntrumpet_body/trumpet_piston3: PistonTrumpet\nsnakeSpawner";
 
 	static void Pistons(Trumpet trumpet, params int[] ids)
@@ -467,8 +491,7 @@ public class VignettesCTests
 	[Fact]
 	public void J133_TrumpetPlayedOneThreeOneTwoOneLetsTheSnakeOut()
 	{
-		Scene.Play(TrumpetSpec, "+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/Trumpet: MeshRenderer");
-		Sounds();
+		Scene.Play(TrumpetSpec);
 		R.get.saveManager.listSecrets["Trumpet"] = 1;
 		var trumpet = Scene.Visit<Trumpet>("Trumpet");
 		Game.Click(trumpet);
@@ -488,8 +511,7 @@ public class VignettesCTests
 	[Fact]
 	public void Trumpet_SequenceCountsOnlyInOrderAndOnlyOnceTheSecretIsKnown()
 	{
-		Scene.Play(TrumpetSpec, "+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/Trumpet: MeshRenderer");
-		Sounds();
+		Scene.Play(TrumpetSpec);
 		var trumpet = Scene.Visit<Trumpet>("Trumpet");
 		Game.Click(trumpet);
 		Pistons(trumpet, 1, 3, 1, 2, 1); // secret not found yet
@@ -544,7 +566,6 @@ public class VignettesCTests
 	public void J136_Tuto3FourLocksOpenTheLobesAndItsLinks()
 	{
 		Scene.Play(Tuto3Spec());
-		Sounds();
 		var tuto = Scene.Visit<Tuto3>("Tuto3");
 		var locks = tuto.GetComponentsInChildren<tuto3_lock>();
 		var button = tuto.GetComponentInChildren<tuto3_button>();
@@ -572,6 +593,76 @@ public class VignettesCTests
 		Assert.Equal(1f, tuto.transform.Find("tuto3_discL/tuto3_plate1L/tuto3_stickL").localScale.x, 3);
 	}
 
+	static TV FocusTV()
+	{
+		Scene.BeforeWake = () =>
+		{
+			var p = ((GameObject)Resources.Load("TV")).GetComponent<TV>();
+			p.screenIdleTexture = new Texture2D(1, 1);
+			p.screenRenderTexture = new RenderTexture(1, 1, 0, RenderTextureFormat.ARGB32);
+		};
+		Scene.Play("TV: TV BoxCollider\nTVscreen: MeshRenderer\n" + string.Join("\n", Enumerable.Range(0, 4).Select(i => "ButtonCont/b" + i + ": SphereCollider TVbutton")), "+TVCamera: Camera");
+		var tv = Scene.Visit<TV>("TV");
+		Game.Click(tv);
+		Game.Run(0.5f);
+		Assert.True(tv.onFocus);
+		Assert.True(tv.GetComponentsInChildren<TVbutton>().All(b => b.GetComponent<SphereCollider>().enabled));
+		return tv;
+	}
+
+	/// <summary>Presses button i and lets the screen answer: true when the channel came in clear (the TV turned on, the focus left).</summary>
+	static bool Press(TV tv, int i)
+	{
+		var screen = tv.transform.Find("TVscreen").GetComponent<MeshRenderer>().sharedMaterial;
+		Game.Click(tv.GetComponentsInChildren<TVbutton>()[i]);
+		Game.Run(0.3f);
+		Assert.Same(tv.screenRenderTexture, screen.GetTexture("_MainTex"));
+		Assert.True(GameObject.Find("TVCamera").GetComponent<Camera>().enabled);
+		if (screen.GetFloat("_static") >= 0.8f) { Assert.True(tv.onFocus); return false; }
+		Assert.Equal(0f, screen.GetFloat("_static"), 3);
+		Assert.False(tv.onFocus);
+		return true;
+	}
+
+	[Fact]
+	public void J137_TVFourthPressFindsTheChannelUnlocksItsSecretAndAClickTurnsItOff()
+	{
+		var tv = FocusTV();
+		var screen = tv.transform.Find("TVscreen").GetComponent<MeshRenderer>().sharedMaterial;
+		Assert.False(Press(tv, 0) || Press(tv, 0) || Press(tv, 1));
+		Assert.True(Press(tv, 2));
+		Assert.True(S("TV", 3).isPlaying);
+		Game.Run(3f);
+		Assert.Equal(99, R.get.saveManager.listSecrets["TV"]);
+		Assert.Same(tv.screenRenderTexture, screen.GetTexture("_MainTex"));
+		Game.Click(tv);
+		Game.Run(1f);
+		Assert.False(tv.onFocus);
+		Assert.True(S("TV", 4).isPlaying);
+		Assert.False(GameObject.Find("TVCamera").GetComponent<Camera>().enabled);
+		Assert.Same(tv.screenIdleTexture, screen.GetTexture("_MainTex"));
+		Assert.Equal(0.01f, screen.GetFloat("_static"), 3);
+	}
+
+	[Fact]
+	public void TV_OnceKnownOnlyTheRandomButtonBringsTheChannelAWrongOneStatic()
+	{
+		var tv = FocusTV();
+		R.get.saveManager.listSecrets["TV"] = 99;
+		var screen = tv.transform.Find("TVscreen").GetComponent<MeshRenderer>().sharedMaterial;
+		// the button drawn at random when the focus began (no public path to it)
+		int good = (int)typeof(TV).GetField("goodButtonID", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tv);
+		for (int i = 0; i < 4; i++) // a wrong button, even a fourth time, gives static only
+		{
+			Assert.False(Press(tv, (good + 1) % 4));
+			Game.Run(3.5f); // the static passes and the screen goes back off
+			Assert.False(GameObject.Find("TVCamera").GetComponent<Camera>().enabled);
+			Assert.Same(tv.screenIdleTexture, screen.GetTexture("_MainTex"));
+		}
+		Assert.True(Press(tv, good));
+		Assert.True(S("TV", 3).isPlaying);
+	}
+
 	static string UrchinSpec()
 	{
 		return "Urchin: Urchin SphereCollider\n" + string.Join("\n", Enumerable.Range(0, 6).SelectMany(i => Enumerable.Range(0, 4).Select(j => "spikes/spikeLine" + i + "/s" + j + ": MeshFilter SphereCollider UrchinSpike"))) + "\n" + Folk("SeasideFolk");
@@ -582,7 +673,6 @@ public class VignettesCTests
 	static Urchin FocusUrchin()
 	{
 		Scene.Play(UrchinSpec());
-		Sounds();
 		var urchin = Scene.Visit<Urchin>("Urchin");
 		urchin.meshSpike1 = new Mesh();
 		urchin.meshSpike2 = new Mesh();
@@ -660,7 +750,6 @@ public class VignettesCTests
 	public void J139_VenuscombRepeatedInThreeRoundsGivesTheCockleStep()
 	{
 		Scene.Play(VenuscombSpec());
-		Sounds();
 		var comb = Scene.Visit<Venuscomb>("Venuscomb");
 		Game.Click(comb);
 		Assert.True(comb.onFocus);
@@ -686,7 +775,6 @@ public class VignettesCTests
 	public void Venuscomb_EachRoundReplaysALongerTuneAndAWrongRibQuits()
 	{
 		Scene.Play(VenuscombSpec());
-		Sounds();
 		var comb = Scene.Visit<Venuscomb>("Venuscomb");
 		Game.Click(comb);
 		Game.Run(3f);
