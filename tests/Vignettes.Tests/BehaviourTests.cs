@@ -168,8 +168,7 @@ public class BehaviourTests
 	[Fact]
 	public void J73_BoxBackupStaysLockedThenTheKeyOpensItAndTheSecretIsFound()
 	{
-		Scene.Play(BoxBackup, "+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/Box: MeshRenderer");
-		R.get.sound.unlockNewSecret = R.get.sound.gameObject.AddComponent<AudioSource>();
+		Scene.Play(BoxBackup);
 		var box = Scene.Visit<Box_backup>("Box_backup");
 		var anim = box.transform.Find("roundBox").GetComponent<Animator>();
 		var jewels = box.GetComponentsInChildren<Rigidbody>();
@@ -200,10 +199,8 @@ public class BehaviourTests
 	public void J125_SnowballFlakesSwirlOnAfterATurnAndTheGlassFollowsTheTilt()
 	{
 		Scene.Play("Snowball: Snowball\nsnowball_flakes1\nsnowball_flakes2\nsnowball_flakes3\nsnowball_sphereFront: MeshRenderer");
-		var glass = new Material();
-		var ball = (Snowball)R.get.pool.listObjects[R.get.getID["Snowball"]];
-		Serialized(ball, "glassmat", glass); // the prefab's glass material, that Init caches
-		Scene.Visit<Snowball>("Snowball");
+		var ball = Scene.Visit<Snowball>("Snowball");
+		var glass = ball.transform.Find("snowball_sphereFront").GetComponent<MeshRenderer>().sharedMaterial;
 		var flakes = ball.transform.Find("snowball_flakes1");
 		ball.transform.rotation = Quaternion.Euler(45f, 0f, 0f);
 		Engine.Frame();

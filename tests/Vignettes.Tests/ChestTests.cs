@@ -17,26 +17,13 @@ public class ChestTests
 		string.Join("\n", new[] { "Base", "Chill", "Kalei", "Secret", "Astrolabe", "Travel", "Ending" }.Select(k => "KeyRingCont/KeyRing/" + k + "Cont"));
 
 	/// <summary>Sounds of other vignettes that the chest and the computer play (Get(name, n)).</summary>
-	internal const string Sounds = "+SoundManager/Tuto1: AudioSource\nSoundManager/Tuto2: AudioSource AudioSource AudioSource\nSoundManager/Tuto3: AudioSource AudioSource AudioSource AudioSource\n" +
+	internal const string Sounds = "+SoundManager/Tuto2: AudioSource AudioSource AudioSource\nSoundManager/Tuto3: AudioSource AudioSource AudioSource AudioSource\n" +
 		"SoundManager/Chalice: AudioSource\nSoundManager/Mantelclock: AudioSource AudioSource AudioSource\nSoundManager/Hourglass: AudioSource AudioSource AudioSource\nSoundManager/Can: AudioSource";
-
-	/// <summary>The menu sounds set in the scene's inspector (focusObject, tapButton, creditsSong...).</summary>
-	internal static void MenuSounds()
-	{
-		var s = R.get.sound;
-		foreach (var f in typeof(SoundManager).GetFields().Where(f => f.FieldType == typeof(AudioSource) && f.GetValue(s) == null))
-		{
-			var a = s.gameObject.AddComponent<AudioSource>();
-			a.clip = new AudioClip();
-			f.SetValue(s, a);
-		}
-	}
 
 	/// <summary>Plays to the title with the chest (and these vignettes); sets the shortcuts' zones and the save, then visits the chest.</summary>
 	static Chest Visit(int seenTuto, int[] keys, int spooky = 0, params string[] more)
 	{
 		Scene.Play(new[] { Spec, Sounds }.Concat(more).ToArray());
-		MenuSounds();
 		var chest = (Chest)R.get.pool.listObjects[R.get.getID["Chest"]];
 		foreach (var s in chest.GetComponentsInChildren<Shortcut>(true))
 			if (Shortcuts.ContainsKey(s.name)) s.zone = Shortcuts[s.name];
@@ -206,7 +193,7 @@ public class ChestTests
 	[Fact]
 	public void J40_TheComputerButtonLeadsFromTheOpenedChestToTheComputer()
 	{
-		Visit(2, new[] { 2, 2, 2, 2, 2, 2, 2, 2, 2 }, 0, ComputerTests.Entries);
+		Visit(2, new[] { 2, 2, 2, 2, 2, 2, 2, 2, 2 }, 0, ComputerTests.Entries());
 		var button = R.get.uiManager.transform.Find("PanelUpdate/ButtonComputer");
 		Assert.Equal(0f, button.localPosition.y);
 		R.get.uiManager.ButtonGoComputer();

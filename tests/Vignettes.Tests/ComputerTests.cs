@@ -1,17 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
-
-/// <summary>Part of the test prefab of the computer: the snake window reads its grid dot, target and ghost (prefab inspector
-/// fields) in its Init while R wakes, and Scene.Boot has no step between building the prefab and waking R; this wires them
-/// from the window's children as the prefab is built.</summary>
-public class WireSnake : MonoBehaviour
-{
-	void Awake() { Game.Wire(GetComponentInChildren<OSWindowSnake>()); }
-}
 
 public class ComputerTests
 {
@@ -19,7 +9,7 @@ public class ComputerTests
 	static readonly string[] Ticks = { "backgrounds/tickbox_kalei", "backgrounds/tickbox_spooky", "backgrounds/tickbox_underwater", "summons/tickbox_snake",
 		"summons/tickbox_ghosts", "summons/tickbox_plankton", "tech/tickbox_links", "tech/tickbox_physics" };
 
-	const string Spec = @"Computer: Computer BoxCollider WireSnake
+	const string Spec = @"Computer: Computer BoxCollider
 SnakeHolder
 computer/OnOff: ComputerOnOffButton BoxCollider
 computer/Disk: ComputerDisk
@@ -51,27 +41,20 @@ computer/OS/paint/content/Viewer/PhoneCont
 computer/OS/paint/content/Viewer/ChaliceCont
 ";
 
-	/// <summary>The computer vignette and the scene's colour picker, for Scene.Play.</summary>
-	internal static string[] Entries
+	/// <summary>The computer vignette and the scene's colour picker, for Scene.Play; the snake window's grid dot, target and ghost
+	/// are the prefab's inspector fields (its Init reads them while R wakes).</summary>
+	internal static string[] Entries()
 	{
-		get
-		{
-			// the test prefab's WireSnake must be known by name to Game's builder
-			var named = typeof(Game).GetMethod("TypeNamed", BindingFlags.NonPublic | BindingFlags.Static);
-			named.Invoke(null, new object[] { "Computer" });
-			((Dictionary<string, Type>)typeof(Game).GetField("types", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))["WireSnake"] = typeof(WireSnake);
-			return new[] { Spec + string.Join("\n", Icons.Select(i => "computer/OS/desktop/icon_" + i + ": OSIcon BoxCollider")) + "\n" +
-				string.Join("\n", Ticks.Select(t => "computer/OS/settings/content/" + t + ": OSCheckbox SpriteRenderer BoxCollider")) + "\n" +
-				string.Join("\n", Enumerable.Range(1, 8).Select(i => "computer/OS/paint/content/Palette/Color" + i + ": OSButtonPalette SpriteRenderer BoxCollider")),
-				"+ColorPicker: RectTransform OSColorPicker" };
-		}
+		Scene.BeforeWake = () => Game.Wire(((GameObject)Resources.Load("Computer")).GetComponentInChildren<OSWindowSnake>());
+		return new[] { Spec + string.Join("\n", Icons.Select(i => "computer/OS/desktop/icon_" + i + ": OSIcon BoxCollider")) + "\n" +
+			string.Join("\n", Ticks.Select(t => "computer/OS/settings/content/" + t + ": OSCheckbox SpriteRenderer BoxCollider")) + "\n" +
+			string.Join("\n", Enumerable.Range(1, 8).Select(i => "computer/OS/paint/content/Palette/Color" + i + ": OSButtonPalette SpriteRenderer BoxCollider")),
+			"+ColorPicker: RectTransform OSColorPicker" };
 	}
 
 	static Computer Visit()
 	{
-		Scene.Play(Entries.Concat(new[] { ChestTests.Sounds, "+Invocation/rotator/ghostSpin/ghosts/ghost/body" }).ToArray());
-		ChestTests.MenuSounds();
-		Game.Run(1f); // the title's entry ends
+		Scene.Play(Entries().Concat(new[] { ChestTests.Sounds }).ToArray());
 		return Scene.Visit<Computer>("Computer");
 	}
 
@@ -189,7 +172,6 @@ computer/OS/paint/content/Viewer/ChaliceCont
 		var os = PowerOn(computer);
 		os.ShowWindowSettings();
 		var ev = R.get.eventManager;
-		GameObject.Find("Main Camera/KaleiBackground").GetComponent<MeshRenderer>().sharedMaterial = new Material();
 		var holder = computer.transform.Find("SnakeHolder");
 		holder.position = new Vector3(3f, 2f, -1f);
 		var names = new[] { "Kalei", "Spooky", "Underwater", "Snake", "Ghosts", "Plakton", "Links", "Physics" };

@@ -10,26 +10,13 @@ public class EventTests
 	const string Candelabra = "Candelabra: Candelabra\ncandelabra_normal: MeshRenderer\ncandelabra_spooky: MeshRenderer\ncandelabra_spooky/ParticleFlame/flame: ParticleSystem";
 	const string Mortar = "Mortar: Mortar\nPestle\nsparkles1: ParticleSystem\nsparklesMiss: ParticleSystem\nIngMarks/m0\nIngMarks/m1\nIngMarks/m2";
 
-	/// <summary>Each ghost of the invocation has a body that turns to the centre.</summary>
-	const string GhostBody = "+Invocation/rotator/ghostSpin/ghosts/ghost/body";
-
 	static T Find<T>(string path) where T : Component { return GameObject.Find(path).GetComponent<T>(); }
-
-	/// <summary>The focus and quit-focus sounds the scene assigns to SoundManager.</summary>
-	static void FocusSounds()
-	{
-		R.get.sound.focusObject = R.get.sound.gameObject.AddComponent<AudioSource>();
-		R.get.sound.unfocusObject = R.get.sound.gameObject.AddComponent<AudioSource>();
-		R.get.sound.tapButton = R.get.sound.gameObject.AddComponent<AudioSource>();
-	}
 
 	[Fact]
 	public void J47_CrownStartsTheKaleidoscopeFocusHidesItQuitStopsIt()
 	{
 		Scene.Play(Crown);
 		var bg = Find<MeshRenderer>("Main Camera/KaleiBackground");
-		bg.sharedMaterial = new Material();
-		FocusSounds();
 		var crown = Scene.Visit<Crown>("Crown");
 		var em = R.get.eventManager;
 		var cam = Find<Camera>("Kalei/KaleiCamera");
@@ -71,7 +58,6 @@ public class EventTests
 	public void J48_HourglassGrainsGrowTheCircleToKaleiAndBackToDay()
 	{
 		Scene.Play(Hourglass);
-		Game.Run(1f);
 		Find<MeshRenderer>("Main Camera/CircleBackground").bounds = new Bounds(Vector3.zero, Vector3.one);
 		R.get.paletteManager.SetPalette(0);
 		var glass = Scene.Visit<global::Hourglass>("Hourglass");
@@ -220,8 +206,6 @@ public class EventTests
 	public void J51_ChaliceReleasesTheSnakeThatCirclesAndLeavesAgain()
 	{
 		Scene.Play("Chalice: Chalice\nchalice_jewels0\nchalice_jewels1\nsnakeSpawner");
-		R.get.sound.loopSnake = R.get.sound.gameObject.AddComponent<AudioSource>();
-		R.get.sound.loopSnake.clip = new AudioClip();
 		R.get.saveManager.listSecrets["Trumpet"] = 99;
 		var chalice = Scene.Visit<Chalice>("Chalice");
 		var free = R.get.freesnake;
@@ -250,8 +234,7 @@ public class EventTests
 	[Fact]
 	public void J52_GhostsDropInRiseForTheFocusAndVanish()
 	{
-		Scene.Play(GhostBody);
-		FocusSounds();
+		Scene.Play();
 		var em = R.get.eventManager;
 		var lamp = Scene.Visit<Lamp>("Lamp");
 		em.ShowGhosts();
@@ -290,7 +273,6 @@ public class EventTests
 	public void J53_MortarBrewsMelIntoTheSpookyKaleiAndAnEmptyMixIntoPotionZero()
 	{
 		Scene.Play(Mortar, Candelabra, "+SoundManager/Phone: AudioSource AudioSource AudioSource AudioSource");
-		Find<MeshRenderer>("Main Camera/KaleiBackground").sharedMaterial = new Material();
 		var em = R.get.eventManager;
 		var mortar = Scene.Visit<global::Mortar>("Mortar");
 		var candelabra = (global::Candelabra)R.get.pool.listObjects[R.get.getID["Candelabra"]];
@@ -352,7 +334,6 @@ public class EventTests
 	public void J54_PlanktonCarouselSpinsFollowsTheWaterZoomsForTheFocusAndLeaves()
 	{
 		Scene.Play();
-		FocusSounds();
 		var em = R.get.eventManager;
 		var lamp = Scene.Visit<Lamp>("Lamp");
 		var carousel = R.get.carousel;
@@ -391,7 +372,6 @@ public class EventTests
 		var em = R.get.eventManager;
 		var ring = GameObject.Find("AdventureBackgrounds/mainmenuRing").transform;
 		var sparkles = Find<ParticleSystem>("Main/MainMenuSparkles");
-		Game.Run(1f);
 		Assert.True(em.onMainMenuBg && sparkles.isPlaying && Find<ParticleSystem>("Main/MainMenuSparkles2").isPlaying);
 		Assert.Equal(0f, ring.GetChild(0).localPosition.y, 3);
 		Assert.Equal(0f, ring.GetChild(3).localPosition.y, 3);
@@ -420,10 +400,7 @@ public class EventTests
 	[Fact]
 	public void J57_GoingHomeResetsEveryWorldEvent()
 	{
-		Scene.Play(Chest, Candelabra, Hourglass, GhostBody);
-		Find<MeshRenderer>("Main Camera/KaleiBackground").sharedMaterial = new Material();
-		R.get.sound.tapButton = R.get.sound.gameObject.AddComponent<AudioSource>();
-		R.get.sound.loopSnake = R.get.sound.gameObject.AddComponent<AudioSource>();
+		Scene.Play(Chest, Candelabra, Hourglass);
 		R.get.saveManager.seenTuto = 2;
 		var em = R.get.eventManager;
 		var lamp = (Lamp)R.get.pool.listObjects[R.get.getID["Lamp"]];
@@ -460,7 +437,6 @@ public class EventTests
 	{
 		Scene.Play("Pan: Pan Animator\ncasserole_lid: MeshRenderer");
 		var hand = R.get.tutoHelpers.hand;
-		R.get.sound.tapButton = R.get.sound.gameObject.AddComponent<AudioSource>();
 		Assert.Equal(0, R.get.saveManager.seenTuto);
 		Game.Run(5f);
 		Assert.True(hand.localScale.x > 0.5f);
