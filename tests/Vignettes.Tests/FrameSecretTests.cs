@@ -18,26 +18,6 @@ public class FrameSecretTests
 		return "+" + string.Join("\n", objs.Select(o => "ContentCadre/" + zone + "/FullScene/Objects/" + o + "\nContentCadre/" + zone + "/FullScene/Objects/Sprite" + o));
 	}
 
-	/// <summary>The menu sounds and materials that the inspector sets.</summary>
-	static void Inspector()
-	{
-		foreach (var f in typeof(SoundManager).GetFields().Where(f => f.FieldType == typeof(AudioSource) && f.GetValue(R.get.sound) == null))
-		{
-			var a = R.get.sound.gameObject.AddComponent<AudioSource>();
-			a.clip = new AudioClip();
-			f.SetValue(R.get.sound, a);
-		}
-		foreach (var b in R.get.uiManager.GetComponentsInChildren<ButtonUI>(true))
-		{
-			b.GetComponent<MeshRenderer>().sharedMaterial = new Material();
-			b.Init();
-		}
-		var cm = R.get.uiManager.cadreManager;
-		cm.cutoutMat = new Material();
-		foreach (Transform page in cm.GetComponent<ScrollRect>().content)
-			page.Find("Cadre/RenderFrame").GetComponent<MeshRenderer>().sharedMaterial = new Material();
-	}
-
 	static Transform Art(string zone, string name)
 	{
 		return GameObject.Find("ContentCadre").transform.Find(zone + "/FullScene/Objects/" + name);
@@ -48,7 +28,7 @@ public class FrameSecretTests
 	{
 		var seen = travel.Concat(new[] { "Paperboat" }).ToArray();
 		Scene.Play(OtherZones.Concat(new[] { FrameArt("Travel", seen) }).ToArray());
-		Inspector();
+		R.get.uiManager.cadreManager.cutoutMat = new Material();
 		foreach (var o in seen) Art("Travel", o).gameObject.SetActive(false);
 		R.get.saveManager.TutoProgress(4);
 		foreach (var o in seen) Scene.Visit<ObjectBase>(o);
@@ -146,7 +126,7 @@ public class FrameSecretTests
 	public void J26_FramesTutorialBringsThePhoneInThenTheKeyTapEndsIt()
 	{
 		Scene.Play(OtherZones.Concat(new[] { "Phone: ObjectBase", FrameArt("Base", "Phone", "Bowl", "Pan") }).ToArray());
-		Inspector();
+		R.get.uiManager.cadreManager.cutoutMat = new Material();
 		foreach (var o in new[] { "Phone", "Bowl", "Pan" }) Art("Base", o).gameObject.SetActive(false);
 		R.get.saveManager.TutoProgress(1);
 		Scene.Visit<ObjectBase>("Phone");
@@ -220,7 +200,6 @@ public class FrameSecretTests
 		Scene.Play(Secret("PhotoCamera", "ScenePhotoCamera"), Secret("Box", "SceneBox", false, "Scene/box\nScene/targetlook/look"),
 			Secret("Ball", "SceneCrystalball", true, "Scene/orbits/orbit\nScene/sparkles: ParticleSystem"),
 			Secret("Skull", "SceneSkull", true, "Scene/skull/maw\nScene/skull/jewelRight\nScene/skull/jewelLeft"));
-		Inspector();
 		R.get.saveManager.TutoProgress(4);
 		R.get.saveManager.listSecrets["PhotoCamera"] = 99;
 		R.get.saveManager.listSecrets["Ball"] = 99;
@@ -347,8 +326,7 @@ public class FrameSecretTests
 	[Fact]
 	public void J32_UnlockedSecretSpinsItsIconSavesAndItsClickOpensTheSecrets()
 	{
-		Scene.Play("+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/Moths: MeshRenderer", Secret("Moths", "SceneMoths", false, "Scene/streetlight/mothCont"));
-		Inspector();
+		Scene.Play(Secret("Moths", "SceneMoths", false, "Scene/streetlight/mothCont"));
 		R.get.saveManager.TutoProgress(4);
 		Scene.Visit<Lamp>("Lamp");
 		var ui = R.get.uiManager;

@@ -20,17 +20,6 @@ public class SecretSceneTests
 	static T Zoom<T>(string name, bool card, string sceneSpec) where T : SceneLocket
 	{
 		Scene.Play(Secret(name, typeof(T).Name, card, sceneSpec));
-		foreach (var f in typeof(SoundManager).GetFields().Where(f => f.FieldType == typeof(AudioSource) && f.GetValue(R.get.sound) == null))
-		{
-			var a = R.get.sound.gameObject.AddComponent<AudioSource>();
-			a.clip = new AudioClip();
-			f.SetValue(R.get.sound, a);
-		}
-		foreach (var b in R.get.uiManager.GetComponentsInChildren<ButtonUI>(true))
-		{
-			b.GetComponent<MeshRenderer>().sharedMaterial = new Material();
-			b.Init();
-		}
 		R.get.saveManager.TutoProgress(4);
 		R.get.saveManager.listSecrets[name] = 99;
 		Scene.Visit<Lamp>("Lamp");
@@ -124,20 +113,20 @@ public class SecretSceneTests
 	[Fact]
 	public void J144_SceneOrchestraDancesAndResetRestoresTheTransforms()
 	{
-		// the scene's arrays are inspector fields that its Init reads while R wakes, so the scene is built alone here
-		Engine.Reset();
-		var s = Game.Root("Cockle: SceneOrchestra", "Scene/folk\nScene/instrument\nScene/spectator").GetComponent<SceneOrchestra>();
+		Scene.BeforeWake = () =>
+		{
+			var o = GameObject.Find("ContentLocket").transform.Find("Cockle").GetComponent<SceneOrchestra>();
+			o.folks = new[] { Node(o, "Scene/folk") }; o.instruments = new[] { Node(o, "Scene/instrument") }; o.spectators = new[] { Node(o, "Scene/spectator") };
+			o.instruments[0].localScale = Vector3.one * 1.445f;
+		};
+		var s = Zoom<SceneOrchestra>("Cockle", false, "Scene/folk\nScene/instrument\nScene/spectator");
 		Transform folk = Node(s, "Scene/folk"), instrument = Node(s, "Scene/instrument"), spectator = Node(s, "Scene/spectator");
-		s.folks = new[] { folk }; s.instruments = new[] { instrument }; s.spectators = new[] { spectator };
-		instrument.localScale = Vector3.one * 1.445f;
-		s.Init();
-		s.StartScene();
 		Game.Run(0.4f);
 		Assert.NotEqual(Quaternion.identity, folk.localRotation);
 		Assert.True(folk.localScale.y > 1.05f);
 		Assert.True(instrument.localScale.z > 1.445f);
 		Assert.NotEqual(Quaternion.identity, spectator.localRotation);
-		s.ResetScene();
+		Back();
 		Game.Run(0.5f);
 		Assert.Equal(Quaternion.identity, folk.localRotation);
 		Assert.Equal(Vector3.one, folk.localScale);

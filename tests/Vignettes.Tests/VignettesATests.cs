@@ -4,23 +4,6 @@ using Xunit;
 
 public class VignettesATests
 {
-	/// <summary>The menu sounds that the scene sets in the inspector (focus, unfocus, tap, secret unlocked).</summary>
-	static void MenuSounds()
-	{
-		var s = R.get.sound;
-		s.focusObject = s.gameObject.AddComponent<AudioSource>();
-		s.unfocusObject = s.gameObject.AddComponent<AudioSource>();
-		s.tapButton = s.gameObject.AddComponent<AudioSource>();
-		s.unlockNewSecret = s.gameObject.AddComponent<AudioSource>();
-		s.loopSnake = s.gameObject.AddComponent<AudioSource>();
-	}
-
-	/// <summary>The icon that the unlock panel spins for this secret.</summary>
-	static string UnlockIcon(string secret)
-	{
-		return "+Canvas/PanelUnlockLocket/SpinnyIcon/Symbol/" + secret + ": MeshRenderer";
-	}
-
 	static AudioSource Sound(string name, int n)
 	{
 		return R.get.sound.Get(name, n);
@@ -49,7 +32,6 @@ public class VignettesATests
 	public void J67_AstrolabeDraggedToTheZenithEndTakesItsPaletteLinkAndLoop()
 	{
 		Scene.Play("Astrolabe: Astrolabe Animation BoxCollider");
-		MenuSounds();
 		var astro = Scene.Visit<Astrolabe>("Astrolabe");
 		Assert.True(astro.listLinks[2].okSwitch);
 		Game.Click(astro);
@@ -77,7 +59,6 @@ public class VignettesATests
 	{
 		Scene.Play("Binoculars: Binoculars BoxCollider\nscalePosRef\nbinocularModel: SphereCollider",
 			"+MoonLandingAnim/cam: Camera\nMoonLandingAnim/peephole: SkinnedMeshRenderer\nMoonLandingAnim/rocket/body: MeshRenderer\nMoonLandingAnim/flag\nMoonLandingAnim/moon: MoonLandingDetect BoxCollider");
-		MenuSounds();
 		var anim = GameObject.Find("MoonLandingAnim").transform;
 		var cam = anim.Find("cam").GetComponent<Camera>();
 		var body = anim.Find("rocket/body").GetComponent<MeshRenderer>();
@@ -105,9 +86,7 @@ public class VignettesATests
 	{
 		var text = string.Join("\n", new[] { "book_back/book_cover2", "book_back/book_page1", "book_back/book_page2" }.SelectMany(p =>
 			Enumerable.Range(1, 4).Select(i => p + "/Text/line" + i + ": LineRenderer\n" + p + "/Text/line" + i + "/cursor\n" + p + "/Text/line" + i + "/goal")));
-		Scene.Play("Book: Book BoxCollider\nbook_back/book_cover1/locketarm/locket\nbook_back/book_cover1/markerSelfie\nbook_back/book_page1/markerSelfie\nbook_back/book_page2/markerSelfie\nphoto/picture: MeshRenderer\n" + text,
-			UnlockIcon("PhotoCamera"));
-		MenuSounds();
+		Scene.Play("Book: Book BoxCollider\nbook_back/book_cover1/locketarm/locket\nbook_back/book_cover1/markerSelfie\nbook_back/book_page1/markerSelfie\nbook_back/book_page2/markerSelfie\nphoto/picture: MeshRenderer\n" + text);
 		var save = R.get.saveManager;
 		foreach (var zone in new[] { "meadow", "forest", "mountain" }) save.saveSelfie[zone] = true;
 		R.get.eventManager.ActivateAventureZone("meadow");
@@ -156,9 +135,7 @@ public class VignettesATests
 	public void J72_BoxWithTheDollsKeyUnlocksThenOpensOnTheLilyAndUnlocksItsSecret()
 	{
 		Scene.Play("Box: Box\nroundBox/roundBox_top/Object/key\nroundBox/roundBox_bottom/lys/leafs/leaf\n" +
-			string.Join("\n", new[] { "high", "low" }.SelectMany(h => Enumerable.Range(1, 3).Select(i => "roundBox/roundBox_bottom/lys/lys_base/lys_" + h + "petal" + i))),
-			UnlockIcon("Box"));
-		MenuSounds();
+			string.Join("\n", new[] { "high", "low" }.SelectMany(h => Enumerable.Range(1, 3).Select(i => "roundBox/roundBox_bottom/lys/lys_base/lys_" + h + "petal" + i))));
 		R.get.saveManager.listSecrets["Box"] = 1;
 		var box = Scene.Visit<Box>("Box");
 		Game.Click(box);
@@ -299,7 +276,6 @@ public class VignettesATests
 	public void J80_ChaliceSpinsItsJewelsAndAfterTheTrumpetReleasesTheSnake()
 	{
 		Scene.Play("Chalice: Chalice\nchalice_jewels0\nchalice_jewels1\nsnakeSpawner");
-		MenuSounds();
 		R.get.saveManager.listSecrets["Trumpet"] = 99;
 		var chalice = Scene.Visit<Chalice>("Chalice");
 		var jewels = chalice.transform.Find("chalice_jewels0");
@@ -320,7 +296,6 @@ public class VignettesATests
 	public void J83_CompassOpensInFocusAndEachClickTurnsTheNeedleAnEighth()
 	{
 		Scene.Play("Compass: Compass\ncompass_lid\ncompass_needle");
-		MenuSounds();
 		var compass = Scene.Visit<Compass>("Compass");
 		Game.Click(compass);
 		Game.Run(1.2f);
@@ -343,7 +318,6 @@ public class VignettesATests
 	static Coral VisitCoralInFocus()
 	{
 		Scene.Play("Coral: Coral BoxCollider\n" + string.Join("\n", Enumerable.Range(0, 6).Select(i => "Flowers/f" + i + ": coralFlower BoxCollider")) + "\n" + Folk);
-		MenuSounds();
 		var coral = Scene.Visit<Coral>("Coral");
 		Game.Click(coral);
 		Game.Run(0.5f);
@@ -373,7 +347,6 @@ public class VignettesATests
 	public void J86_CrownPootsAndGivesUpItsJewel()
 	{
 		Scene.Play("Crown: Crown Animator\ncrown/skull_jewel: JewelCrown\ncrown/skull_jewel/gem", "Skull: ObjectBase");
-		GameObject.Find("Main Camera/KaleiBackground").GetComponent<MeshRenderer>().sharedMaterial = new Material();
 		var crown = Scene.Visit<Crown>("Crown");
 		Assert.True(R.get.eventManager.isKaleiOn);
 		Game.Click(crown);
@@ -388,43 +361,22 @@ public class VignettesATests
 		Assert.False(R.get.objHolder.freezed);
 	}
 
-	/// <summary>The Cockle's prefab holds inspector arrays (instruments, spectators) and its folk's turn points, which its Init reads:
-	/// built here as the prefab has them, it takes the place of the stand-in that the pool made, as Pool.Init does.</summary>
-	static Cockle PoolCockle()
-	{
-		var prefab = Game.Root("Cockle: Cockle BoxCollider", "cocklePartUp\ncocklePartDown/cockleR/cockle foot animation/cockle_foot_pull: CockleFoot BoxCollider\n" +
-			"cocklePartDown/cockleR/cockle foot animation/cockle_foot_animated: SkinnedMeshRenderer BoxCollider CockleFoot\n" +
-			string.Join("\n", Enumerable.Range(0, 4).Select(i => "cocklePartDown/cockleR/finalPos/p" + i)) + "\npearl: CocklePearl BoxCollider\ninstruments/drum\nspectators/fish\nspinCenter\nturnPoint\n" + Folk);
-		var t = prefab.transform;
-		var cockle = prefab.GetComponent<Cockle>();
-		cockle.instruments = new[] { t.Find("instruments/drum") };
-		cockle.spectators = new[] { t.Find("spectators/fish") };
-		var folk = t.Find("SeasideFolk").GetComponent<SeasideFolk>();
-		folk.turnPoint = t.Find("turnPoint");
-		folk.spinCenter = t.Find("spinCenter");
-		folk.transform.localPosition = new Vector3(2f, 0f, 0f);
-		folk.turnPoint.localPosition = new Vector3(1f, 0f, 0f);
-		foreach (Transform p in t.Find("cocklePartDown/cockleR/finalPos")) p.localPosition = new Vector3(-1f, 0f, 0f);
-		Resources.Register("Cockle", prefab);
-		int id = R.get.getID["Cockle"];
-		var stand = R.get.pool.listObjects[id];
-		var obj = ((GameObject)Object.Instantiate(Resources.Load("Cockle"))).GetComponent<Cockle>();
-		obj.transform.parent = R.get.pool.transform;
-		obj.transform.localPosition = stand.transform.localPosition;
-		obj.Init(R.get.pool.listData[id]);
-		obj.InitFromSave();
-		obj.enabled = false;
-		R.get.pool.listObjects[id] = obj;
-		Object.Destroy(stand.gameObject);
-		return obj;
-	}
-
 	[Fact]
 	public void J82_CockleOpensItsFootTheFoundFolksWalkInAndThePearlStartsTheConcert()
 	{
-		Scene.Play("Cockle: ObjectBase", UnlockIcon("Cockle"));
-		MenuSounds();
-		PoolCockle();
+		Scene.BeforeWake = () =>
+		{
+			var t = ((GameObject)Resources.Load("Cockle")).transform;
+			var folk = t.Find("SeasideFolk").GetComponent<SeasideFolk>();
+			folk.turnPoint = t.Find("turnPoint");
+			folk.spinCenter = t.Find("spinCenter");
+			folk.transform.localPosition = new Vector3(2f, 0f, 0f);
+			folk.turnPoint.localPosition = new Vector3(1f, 0f, 0f);
+			foreach (Transform p in t.Find("cocklePartDown/cockleR/finalPos")) p.localPosition = new Vector3(-1f, 0f, 0f);
+		};
+		Scene.Play("Cockle: Cockle BoxCollider\ncocklePartUp\ncocklePartDown/cockleR/cockle foot animation/cockle_foot_pull: CockleFoot BoxCollider\n" +
+			"cocklePartDown/cockleR/cockle foot animation/cockle_foot_animated: SkinnedMeshRenderer BoxCollider CockleFoot\n" +
+			string.Join("\n", Enumerable.Range(0, 4).Select(i => "cocklePartDown/cockleR/finalPos/p" + i)) + "\npearl: CocklePearl BoxCollider\ninstruments/drum\nspectators/fish\nspinCenter\nturnPoint\n" + Folk);
 		var save = R.get.saveManager;
 		for (int i = 0; i < 4; i++) save.saveCockle[i] = 1;
 		var cockle = Scene.Visit<Cockle>("Cockle");
@@ -453,8 +405,7 @@ public class VignettesATests
 	public void J87_CrystalballSpunRoundRevealsTheOrbitsAndUnlocksTheBall()
 	{
 		Scene.Play("Crystalball: Crystalball BoxCollider\ncrystalBall_sphere: MeshRenderer\ntransitionDirection\nrenderTexture/line1\nrenderTexture/line2\nrenderTexture/line3\nrenderTexture/blips: ParticleSystem\nrenderTexture/blops: ParticleSystem",
-			"+SpinningInput: SpinningInput\nSpinningInput/cloud: MeshRenderer\nSpinningInput/spinParticles/spin: ParticleSystem\nSpinningInput/secret/orbits/orbit", UnlockIcon("Ball"));
-		MenuSounds();
+			"+SpinningInput: SpinningInput\nSpinningInput/cloud: MeshRenderer\nSpinningInput/spinParticles/spin: ParticleSystem\nSpinningInput/secret/orbits/orbit");
 		var ball = Scene.Visit<Crystalball>("Crystalball");
 		var orbit = GameObject.Find("SpinningInput/secret/orbits/orbit").transform;
 		Assert.Equal(0f, orbit.localScale.x);
@@ -520,8 +471,7 @@ public class VignettesATests
 	[Fact]
 	public void J90_FanSpinsUpBlowsThePetalsFreeAndSpinsDown()
 	{
-		Scene.Play("Fan: Fan\nfan/fan_helix\npetals: ParticleSystem\nwind: ParticleSystem", UnlockIcon("Petals"));
-		MenuSounds();
+		Scene.Play("Fan: Fan\nfan/fan_helix\npetals: ParticleSystem\nwind: ParticleSystem");
 		R.get.saveManager.listSecrets["Petals"] = 1;
 		var fan = Scene.Visit<Fan>("Fan");
 		var helix = fan.transform.Find("fan/fan_helix");
@@ -553,7 +503,6 @@ public class VignettesATests
 	public void AstrolabeReleasedBetweenTheEndsOpensNoLinkAndBackAtTheMiddleOpensTheMantelclock()
 	{
 		Scene.Play("Astrolabe: Astrolabe Animation BoxCollider");
-		MenuSounds();
 		var astro = Scene.Visit<Astrolabe>("Astrolabe");
 		foreach (var x in new[] { -5f, 5f })
 		{
@@ -580,7 +529,6 @@ public class VignettesATests
 		var text = string.Join("\n", new[] { "book_back/book_cover2", "book_back/book_page1", "book_back/book_page2" }.SelectMany(p =>
 			Enumerable.Range(1, 4).Select(i => p + "/Text/line" + i + ": LineRenderer\n" + p + "/Text/line" + i + "/cursor\n" + p + "/Text/line" + i + "/goal")));
 		Scene.Play("Book: Book BoxCollider\nbook_back/book_cover1/locketarm/locket\nbook_back/book_cover1/markerSelfie\nbook_back/book_page1/markerSelfie\nbook_back/book_page2/markerSelfie\nphoto/picture: MeshRenderer\n" + text);
-		MenuSounds();
 		var save = R.get.saveManager;
 		save.saveSelfie["meadow"] = true;
 		save.saveSelfie["mountain"] = true;
@@ -636,7 +584,6 @@ public class VignettesATests
 	public void ChaliceBeforeTheTrumpetSecretReleasesNoSnake()
 	{
 		Scene.Play("Chalice: Chalice\nchalice_jewels0\nchalice_jewels1\nsnakeSpawner");
-		MenuSounds();
 		var chalice = Scene.Visit<Chalice>("Chalice");
 		Game.Click(chalice);
 		Game.Run(1f);
