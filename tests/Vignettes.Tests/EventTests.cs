@@ -69,7 +69,7 @@ public class EventTests
 		grains[0].SendMessage("OnTriggerEnter", top);
 		Game.Run(0.3f);
 		Assert.True(circle.enabled);
-		Assert.False(glass.listLinks.Take(3).Any(l => l.okSwitch));
+		Assert.DoesNotContain(glass.listLinks.Take(3), l => l.okSwitch);
 		float half = circle.transform.localScale.x;
 		grains[1].SendMessage("OnTriggerEnter", top);
 		Game.Run(0.3f);

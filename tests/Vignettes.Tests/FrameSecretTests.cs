@@ -184,7 +184,7 @@ public class FrameSecretTests
 	}
 
 	/// <summary>A locket (or card) of the secrets menu, its place on the desktop holder, and its scene under ContentLocket.</summary>
-	static string Secret(string name, string scene, bool card = false, string sceneSpec = "")
+	internal static string Secret(string name, string scene, bool card = false, string sceneSpec = "")
 	{
 		var c = "Canvas/PanelSecret/LocketCont/";
 		var d = c + (card ? "ContainerCards/" : "Container/") + name;

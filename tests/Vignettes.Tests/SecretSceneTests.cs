@@ -5,21 +5,10 @@ using Xunit;
 // The twelve secret scenes (ContentLocket/<secret>): a click on the found locket or card starts the scene, the back button resets it.
 public class SecretSceneTests
 {
-	/// <summary>The locket (or card) of this secret in the secrets menu, its desktop place, and its scene with the children it looks up.</summary>
-	static string Secret(string name, string scene, bool card, string sceneSpec)
-	{
-		var c = "Canvas/PanelSecret/LocketCont/";
-		var d = c + (card ? "ContainerCards/" : "Container/") + name;
-		var parts = card ? new[] { "Icon: MeshRenderer", "BackCard", "BackCardLocked" } : new[] { "FrontLocket/Icon: MeshRenderer", "BackLocket" };
-		return "+" + d + ": " + (card ? "CardSecret" : "LocketSecret") + " BoxCollider\n" + string.Join("\n", new[] { "RenderFrame: MeshRenderer", "SpriteFrame: MeshRenderer", "Overlay: MeshRenderer", "OverlayLocked: MeshRenderer" }.Concat(parts).Select(p => d + "/" + p))
-			+ "\n" + c + "HolderDesktop/" + name + "\nContentLocket/" + name + ": " + scene + "\nContentLocket/" + name + "/Camera: Camera"
-			+ string.Concat(sceneSpec.Split('\n').Where(l => l.Trim().Length > 0).Select(l => "\nContentLocket/" + name + "/" + l.Trim()));
-	}
-
 	/// <summary>The secret is found (as a save holds it); on Lamp the player opens the secrets menu and clicks its locket or card.</summary>
 	static T Zoom<T>(string name, bool card, string sceneSpec) where T : SceneLocket
 	{
-		Scene.Play(Secret(name, typeof(T).Name, card, sceneSpec));
+		Scene.Play(FrameSecretTests.Secret(name, typeof(T).Name, card, sceneSpec));
 		R.get.saveManager.TutoProgress(4);
 		R.get.saveManager.listSecrets[name] = 99;
 		Scene.Visit<Lamp>("Lamp");
