@@ -528,7 +528,7 @@ public class VignettesCTests
 	[Fact]
 	public void J134_Tuto1PlatesBounceAndTheEyeSwipeHintComes()
 	{
-		Scene.Play("Tuto1: Tuto1\nplate1\nplate2\nplate3\nplate4");
+		Scene.Play(Scene.Tuto1);
 		var tuto = Scene.Visit<Tuto1>("Tuto1");
 		var plate = tuto.transform.Find("plate1");
 		Game.Click(tuto);

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.Json;
 using UnityEngine;
 
-// The shared test helper: builds the objects that the game's code looks up by name, and boots R as the scene does.
+// Unity's part: builds the objects that the game's code looks up by name, delivers mouse messages and plays frames.
 public static class Game
 {
 	static Dictionary<string, Type> types;

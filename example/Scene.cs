@@ -4,7 +4,9 @@ using System.Text.Json;
 using System.Linq;
 using UnityEngine;
 
-// The scene "newproto" as far as the game's code looks it up by name: the managers that R.Awake finds and initialises.
+// Unity's part: the scene "newproto" as far as the game's code looks it up by name (the managers that R.Awake finds
+// and initialises) and the vignettes' prefabs, built from the children their code looks up. The scene and the prefabs
+// are Unity assets that are not in the repository. Used by the start (Program.cs) and the tests.
 public static class Scene
 {
 	public static readonly string[] Zones = { "Base", "Chill", "Kalei", "Secret", "Astrolabe", "Travel", "Spooky", "Seaside" };
@@ -13,6 +15,7 @@ public static class Scene
 	public const string Lamp = "Lamp: Lamp Animator\nlamp_toplit: MeshRenderer\nlamp_unlit: MeshRenderer";
 	public const string Bulb = "Bulb: Bulb";
 	public const string Roundcase = "Roundcase: Roundcase\nroundcase/lid/lock\nroundcase/socks/sock: Rigidbody MeshRenderer BoxCollider Sock";
+	public const string Tuto1 = "Tuto1: Tuto1\nplate1\nplate2\nplate3\nplate4";
 	public const string Paperboat = "Paperboat: Paperboat\npaperboat_1: MeshRenderer\npaperboat_2: MeshRenderer\npaperboat_3: MeshRenderer\npaperboat_4: MeshRenderer\npaperboat_5: MeshRenderer\nsparkles: ParticleSystem";
 	/// <summary>The vignettes that the shared paths (loading, ResetEvents, GoHome) reach by name.</summary>
 	public static readonly string[] Always = { Title, Lamp, Bulb, Roundcase, Paperboat };
