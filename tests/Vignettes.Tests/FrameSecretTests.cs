@@ -88,6 +88,17 @@ public class FrameSecretTests
 	}
 
 	[Fact]
+	public void J24_SwipingPastTheLastFrameStaysThereAndTheNextSwipeBackTurnsAPage()
+	{
+		var cm = OpenFrames();
+		for (int i = 0; i < 3; i++) { Swipe(cm, -300f, 0.1f); Game.Run(1f); }
+		Assert.Equal(PageX(7), cm.GetComponent<ScrollRect>().content.anchoredPosition.x, 1);
+		Swipe(cm, 300f, 0.1f);
+		Game.Run(1f);
+		Assert.Equal(PageX(6), cm.GetComponent<ScrollRect>().content.anchoredPosition.x, 1);
+	}
+
+	[Fact]
 	public void SwipeThresholds_SlowShortSwipeFallsBack_SlowLongSwipeTurnsWithoutTheFastSound()
 	{
 		var cm = OpenFrames();

@@ -270,6 +270,7 @@ public class CadreManager : MonoBehaviour, IBeginDragHandler,IEndDragHandler, ID
 
     private void EndLerpOnPage(int aPageIndex)
     {
+        _currentPage = aPageIndex;
     }
 
     #region INTERFACES
