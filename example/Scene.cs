@@ -14,11 +14,12 @@ public static class Scene
 	public const string Title = "Title: Title\nletters/A: MeshRenderer TapTitle\nletters/B: MeshRenderer TapTitle";
 	public const string Lamp = "Lamp: Lamp Animator\nlamp_toplit: MeshRenderer\nlamp_unlit: MeshRenderer";
 	public const string Bulb = "Bulb: Bulb";
+	public const string Candle = "Candle: Candle BoxCollider\nparticleFlame: ParticleSystem\nparticleFume: ParticleSystem";
 	public const string Roundcase = "Roundcase: Roundcase\nroundcase/lid/lock\nroundcase/socks/sock: Rigidbody MeshRenderer BoxCollider Sock";
 	public const string Tuto1 = "Tuto1: Tuto1\nplate1\nplate2\nplate3\nplate4";
 	public const string Paperboat = "Paperboat: Paperboat\npaperboat_1: MeshRenderer\npaperboat_2: MeshRenderer\npaperboat_3: MeshRenderer\npaperboat_4: MeshRenderer\npaperboat_5: MeshRenderer\nsparkles: ParticleSystem";
-	/// <summary>The vignettes that the shared paths (loading, ResetEvents, GoHome) reach by name.</summary>
-	public static readonly string[] Always = { Title, Lamp, Bulb, Roundcase, Paperboat };
+	/// <summary>The vignettes that the shared paths (loading, ResetEvents, GoHome, the day and the night) reach by name.</summary>
+	public static readonly string[] Always = { Title, Lamp, Bulb, Candle, Roundcase, Paperboat };
 
 	/// <summary>Boots, plays the loading through and taps: the title is shown, as after a launch.</summary>
 	public static R Play(params string[] vignettes)

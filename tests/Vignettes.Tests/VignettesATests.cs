@@ -244,15 +244,21 @@ public class VignettesATests
 	}
 
 	[Fact]
-	public void J78_CandleClickBringsTheDay()
+	public void J78_CandleClickLightsItAndBringsTheDayASecondClickTheNight()
 	{
-		Scene.Play("Candle: Candle\nparticleFlame: ParticleSystem\nparticleFume: ParticleSystem");
+		Scene.Play();
 		var candle = Scene.Visit<Candle>("Candle");
+		var flame = candle.transform.Find("particleFlame").GetComponent<ParticleSystem>();
 		Assert.True(candle.transform.Find("particleFume").GetComponent<ParticleSystem>().emission.enabled);
-		Assert.False(candle.transform.Find("particleFlame").GetComponent<ParticleSystem>().emission.enabled);
+		Assert.False(flame.emission.enabled);
 		Assert.Equal(1, R.get.paletteManager.currentPalette);
 		Game.Click(candle);
 		Assert.Equal(0, R.get.paletteManager.currentPalette);
+		Assert.True(flame.emission.enabled);
+		Assert.True(candle.listLinks[0].okSwitch);
+		Game.Click(candle);
+		Assert.Equal(1, R.get.paletteManager.currentPalette);
+		Assert.False(candle.listLinks[0].okSwitch);
 	}
 
 	[Fact]

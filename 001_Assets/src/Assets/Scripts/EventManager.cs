@@ -218,6 +218,7 @@ public class EventManager : MonoBehaviour {
         R.get.paletteManager.SetPalette(0);
         (R.get.pool.listObjects[R.get.getID["Lamp"]] as Lamp).LitLamp();
         (R.get.pool.listObjects[R.get.getID["Bulb"]] as Bulb).LitBulb();
+        (R.get.pool.listObjects[R.get.getID["Candle"]] as Candle).LitCandle();
 
         FadeColorBackground();
     }
@@ -230,6 +231,7 @@ public class EventManager : MonoBehaviour {
         R.get.paletteManager.SetPalette(1);
         (R.get.pool.listObjects[R.get.getID["Lamp"]] as Lamp).UnlitLamp();
         (R.get.pool.listObjects[R.get.getID["Bulb"]] as Bulb).UnlitBulb();
+        (R.get.pool.listObjects[R.get.getID["Candle"]] as Candle).UnlitCandle();
 
         FadeColorBackground();
     }
