@@ -554,6 +554,11 @@ public class VignettesCTests
 		Game.Run(1.1f);
 		Assert.True(Near(Quaternion.Euler(0, -105, 0), tuto.transform.Find("tuto2_door1").localRotation));
 		Assert.True(tuto.listLinks[0].okSwitch);
+		Scene.Visit<ObjectBase>("Lamp");
+		Scene.Visit<Tuto2>("Tuto2");
+		Assert.True(tuto.GetComponent<BoxCollider>().enabled);
+		Game.Click(tuto);
+		Assert.True(tuto.transform.Find("tuto2_eyeMask").GetComponent<MeshRenderer>().enabled);
 	}
 
 	static string Tuto3Spec()

@@ -86,6 +86,7 @@ public class Tuto2 : ObjectBase {
 
 
 			listLinks[0].Deactivate();
+			col.enabled = true;
 		}
 
 
