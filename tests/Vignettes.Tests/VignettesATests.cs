@@ -501,6 +501,10 @@ public class VignettesATests
 		turn = helix.localRotation;
 		Engine.Frame();
 		Assert.Equal(turn, helix.localRotation);
+		Game.Click(fan);
+		Scene.Visit<ObjectBase>("Lamp");
+		Scene.Visit<Fan>("Fan");
+		Assert.False(Sound("Fan", 4).isPlaying);
 	}
 
 	// Rules the jobs rest on

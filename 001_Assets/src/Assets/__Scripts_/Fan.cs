@@ -95,6 +95,7 @@ public class Fan : ObjectBase
 	public override void OnStart()
 	{
 		base.OnStart();
+		currentLoop = loopClip;
 
 		wind.transform.parent = transform;
 		wind.transform.localPosition = windPos;
