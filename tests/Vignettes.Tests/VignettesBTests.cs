@@ -295,7 +295,7 @@ public class VignettesBTests
 	{
 		Scene.Play("MicroscopeZenith: MicroscopeZenith SphereCollider\nzoominRef\nmicroscope/lookHole\nmicroscope/microscope_petri",
 			"+virusWatch/peep: SkinnedMeshRenderer\nvirusWatch/Camera: Camera\nvirusWatch/manager: VirusWatchManager\nvirusWatch/zoom1/bacteria: Virus_bacteria SphereCollider\n" +
-			"virusWatch/zoom2/jewel: Virus_jewelHP ParticleSystem SphereCollider\nvirusWatch/zoom2/jewel/sparks: ParticleSystem\nvirusWatch/zoom3");
+			"virusWatch/zoom2/jewel: Virus_jewelHP ParticleSystem SphereCollider\nvirusWatch/zoom2/jewel/sparks: ParticleSystem\nvirusWatch/zoom3", "Skull: ObjectBase");
 		var watch = GameObject.Find("virusWatch").transform;
 		watch.GetComponentInChildren<VirusWatchManager>().curve = new AnimationCurve();
 		watch.Find("zoom2/jewel").GetComponent<Virus_jewelHP>().isForSkull = true;
@@ -323,6 +323,7 @@ public class VignettesBTests
 		Assert.True(watch.Find("zoom2").gameObject.activeSelf);
 		watch.Find("zoom2/jewel").SendMessage("OnMouseDown");
 		Assert.True(R.get.eventManager.hasJewelMicroscope);
+		Assert.True(Sound("Skull", 5).isPlaying);
 		Game.Run(2f);
 		Assert.True(watch.Find("zoom2/jewel") == null);
 		R.get.uiManager.ButtonQuitFocus();

@@ -27,7 +27,7 @@ public class Virus_jewelHP : MonoBehaviour {
 				MicroscopeZenith mic = (MicroscopeZenith)R.get.objHolder.currentObject;
 				mic.pokeSound3();
 				R.get.eventManager.hasJewelMicroscope = true;
-				R.get.sound.Get("Skull", 5);
+				R.get.sound.Get("Skull", 5).Play();
 			}
 		} else {
 			transform.DORotate(Vector3.right * UnityEngine.Random.Range(220f, 720f), .7f, RotateMode.LocalAxisAdd).SetEase(Ease.OutQuart);
