@@ -267,11 +267,27 @@ namespace UnityEngine
 	{
 		public bool isTrigger;
 
-		// No mesh raycasting here: nothing is ever hit.
+		// The volume is the bounds of the object's renderer (world space, set by the scene): a ray from outside it hits
+		// where it enters, within maxDistance; without a renderer nothing is hit.
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = default(RaycastHit);
-			return false;
+			Renderer r = GetComponent<Renderer>();
+			if (r == null) return false;
+			Vector3 min = r.bounds.center - r.bounds.size * 0.5f, max = r.bounds.center + r.bounds.size * 0.5f;
+			float[] o = { ray.origin.x, ray.origin.y, ray.origin.z }, d = { ray.direction.x, ray.direction.y, ray.direction.z };
+			float[] lo = { min.x, min.y, min.z }, hi = { max.x, max.y, max.z };
+			float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
+			for (int i = 0; i < 3; i++)
+			{
+				if (d[i] == 0f) { if (o[i] < lo[i] || o[i] > hi[i]) return false; continue; }
+				float a = (lo[i] - o[i]) / d[i], b = (hi[i] - o[i]) / d[i];
+				enter = Math.Max(enter, Math.Min(a, b));
+				exit = Math.Min(exit, Math.Max(a, b));
+			}
+			if (enter > exit || enter < 0f || enter > maxDistance) return false;
+			hitInfo.point = ray.origin + ray.direction * enter;
+			return true;
 		}
 	}
 

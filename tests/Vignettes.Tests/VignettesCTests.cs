@@ -385,6 +385,26 @@ public class VignettesCTests
 	}
 
 	[Fact]
+	public void J128_AClickOnTheStatueBurstsTheLeavesWhereItsRayHitsAndPlaysItsSound()
+	{
+		// the statue's volume: its renderer's bounds (set in the scene); the camera looks at it from 10 units back
+		Scene.BeforeWake = () => ((GameObject)Resources.Load("StatueRuin")).GetComponent<MeshRenderer>().bounds = new Bounds(Vector3.zero, new Vector3(2f, 2f, 2f));
+		Scene.Play("StatueRuin: StatueRuin MeshCollider MeshRenderer\nleafParticles: ParticleSystem");
+		var statue = Scene.Visit<StatueRuin>("StatueRuin");
+		Camera.main.transform.position = new Vector3(0f, 0f, -10f);
+		var leaves = statue.GetComponentInChildren<ParticleSystem>();
+		Input.mousePosition = new Vector3(10f, 10f, 0f); // a corner: the ray misses the statue
+		Game.Click(statue);
+		Assert.False(leaves.isPlaying);
+		Assert.False(S("StatueRuin", 3).isPlaying);
+		Input.mousePosition = new Vector3(960f, 540f, 0f);
+		Game.Click(statue);
+		Assert.True(leaves.isPlaying);
+		Assert.True(S("StatueRuin", 3).isPlaying);
+		Assert.True(leaves.transform.position == new Vector3(0f, 0f, -2f)); // the hit (0, 0, -1), a unit toward the camera
+	}
+
+	[Fact]
 	public void J129_StreetlightWithTheMothsSecretMakesThemFlyAndCompletesIt()
 	{
 		Scene.Play("Streetlight: Streetlight\nmothCont/m0: MothMovement ParticleSystem\nmothCont/m1: MothMovement ParticleSystem");
