@@ -316,19 +316,30 @@ namespace UnityEngine
 		public bool IsName(string name) { return state == name; }
 	}
 
-	// Keeps the state it was told to play and its parameters; no state machine runs.
+	// A state started with Play lasts its clip's length, then the entry state (unnamed) comes back; parameters are kept,
+	// no transitions run.
 	public class Animator : Behaviour
 	{
 		string state;
+		float stateEnd;
+
+		// Scene data: each state's clip length in seconds (a looping one: PositiveInfinity; a state without one ends at once).
+		public Dictionary<string, float> clipLengths = new Dictionary<string, float>();
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		readonly HashSet<string> triggers = new HashSet<string>();
 
 		// Read-back for tests: the last trigger set.
 		public string lastTrigger;
 
-		public void Play(string stateName) { state = stateName; }
-		public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(state); }
+		public void Play(string stateName) { Play(stateName, 0, 0f); }
+		public void Play(string stateName, int layer, float normalizedTime)
+		{
+			float length;
+			clipLengths.TryGetValue(stateName, out length);
+			state = stateName;
+			stateEnd = Time.time + length * (1f - normalizedTime);
+		}
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(Time.time < stateEnd ? state : null); }
 
 		public void SetTrigger(string name) { triggers.Add(name); lastTrigger = name; }
 		public void ResetTrigger(string name) { triggers.Remove(name); }

@@ -202,6 +202,11 @@ public class SecretSceneTests
 	[Fact]
 	public void J151_SceneTrumpetPlaysAndLoopsTheSnakeUntilResetIdlesIt()
 	{
+		Scene.BeforeWake = () => // both states loop (their clips, set in the scene)
+		{
+			var clips = GameObject.Find("ContentLocket/Trumpet/Scene/trumpetholder/trumpetOld").GetComponent<Animator>().clipLengths;
+			clips["AnimPlay"] = clips["Idle"] = float.PositiveInfinity;
+		};
 		var s = Zoom<SceneTrumpet>("Trumpet", false, "Scene/trumpetholder/trumpetOld: Animator\nScene/centersnake/trail: TrailRenderer");
 		var anim = Node(s, "Scene/trumpetholder/trumpetOld").GetComponent<Animator>();
 		var snake = Node(s, "Scene/centersnake");

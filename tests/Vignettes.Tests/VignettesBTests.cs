@@ -557,6 +557,21 @@ public class VignettesBTests
 		Assert.Equal(1, R.get.saveManager.listSecrets["Petals"]);
 	}
 
+	[Fact]
+	public void J114_LeavingShrinksThePlantAndOnceShrunkAClickGrowsItAgain()
+	{
+		Scene.BeforeWake = () => ((GameObject)Resources.Load("Plant")).GetComponentInChildren<Animator>().clipLengths["plant_shrink"] = 3f; // set in the scene
+		Scene.Play("Plant: Plant BoxCollider\nplant: Animator");
+		var plant = Scene.Visit<Plant>("Plant");
+		Scene.Visit<ObjectBase>("Lamp");
+		Scene.Visit<Plant>("Plant");
+		Game.Click(plant); // still shrinking, 2 s after leaving
+		Assert.False(Sound("Plant", 3).isPlaying);
+		Game.Run(1f);
+		Game.Click(plant);
+		Assert.True(Sound("Plant", 3).isPlaying);
+	}
+
 	// Rules the puzzles rest on
 
 	[Fact]
