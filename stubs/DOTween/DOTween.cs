@@ -301,9 +301,9 @@ namespace DG.Tweening
 		{
 			if (mode == RotateMode.LocalAxisAdd || mode == RotateMode.WorldAxisAdd)
 			{
-				// Adds the euler angles over time about the object's own axes, or about the world axes.
+				// Adds the euler angles over time about the object's own axes, or about the world axes (the parent's for DOLocalRotate).
 				bool world = mode == RotateMode.WorldAxisAdd;
-				return new Tw<Quaternion>(() => t.rotation, q => t.rotation = q, Quaternion.identity, duration,
+				return new Tw<Quaternion>(() => local ? t.localRotation : t.rotation, q => { if (local) t.localRotation = q; else t.rotation = q; }, Quaternion.identity, duration,
 					(s, _, e) => world ? Quaternion.Euler(end * e) * s : s * Quaternion.Euler(end * e), t);
 			}
 			Tw<Vector3> tw = local

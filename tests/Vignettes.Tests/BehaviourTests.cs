@@ -32,6 +32,21 @@ public class BehaviourTests
 	}
 
 	[Fact]
+	public void KaleiCubeSpinKeepsItsLocalTurnWhenItsParentIsTurnedMidTween()
+	{
+		Engine.Reset();
+		var a = Game.Root("A", "cube: KaleiCube").transform;
+		var b = Game.Root("B", "cube: KaleiCube").transform;
+		a.Find("cube").GetComponent<KaleiCube>().StartKalei();
+		b.Find("cube").GetComponent<KaleiCube>().StartKalei();
+		Game.Run(1f);
+		a.Rotate(Vector3.up, 90f);
+		Game.Run(1f);
+		Assert.True(Quaternion.Angle(Quaternion.identity, b.Find("cube").localRotation) > 10f);
+		Assert.True(Quaternion.Angle(a.Find("cube").localRotation, b.Find("cube").localRotation) < 0.01f);
+	}
+
+	[Fact]
 	public void SelfDestructAfterTimeRemovesItsObjectAfterTwoSeconds()
 	{
 		Engine.Reset();
