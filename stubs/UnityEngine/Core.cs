@@ -503,6 +503,7 @@ namespace UnityEngine
 			PlayerPrefs.Reset();
 			Application.Reset();
 			Screen.Reset();
+			Social.Reset();
 		}
 
 		static bool Runs(MonoBehaviour b) { return !b.destroyed && b.enabled && b.go.Live; }

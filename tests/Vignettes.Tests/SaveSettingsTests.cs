@@ -294,6 +294,43 @@ public class SaveSettingsTests
 	}
 
 	[Fact]
+	public void J18_GameCenterSignInTurnsItOnAndSavesThatSocialIsBack()
+	{
+		var r = Launch();
+		r.saveManager.hasQuitSocial = 1;
+		r.saveManager.Save();
+		Social.SignIn();
+		r.uiManager.settingsManager.ButtonGameCenter();
+		Assert.True(r.okGameCenter);
+		Assert.Equal(0, r.saveManager.hasQuitSocial);
+		Assert.Equal(0, Field<int>(ReadSave(), "hasQuitSocial"));
+	}
+
+	const string Streetlight = "Streetlight: Streetlight\nmothCont/m0: MothMovement ParticleSystem";
+
+	[Fact]
+	public void J59_OnMobileASecretFoundReportsItsAchievementToGameCenter()
+	{
+		Scene.BeforeWake = () => { Application.platform = RuntimePlatform.IPhonePlayer; Social.SignIn(); };
+		var r = Scene.Play(Streetlight); // the loading signs in
+		Assert.True(r.okGameCenter);
+		r.saveManager.listSecrets["Moths"] = 1;
+		Scene.Visit<Streetlight>("Streetlight");
+		Assert.Equal(new[] { new KeyValuePair<string, double>("SecretMoths", 100.0) }, Social.Reported);
+	}
+
+	[Fact]
+	public void Achievements_OnDesktopTheItchBuildReportsNone()
+	{
+		var r = Scene.Play(Streetlight);
+		Social.SignIn();
+		r.saveManager.listSecrets["Moths"] = 1;
+		Scene.Visit<Streetlight>("Streetlight");
+		Assert.Equal(99, r.saveManager.listSecrets["Moths"]);
+		Assert.Empty(Social.Reported);
+	}
+
+	[Fact]
 	public void J19_CreditsPopInAndThanksShowALocalizedTitle()
 	{
 		var r = Launch("+Canvas/PanelSettings/SettingsCont/Cont/CreditsCont/ThanksCont/Special: Text");
