@@ -59,6 +59,16 @@ public class BehaviourTests
 	}
 
 	[Fact]
+	public void TestJSStartAsksTheAppRaterOnce()
+	{
+		Engine.Reset();
+		var rater = Game.Root("KTAppRater: KTAppRater").GetComponent<KTAppRater>();
+		Game.Root("test: TestJS");
+		Game.Run(0.1f);
+		Assert.Equal(1, rater.rateRequests);
+	}
+
+	[Fact]
 	public void MothFliesAroundItsPlaceFliesAwayAndResets()
 	{
 		Engine.Reset();
