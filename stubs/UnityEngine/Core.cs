@@ -504,6 +504,8 @@ namespace UnityEngine
 			Application.Reset();
 			Screen.Reset();
 			Social.Reset();
+			AudioListener.volume = 1f;
+			GameAnalyticsSDK.GameAnalytics.DesignEvents.Clear();
 		}
 
 		static bool Runs(MonoBehaviour b) { return !b.destroyed && b.enabled && b.go.Live; }
