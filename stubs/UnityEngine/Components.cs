@@ -31,7 +31,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (Camera c in FindObjectsOfType<Camera>())
+				foreach (Camera c in Engine.FindAll(typeof(Camera)))
 					if (c.enabled && c.gameObject.activeInHierarchy && c.tag == "MainCamera") return c;
 				return null;
 			}
@@ -60,14 +60,12 @@ namespace UnityEngine
 		}
 	}
 
-	// Properties are kept by shader property name; `color` is "_Color", `mainTexture` is "_MainTex".
+	// Properties are kept by shader property name; `color` is "_Color", `mainTexture` is "_MainTex"; vectors and texture offsets are not read back.
 	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-		readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
-		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 		internal Renderer owner;
 
 		public Vector2 mainTextureScale = new Vector2(1f, 1f);
@@ -78,8 +76,8 @@ namespace UnityEngine
 		public void SetColor(string name, Color value) { colors[name] = value; }
 		public void SetFloat(string name, float value) { floats[name] = value; }
 		public void SetTexture(string name, Texture value) { textures[name] = value; }
-		public void SetVector(string name, Vector4 value) { vectors[name] = value; }
-		public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
+		public void SetVector(string name, Vector4 value) { }
+		public void SetTextureOffset(string name, Vector2 value) { }
 
 		// Read-back for tests and the tween stand-in; a colour never set reads white.
 		public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.white; }
@@ -92,16 +90,14 @@ namespace UnityEngine
 			foreach (var kv in colors) m.colors[kv.Key] = kv.Value;
 			foreach (var kv in floats) m.floats[kv.Key] = kv.Value;
 			foreach (var kv in textures) m.textures[kv.Key] = kv.Value;
-			foreach (var kv in vectors) m.vectors[kv.Key] = kv.Value;
-			foreach (var kv in offsets) m.offsets[kv.Key] = kv.Value;
 			return m;
 		}
 	}
 
 	public class Texture : Object
 	{
-		public int width { get; protected set; }
-		public int height { get; protected set; }
+		internal int width { get; set; }
+		internal int height { get; set; }
 	}
 
 	public enum TextureFormat { ARGB32 = 5 }
@@ -240,20 +236,16 @@ namespace UnityEngine
 		public Sprite sprite;
 	}
 
+	// Nothing is drawn: the positions are not kept, the start width is.
 	public class LineRenderer : Renderer
 	{
-		Vector3[] positions = new Vector3[2];
-
 		public bool useWorldSpace = true;
-		public float startWidth = 1f, endWidth = 1f;
+		public float startWidth = 1f;
 
-		public int numPositions { get { return positions.Length; } set { Array.Resize(ref positions, value); } }
+		public int numPositions { set { } }
 
-		public void SetPosition(int index, Vector3 position) { if (index < positions.Length) positions[index] = position; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-
-		// Read-back for tests.
-		public Vector3 GetPosition(int index) { return positions[index]; }
+		public void SetPosition(int index, Vector3 position) { }
+		public void SetWidth(float start, float end) { startWidth = start; }
 	}
 
 	public class TrailRenderer : Renderer
@@ -316,8 +308,8 @@ namespace UnityEngine
 		public bool IsName(string name) { return state == name; }
 	}
 
-	// A state started with Play lasts its clip's length, then the entry state (unnamed) comes back; parameters are kept,
-	// no transitions run.
+	// A state started with Play lasts its clip's length, then the entry state (unnamed) comes back; the bools and the last
+	// trigger are kept, no transitions run.
 	public class Animator : Behaviour
 	{
 		string state;
@@ -326,7 +318,6 @@ namespace UnityEngine
 		// Scene data: each state's clip length in seconds (a looping one: PositiveInfinity; a state without one ends at once).
 		public Dictionary<string, float> clipLengths = new Dictionary<string, float>();
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		readonly HashSet<string> triggers = new HashSet<string>();
 
 		// Read-back for tests: the last trigger set.
 		public string lastTrigger;
@@ -341,8 +332,8 @@ namespace UnityEngine
 		}
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(Time.time < stateEnd ? state : null); }
 
-		public void SetTrigger(string name) { triggers.Add(name); lastTrigger = name; }
-		public void ResetTrigger(string name) { triggers.Remove(name); }
+		public void SetTrigger(string name) { lastTrigger = name; }
+		public void ResetTrigger(string name) { }
 		public void SetBool(string name, bool value) { bools[name] = value; }
 
 		// Read-back for tests.
@@ -355,11 +346,10 @@ namespace UnityEngine
 		public float speed = 1f;
 	}
 
+	// Nothing is played; each state's time and speed are kept.
 	public class Animation : Behaviour
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-
-		public bool isPlaying;
 
 		public AnimationState this[string name]
 		{
@@ -371,8 +361,8 @@ namespace UnityEngine
 			}
 		}
 
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	// The scripts build no curves (they come from the inspector): a curve without keys is linear, Evaluate(t) = t.

@@ -30,20 +30,14 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && destroyed; }
 		public override int GetHashCode() { return base.GetHashCode(); }
 
-		public static void Destroy(Object obj, float t = 0f) { if (obj) Engine.ScheduleDestroy(obj, t); }
+		public static void Destroy(Object obj) { if (obj) Engine.ScheduleDestroy(obj, 0f); }
 
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, false, Vector3.zero, Quaternion.identity); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, false, Vector3.zero, Quaternion.identity); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, false, Vector3.zero, Quaternion.identity); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, null, true, position, rotation); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, true, position, rotation); }
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type type) { return Engine.FindAll(type).FirstOrDefault(); }
-		public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindAll(typeof(T)).Cast<T>().ToArray(); }
-
-		/// <summary>Copy of an asset (Material, texture...) for Instantiate; components and GameObjects are cloned by the Engine.</summary>
-		protected internal virtual Object CloneAsset() { var o = (Object)MemberwiseClone(); return o; }
+		public static T FindObjectOfType<T>() where T : Object { return (T)Engine.FindAll(typeof(T)).FirstOrDefault(); }
 	}
 
 	public class TextAsset : Object
@@ -93,7 +87,6 @@ namespace UnityEngine
 		internal bool asset;
 		string objName;
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -109,7 +102,7 @@ namespace UnityEngine
 		public Transform transform { get { return (Transform)components[0]; } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return selfActive; } }
-		public bool activeInHierarchy
+		internal bool activeInHierarchy
 		{
 			get { return !destroyed && selfActive && (transform.parentT == null || transform.parentT.go.activeInHierarchy); }
 		}
@@ -146,14 +139,10 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() where T : class { return transform.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return transform.GetComponent(type); }
 		public T GetComponentInChildren<T>() where T : class { return transform.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return transform.GetComponentsInChildren<T>(includeInactive); }
-		public T[] GetComponents<T>() where T : class { return transform.GetComponents<T>(); }
 
 		public void SendMessage(string methodName, SendMessageOptions options) { Engine.Send(this, methodName, null, false, options); }
-		public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Engine.Send(this, methodName, value, true, options); }
 
 		public static GameObject Find(string name)
 		{
@@ -220,8 +209,9 @@ namespace UnityEngine
 		}
 
 		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(methodName, value, options); }
+		public void SendMessage(string methodName) { go.SendMessage(methodName, SendMessageOptions.RequireReceiver); }
+		// The host's messages with an argument (OnTriggerEnter from the physics).
+		public void SendMessage(string methodName, object value) { Engine.Send(go, methodName, value, true, SendMessageOptions.RequireReceiver); }
 	}
 
 	public class Behaviour : Component
@@ -360,20 +350,18 @@ namespace UnityEngine
 			get { return new Vector2(localPosition.x, localPosition.y); }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
-		public Rect rect { get { return new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y); } }
+		public Rect rect { get { return new Rect { width = sizeDelta.x }; } }
 	}
 
-	public class YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
+	public sealed class WaitForFixedUpdate { }
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
-		internal readonly MonoBehaviour owner;
 		internal readonly IEnumerator root;
 		internal readonly string methodName;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -383,9 +371,9 @@ namespace UnityEngine
 		internal bool waitFixed;
 		internal Coroutine waitFor;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal Coroutine(IEnumerator routine, string methodName)
 		{
-			this.owner = owner; root = routine; this.methodName = methodName;
+			root = routine; this.methodName = methodName;
 			stack.Push(routine);
 		}
 
@@ -440,7 +428,7 @@ namespace UnityEngine
 		Coroutine StartCoroutine(IEnumerator routine, string methodName)
 		{
 			if (!go.activeInHierarchy) throw new InvalidOperationException("Coroutine couldn't be started because the game object '" + go.name + "' is inactive!");
-			var co = new Coroutine(this, routine, methodName);
+			var co = new Coroutine(routine, methodName);
 			coroutines.Add(co);
 			Engine.Guard(co.Step);
 			if (co.done) coroutines.Remove(co);
@@ -462,7 +450,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
-		public static int frameCount;
+		internal static int frameCount;
 
 		/// <summary>Runs one frame of dt seconds: Start, FixedUpdate, Update, coroutines, tweens, LateUpdate, destroys.</summary>
 		public static void Frame(float dt = 1f / 60f)
@@ -662,8 +650,7 @@ namespace UnityEngine
 		internal static Object Clone(Object original, Transform parent, bool placed, Vector3 pos, Quaternion rot)
 		{
 			var comp = original as Component;
-			var srcGo = original as GameObject ?? (comp != null ? comp.go : null);
-			if (srcGo == null) return original.CloneAsset();
+			var srcGo = original as GameObject ?? comp.go;
 
 			var map = new Dictionary<Object, Object>();
 			var newObjects = new List<GameObject>();
@@ -688,7 +675,7 @@ namespace UnityEngine
 			var g = new GameObject(src.go.name);
 			objects.Remove(g);
 			created.Add(g);
-			g.tag = src.go.tag; g.layer = src.go.layer; g.selfActive = src.go.selfActive;
+			g.tag = src.go.tag; g.selfActive = src.go.selfActive;
 			if (src is RectTransform) { g.AddComponent(typeof(RectTransform)); ((RectTransform)g.transform).sizeDelta = ((RectTransform)src).sizeDelta; }
 			var t = g.transform;
 			t.localPosition = src.localPosition; t.localRotation = src.localRotation; t.localScale = src.localScale;

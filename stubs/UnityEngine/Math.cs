@@ -98,17 +98,16 @@ namespace UnityEngine
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 	}
 
+	// Only passed to Material.SetVector, which keeps nothing: no components.
 	public struct Vector4
 	{
-		public float x, y, z, w;
-
-		public static implicit operator Vector4(Vector3 v) { return new Vector4 { x = v.x, y = v.y, z = v.z }; }
+		public static implicit operator Vector4(Vector3 v) { return new Vector4(); }
 	}
 
 	public struct Quaternion
 	{
 		const float kEpsilon = 0.000001f;
-		public float x, y, z, w;
+		internal float x, y, z, w;
 
 		internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
@@ -138,9 +137,6 @@ namespace UnityEngine
 			Vector3 t = Vector3.Cross(u, v) * 2f;
 			return v + t * q.w + Vector3.Cross(u, t);
 		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 1f - kEpsilon; }
-		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
 		public static Quaternion Inverse(Quaternion q)
 		{
@@ -337,16 +333,12 @@ namespace UnityEngine
 
 	public struct Rect
 	{
-		public float x, y, width, height;
-
-		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public float width;
 	}
 
 	public struct Bounds
 	{
 		public Vector3 center, size;
-
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
 	}
 
 	public struct Ray

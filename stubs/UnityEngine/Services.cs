@@ -20,7 +20,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly HashSet<int> buttonsHeld = new HashSet<int>(), buttonsDown = new HashSet<int>(), buttonsUp = new HashSet<int>();
-		static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static Touch[] current = new Touch[0];
 
@@ -40,19 +40,19 @@ namespace UnityEngine
 
 		// Test-facing setters.
 		public static void SetMouseButton(int button, bool held) { Set(buttonsHeld, buttonsDown, buttonsUp, button, held); }
-		public static void SetKey(KeyCode key, bool held) { Set(keysHeld, keysDown, keysUp, key, held); }
+		public static void SetKey(KeyCode key, bool held) { Set(keysHeld, keysDown, null, key, held); }
 		public static void SetAxis(string name, float value) { axes[name] = value; }
 		public static void SetTouches(params Touch[] touches) { current = touches == null ? new Touch[0] : (Touch[])touches.Clone(); }
 
 		static void Set<T>(HashSet<T> held, HashSet<T> down, HashSet<T> up, T item, bool press)
 		{
 			if (press) { if (held.Add(item)) down.Add(item); }
-			else if (held.Remove(item)) up.Add(item);
+			else if (held.Remove(item) && up != null) up.Add(item);
 		}
 
 		internal static void EndFrame()
 		{
-			buttonsDown.Clear(); buttonsUp.Clear(); keysDown.Clear(); keysUp.Clear();
+			buttonsDown.Clear(); buttonsUp.Clear(); keysDown.Clear();
 		}
 
 		internal static void Reset()
@@ -89,10 +89,8 @@ namespace UnityEngine
 			}
 		}
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { object v; return Store.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { object v; return Store.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
+		public static int GetInt(string key) { object v; return Store.TryGetValue(key, out v) && v is int ? (int)v : 0; }
+		public static float GetFloat(string key) { object v; return Store.TryGetValue(key, out v) && v is float ? (float)v : 0f; }
 		public static void SetInt(string key, int value) { Store[key] = value; Write(); }
 		public static void SetFloat(string key, float value) { Store[key] = value; Write(); }
 		public static void DeleteAll() { Store.Clear(); Write(); }
@@ -216,19 +214,18 @@ namespace UnityEngine
 
 	public sealed class ContextMenu : Attribute
 	{
-		public readonly string menuItem;
-		public ContextMenu(string itemName) { menuItem = itemName; }
+		public ContextMenu(string itemName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public readonly Type requiredType;
-		public RequireComponent(Type requiredComponent) { requiredType = requiredComponent; }
+		public RequireComponent(Type requiredComponent) { }
 	}
 }
 
 namespace UnityEngine.SceneManagement
 {
-	public static class SceneManager { }
+	// SettingsManager.cs imports this namespace and uses nothing in it: a type only makes the namespace exist.
+	internal static class SceneManager { }
 }

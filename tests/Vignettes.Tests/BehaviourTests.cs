@@ -137,7 +137,7 @@ public class BehaviourTests
 		Scene.Play();
 		var pot = Game.Root("Pot: TestTween", "Lid\nPotPart: IngredientSpooky");
 		Engine.Frame();
-		pot.SendMessage("OnMouseUp");
+		pot.transform.SendMessage("OnMouseUp");
 		Game.Run(1.5f);
 		Assert.True(pot.transform.Find("Lid").localPosition.z > 1f);
 		Game.Run(1.5f);

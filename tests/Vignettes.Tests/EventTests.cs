@@ -58,7 +58,7 @@ public class EventTests
 	public void J48_HourglassGrainsGrowTheCircleToKaleiAndBackToDay()
 	{
 		Scene.Play(Hourglass);
-		Find<MeshRenderer>("Main Camera/CircleBackground").bounds = new Bounds(Vector3.zero, Vector3.one);
+		Find<MeshRenderer>("Main Camera/CircleBackground").bounds = new Bounds { size = Vector3.one };
 		R.get.paletteManager.SetPalette(0);
 		var glass = Scene.Visit<global::Hourglass>("Hourglass");
 		var circle = Find<MeshRenderer>("Main Camera/CircleBackground");

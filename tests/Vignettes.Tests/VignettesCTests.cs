@@ -253,7 +253,7 @@ public class VignettesCTests
 		Assert.True(Near(Quaternion.Euler(0, -100, 0), rc.transform.Find("roundcase/lid").localRotation));
 		Assert.True(S("Roundcase", 3).isPlaying);
 		Game.Click(rc);
-		var sock = Object.FindObjectsOfType<Sock>().Single();
+		var sock = Object.FindObjectOfType<Sock>();
 		Assert.True(sock.hasBeenLaunched);
 		Assert.False(sock.rig.isKinematic);
 		Assert.True(sock.mesh.enabled);
@@ -388,7 +388,7 @@ public class VignettesCTests
 	public void J128_AClickOnTheStatueBurstsTheLeavesWhereItsRayHitsAndPlaysItsSound()
 	{
 		// the statue's volume: its renderer's bounds (set in the scene); the camera looks at it from 10 units back
-		Scene.BeforeWake = () => ((GameObject)Resources.Load("StatueRuin")).GetComponent<MeshRenderer>().bounds = new Bounds(Vector3.zero, new Vector3(2f, 2f, 2f));
+		Scene.BeforeWake = () => ((GameObject)Resources.Load("StatueRuin")).GetComponent<MeshRenderer>().bounds = new Bounds { size = new Vector3(2f, 2f, 2f) };
 		Scene.Play("StatueRuin: StatueRuin MeshCollider MeshRenderer\nleafParticles: ParticleSystem");
 		var statue = Scene.Visit<StatueRuin>("StatueRuin");
 		Camera.main.transform.position = new Vector3(0f, 0f, -10f);
