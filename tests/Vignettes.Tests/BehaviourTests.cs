@@ -32,6 +32,21 @@ public class BehaviourTests
 	}
 
 	[Fact]
+	public void KaleiCubeSpinKeepsItsLocalTurnWhenItsParentIsTurnedMidTween()
+	{
+		Engine.Reset();
+		var a = Game.Root("A", "cube: KaleiCube").transform;
+		var b = Game.Root("B", "cube: KaleiCube").transform;
+		a.Find("cube").GetComponent<KaleiCube>().StartKalei();
+		b.Find("cube").GetComponent<KaleiCube>().StartKalei();
+		Game.Run(1f);
+		a.Rotate(Vector3.up, 90f);
+		Game.Run(1f);
+		Assert.True(Quaternion.Angle(Quaternion.identity, b.Find("cube").localRotation) > 10f);
+		Assert.True(Quaternion.Angle(a.Find("cube").localRotation, b.Find("cube").localRotation) < 0.01f);
+	}
+
+	[Fact]
 	public void SelfDestructAfterTimeRemovesItsObjectAfterTwoSeconds()
 	{
 		Engine.Reset();
@@ -41,6 +56,16 @@ public class BehaviourTests
 		Assert.True(go != null);
 		Game.Run(0.2f);
 		Assert.True(go == null);
+	}
+
+	[Fact]
+	public void TestJSStartAsksTheAppRaterOnce()
+	{
+		Engine.Reset();
+		var rater = Game.Root("KTAppRater: KTAppRater").GetComponent<KTAppRater>();
+		Game.Root("test: TestJS");
+		Game.Run(0.1f);
+		Assert.Equal(1, rater.rateRequests);
 	}
 
 	[Fact]
@@ -112,7 +137,7 @@ public class BehaviourTests
 		Scene.Play();
 		var pot = Game.Root("Pot: TestTween", "Lid\nPotPart: IngredientSpooky");
 		Engine.Frame();
-		pot.SendMessage("OnMouseUp");
+		pot.transform.SendMessage("OnMouseUp");
 		Game.Run(1.5f);
 		Assert.True(pot.transform.Find("Lid").localPosition.z > 1f);
 		Game.Run(1.5f);
