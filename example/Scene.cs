@@ -99,7 +99,10 @@ Naperon/naperon: MeshRenderer NightGradient");
 		Game.Root("Pool: Pool");
 		Game.Root("ObjectHolder: ObjectHolder");
 		Game.Root("EmptyTransform");
-		Game.Root("ContentCadre", string.Join("\n", Zones.Select(z => z + "/Camera: Camera\n" + z + "/FullScene/Objects")));
+		// each zone's frame scene holds the art of its vignettes: the object (shown once seen) and its sprite
+		var art = from n in names let z = map.GetProperty(n).GetProperty("tags").GetString() where Zones.Contains(z)
+			select z + "/FullScene/Objects/" + n + "\n" + z + "/FullScene/Objects/Sprite" + n;
+		Game.Root("ContentCadre", string.Join("\n", Zones.Select(z => z + "/Camera: Camera\n" + z + "/FullScene/Objects").Concat(art)));
 		Game.Root("ContentLocket");
 		Game.Root("OverlayQuad: MeshRenderer BoxCollider");
 		Game.Root("EmptyMap");

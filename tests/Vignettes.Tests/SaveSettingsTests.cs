@@ -20,14 +20,11 @@ public class SaveSettingsTests
 		return Scene.Play(all.ToArray());
 	}
 
-	/// <summary>A later launch on the save folder of an earlier one: what R.Awake does with it (SaveManager.Init, Pool.InitFromSave).</summary>
+	/// <summary>A later launch on the save folder of an earlier one: R wakes on it.</summary>
 	static R Relaunch(string path, params string[] vignettes)
 	{
-		var r = Scene.Boot(vignettes);
-		Application.persistentDataPath = path;
-		r.saveManager.Init();
-		r.pool.InitFromSave();
-		return r;
+		Scene.BeforeWake = () => Application.persistentDataPath = path;
+		return Scene.Boot(vignettes);
 	}
 
 	static object ReadSave()
@@ -85,6 +82,7 @@ public class SaveSettingsTests
 		var r = Launch();
 		var path = Application.persistentDataPath;
 		Scene.Visit<Lamp>("Lamp");
+		Scene.Visit<Bulb>("Bulb");
 		r.saveManager.UpdateSecret("Box", 99);
 		r.saveManager.CockleProgress(2, 1);
 		r.saveManager.UseKey("Chill");
@@ -94,6 +92,7 @@ public class SaveSettingsTests
 
 		var next = Relaunch(path).saveManager;
 		Assert.Contains(R.get.getID["Lamp"], next.listSeenObjects);
+		Assert.False(R.get.contentCadre.Find("Base/FullScene/Objects/SpriteBulb").gameObject.activeSelf);
 		Assert.Equal(99, next.listSecrets["Box"]);
 		Assert.Equal(0, next.listSecrets["Moths"]);
 		Assert.Equal(2, next.listKeyChest["Chill"]);
