@@ -204,12 +204,12 @@ computer/OS/paint/content/Viewer/ChaliceCont
 		Assert.Equal(Scene.Palette(3).GetPixel(5, 21), swatch.sprite.color);
 		Assert.Equal(Scene.Palette(3).GetPixel(5, 21), ((Texture2D)pm.objectMat.mainTexture).GetPixel(5, 20));
 
-		// the picker's chart (inspector texture) is red; the player clicks the swatch, then the chart
+		// the picker's chart (inspector texture) has a colour per texel; the player clicks the swatch, then the chart
 		var picker = GameObject.Find("ColorPicker").GetComponent<OSColorPicker>();
 		((RectTransform)picker.transform).sizeDelta = new Vector2(100f, 100f);
-		var red = new Color(1f, 0f, 0f, 1f);
+		Func<int, int, Color> chart = (x, y) => new Color(x / 100f, y / 100f, 0.5f, 1f);
 		picker.colors = new Texture2D(100, 100);
-		for (int x = 0; x < 100; x++) for (int y = 0; y < 100; y++) picker.colors.SetPixel(x, y, red);
+		for (int x = 0; x < 100; x++) for (int y = 0; y < 100; y++) picker.colors.SetPixel(x, y, chart(x, y));
 		swatch.id = 3;
 		Game.Click(swatch);
 		var at = Camera.main.WorldToScreenPoint(swatch.transform.position);
@@ -218,9 +218,10 @@ computer/OS/paint/content/Viewer/ChaliceCont
 		Engine.Frame();
 		Input.SetMouseButton(0, false);
 		Engine.Frame();
-		Assert.Equal(red, swatch.sprite.color);
-		Assert.Equal(red, R.get.paletteMaker.color3);
-		Assert.Equal(red, ((Texture2D)pm.objectMat.mainTexture).GetPixel(5, 20));
+		// the picker opens with its top left corner on the swatch: 10 pixels right and down from it is the chart's texel (10, 90)
+		Assert.Equal(chart(10, 90), swatch.sprite.color);
+		Assert.Equal(chart(10, 90), R.get.paletteMaker.color3);
+		Assert.Equal(chart(10, 90), ((Texture2D)pm.objectMat.mainTexture).GetPixel(5, 20));
 
 		Tick(computer, "OS/paint/content/Checkbox/tickbox_custom", "CheckCustomPalette");
 		Assert.False(pm.alwaysPalette);
@@ -229,14 +230,45 @@ computer/OS/paint/content/Viewer/ChaliceCont
 		Assert.True(Part<SpriteRenderer>(computer, "OS/paint/content/Palette/Overlay").enabled);
 	}
 
+	static void Key(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Engine.Frame();
+		Input.SetKey(key, false);
+	}
+
 	static OSWindowSnake StartSnake(Computer computer)
 	{
 		var os = PowerOn(computer);
 		os.ShowWindowSnake();
-		Input.SetKey(KeyCode.RightArrow, true);
-		Engine.Frame();
-		Input.SetKey(KeyCode.RightArrow, false);
+		Key(KeyCode.RightArrow);
 		return Part<OSWindowSnake>(computer, "OS/snake");
+	}
+
+	/// <summary>Plays frames until the head steps to another cell.</summary>
+	static void Step(OSSnake head)
+	{
+		int x = head.currentPosX, y = head.currentPosY;
+		for (int f = 0; f < 60 && head.currentPosX == x && head.currentPosY == y; f++) Engine.Frame();
+	}
+
+	/// <summary>Steers the head onto the target (cell: x * 12 + y) with the arrows as a player does, a key after each step: toward the target's
+	/// column, else its row, or aside where that would be the half turn that the game refuses.</summary>
+	static void Steer(OSWindowSnake window, OSSnake head, int cell)
+	{
+		int tx = cell / 12, ty = cell % 12, x = head.currentPosX, y = head.currentPosY;
+		Step(head);
+		while (window.onGame && window.gridCollider[tx][ty] == 2)
+		{
+			int lx = head.currentPosX - x, ly = head.currentPosY - y, dx = Math.Sign(tx - head.currentPosX), dy = Math.Sign(ty - head.currentPosY);
+			if (dy != 0 && dy != -ly) dx = 0;
+			else if (dx != 0 && dx != -lx) dy = 0;
+			else if (lx == 0) { dx = head.currentPosX < 6 ? 1 : -1; dy = 0; }
+			else { dx = 0; dy = head.currentPosY < 6 ? 1 : -1; }
+			x = head.currentPosX; y = head.currentPosY;
+			Key(dx > 0 ? KeyCode.DownArrow : dx < 0 ? KeyCode.UpArrow : dy > 0 ? KeyCode.LeftArrow : KeyCode.RightArrow);
+			Step(head);
+		}
 	}
 
 	/// <summary>Puts the snake's head beside the target, on its way (the right arrow steps it along -Y), and plays until it is eaten.</summary>
@@ -254,19 +286,29 @@ computer/OS/paint/content/Viewer/ChaliceCont
 	{
 		var computer = Visit();
 		var window = StartSnake(computer);
+		var head = Part<OSSnake>(computer, "OS/snake/content/Snake");
 		var score = Part<TMPro.TextMeshPro>(computer, "OS/snake/content/CurrentScore");
 		Assert.True(window.onGame);
 		Assert.Equal(13, window.gridCollider.Count);
 		Assert.Equal(12, window.gridCollider[0].Count);
 		Assert.Equal("SCORE: 0", score.text);
 		Assert.True(R.get.sound.Get("Computer", 3).isPlaying);
-		Eat(computer, window);
+		int target = window.gridCollider.SelectMany(c => c).ToList().IndexOf(2);
+		// the right arrow that started the game leads the head from (4, 4) along its row; the left arrow, a half turn, is refused
+		Step(head);
+		Assert.Equal(new[] { 4, 3 }, new[] { head.currentPosX, head.currentPosY });
+		Key(KeyCode.LeftArrow);
+		Step(head);
+		Assert.Equal(new[] { 4, 2 }, new[] { head.currentPosX, head.currentPosY });
+		Steer(window, head, target);
 		Assert.Equal("SCORE: 1", score.text);
 		Assert.Equal(1, R.get.sound.Get("Can", 1).playCount);
 		Assert.Equal(4.125f, window.time);
 		Assert.Equal(0.35f * 0.97f, window.delay, 4);
+		// straight on to a wall
 		Game.Run(6f);
 		Assert.False(window.onGame);
+		Assert.True(head.currentPosX % 12 == 0 || head.currentPosY % 11 == 0);
 		Assert.False(R.get.sound.Get("Computer", 3).isPlaying);
 		Assert.Equal(score.text, "SCORE: " + PlayerPrefs.GetInt("Vignettes_BestScoreSnake"));
 	}
