@@ -97,7 +97,7 @@ public class ChestTests
 	[Fact]
 	public void J36_AShortcutInTheOpenChestLeadsToItsVignetteInItsPalette()
 	{
-		var chest = Visit(2, new[] { 0, 0, 0, 2 }, 0, "Doll: ObjectBase");
+		var chest = Visit(2, new[] { 0, 0, 0, 2 }, 0, VignettesATests.DollSpec);
 		Game.Click(chest);
 		Game.Run(2.6f);
 		Assert.True(chest.okClickShortcut);
@@ -106,6 +106,10 @@ public class ChestTests
 		Assert.Equal("Doll", R.get.objHolder.currentObject.name);
 		Assert.Equal(4, R.get.paletteManager.currentPalette);
 		Assert.True(R.get.sound.Get("Doll", 1).isPlaying);
+		// arriving by the shortcut, the doll puts out the lamp (its secret way)
+		var lamp = R.get.pool.listObjects[R.get.getID["Lamp"]].transform;
+		Assert.False(lamp.Find("lamp_toplit").GetComponent<MeshRenderer>().enabled);
+		Assert.True(lamp.Find("lamp_unlit").GetComponent<MeshRenderer>().enabled);
 	}
 
 	[Fact]
@@ -162,7 +166,8 @@ public class ChestTests
 	[Fact]
 	public void J39_TheUpdateButtonTakesTheShortcutToTheTorchlight()
 	{
-		Visit(1, new int[0], 1, "Torchlight: ObjectBase");
+		Scene.BeforeWake = () => VignettesCTests.Set(((GameObject)Resources.Load("Torchlight")).GetComponent<Torchlight>(), "pathMats", new Material[0]);
+		Visit(1, new int[0], 1, VignettesCTests.TorchlightSpec, "+AdventureBackgrounds/meadowRing/hill");
 		var button = R.get.uiManager.transform.Find("PanelUpdate/ButtonSpooky");
 		Assert.Equal(0f, button.localPosition.y);
 		R.get.uiManager.ButtonGoUpdate();
@@ -170,6 +175,10 @@ public class ChestTests
 		Assert.Equal(-300f, button.localPosition.y);
 		Assert.Equal("Torchlight", R.get.objHolder.currentObject.name);
 		Assert.Equal(8, R.get.paletteManager.currentPalette);
+		// the adventure (the meadow) rises around it
+		Game.Run(0.5f);
+		Assert.Equal(0f, GameObject.Find("AdventureBackgrounds/meadowRing/hill").transform.localPosition.y);
+		Assert.Equal(2, R.get.eventManager.onAventure);
 	}
 
 	[Fact]

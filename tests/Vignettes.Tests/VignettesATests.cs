@@ -428,10 +428,12 @@ public class VignettesATests
 		Assert.Equal(99, R.get.saveManager.listSecrets["Ball"]);
 	}
 
+	internal static readonly string DollSpec = "Doll: Doll BoxCollider\n" + string.Join("\n", Enumerable.Range(1, 4).Select(i => "doll_" + i + "_top\ndoll_" + i + "_bottom")) + "\ndoll_key";
+
 	[Fact]
 	public void J88_DollOpensDollByDollGivesTheBoxKeyAndClosesBack()
 	{
-		Scene.Play("Doll: Doll\n" + string.Join("\n", Enumerable.Range(1, 4).Select(i => "doll_" + i + "_top\ndoll_" + i + "_bottom")) + "\ndoll_key");
+		Scene.Play(DollSpec);
 		var doll = Scene.Visit<Doll>("Doll");
 		for (int i = 0; i < 4; i++)
 		{

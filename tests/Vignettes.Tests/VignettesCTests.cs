@@ -8,7 +8,7 @@ public class VignettesCTests
 	static AudioSource S(string name, int n) { return R.get.sound.Get(name, n); }
 
 	/// <summary>A private inspector field ([SerializeField]) set as the scene would.</summary>
-	static void Set(object o, string field, object value)
+	internal static void Set(object o, string field, object value)
 	{
 		o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
 	}
@@ -445,6 +445,8 @@ public class VignettesCTests
 		Assert.True(toast.GetComponent<ParticleSystem>().isPlaying);
 	}
 
+	internal const string TorchlightSpec = "Torchlight: Torchlight MeshRenderer BoxCollider\nmobileModel: MeshRenderer\npath/pathelmt: MeshRenderer\npath/pathelmt/destination/amphora: AmphoraClick BoxCollider";
+
 	[Fact]
 	public void J132_TorchlightLightsThePathPansItAndTheAmphoraLeadsUnderwater()
 	{
@@ -455,7 +457,7 @@ public class VignettesCTests
 			Set(t, "pathMats", mats);
 			Set(t, "radiuses", new[] { 2f, 3f });
 		};
-		Scene.Play("Torchlight: Torchlight MeshRenderer BoxCollider\nmobileModel: MeshRenderer\npath/pathelmt: MeshRenderer\npath/pathelmt/destination/amphora: AmphoraClick BoxCollider");
+		Scene.Play(TorchlightSpec);
 		R.get.eventManager.ActivateAventureZone("meadow");
 		var torch = Scene.Visit<Torchlight>("Torchlight");
 		var palettes = R.get.paletteManager;
