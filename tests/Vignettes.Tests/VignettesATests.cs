@@ -317,6 +317,8 @@ public class VignettesATests
 
 	static Coral VisitCoralInFocus()
 	{
+		// the prefab's petalParticles: a particle prefab, burst at each open flower when the coral is left
+		Scene.BeforeWake = () => VignettesCTests.Set(((GameObject)Resources.Load("Coral")).GetComponent<Coral>(), "petalParticles", Game.Root("petals: ParticleSystem").GetComponent<ParticleSystem>());
 		Scene.Play("Coral: Coral BoxCollider\n" + string.Join("\n", Enumerable.Range(0, 6).Select(i => "Flowers/f" + i + ": coralFlower BoxCollider")) + "\n" + Folk);
 		var coral = Scene.Visit<Coral>("Coral");
 		Game.Click(coral);
@@ -341,6 +343,17 @@ public class VignettesATests
 		Game.Run(7.5f);
 		Assert.False(coral.transform.Find("SeasideFolk").gameObject.activeSelf);
 		Assert.False(coral.onFocus);
+		// a flower opened again, the player leaves by a link: its petals burst (one burst, one open flower)
+		Game.Click(coral);
+		ClickFlowers(coral, 3);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(1f);
+		Input.SetMouseButton(0, true);
+		Input.SetAxis("Mouse X", 1f);
+		for (int i = 0; i < 400 && R.get.objHolder.currentObject == coral; i++) Engine.Frame();
+		Input.SetMouseButton(0, false);
+		Assert.NotSame(coral, R.get.objHolder.currentObject);
+		Assert.Single(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "petals" && p.isPlaying);
 	}
 
 	[Fact]
