@@ -323,6 +323,13 @@ public class VignettesATests
 
 	static Coral VisitCoralInFocus()
 	{
+		// the prefab's petalParticles: a particle prefab (out of the scene), burst at each open flower when the coral is left
+		Scene.BeforeWake = () =>
+		{
+			var petals = Game.Root("petals: ParticleSystem");
+			Resources.Register("petals", petals);
+			VignettesCTests.Set(((GameObject)Resources.Load("Coral")).GetComponent<Coral>(), "petalParticles", petals.GetComponent<ParticleSystem>());
+		};
 		Scene.Play("Coral: Coral BoxCollider\n" + string.Join("\n", Enumerable.Range(0, 6).Select(i => "Flowers/f" + i + ": coralFlower BoxCollider")) + "\n" + Folk);
 		var coral = Scene.Visit<Coral>("Coral");
 		Game.Click(coral);
@@ -347,6 +354,20 @@ public class VignettesATests
 		Game.Run(7.5f);
 		Assert.False(coral.transform.Find("SeasideFolk").gameObject.activeSelf);
 		Assert.False(coral.onFocus);
+		// a flower opened again, the player leaves by a link: its petals burst (one burst, one open flower)
+		Game.Click(coral);
+		ClickFlowers(coral, 3);
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(1f);
+		Input.SetMouseButton(0, true);
+		Input.SetAxis("Mouse X", 1f);
+		for (int i = 0; i < 400 && R.get.objHolder.currentObject == coral; i++) Engine.Frame();
+		Input.SetMouseButton(0, false);
+		Assert.NotSame(coral, R.get.objHolder.currentObject);
+		var burst = GameObject.Find("petals");
+		Assert.True(burst.GetComponent<ParticleSystem>().isPlaying);
+		burst.name = "burst";
+		Assert.Null(GameObject.Find("petals"));
 	}
 
 	[Fact]
@@ -434,10 +455,12 @@ public class VignettesATests
 		Assert.Equal(99, R.get.saveManager.listSecrets["Ball"]);
 	}
 
+	internal static readonly string DollSpec = "Doll: Doll BoxCollider\n" + string.Join("\n", Enumerable.Range(1, 4).Select(i => "doll_" + i + "_top\ndoll_" + i + "_bottom")) + "\ndoll_key";
+
 	[Fact]
 	public void J88_DollOpensDollByDollGivesTheBoxKeyAndClosesBack()
 	{
-		Scene.Play("Doll: Doll\n" + string.Join("\n", Enumerable.Range(1, 4).Select(i => "doll_" + i + "_top\ndoll_" + i + "_bottom")) + "\ndoll_key");
+		Scene.Play(DollSpec);
 		var doll = Scene.Visit<Doll>("Doll");
 		for (int i = 0; i < 4; i++)
 		{
