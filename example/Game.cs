@@ -102,14 +102,23 @@ public static class Game
 		return null;
 	}
 
-	/// <summary>A click as the player makes it: mouse down, a frame, mouse up (the messages reach the object's components).</summary>
+	/// <summary>A click as the player makes it: mouse down, a frame, mouse up. As in Unity, the messages reach the object's
+	/// components only while it is active in the hierarchy with an enabled collider, 3D or 2D (up as a button only if it still is).</summary>
 	public static void Click(Component c)
 	{
-		c.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+		bool down = Hit(c);
+		if (down) c.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
 		Engine.Frame();
-		c.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
-		c.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+		if (down) c.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+		if (down && Hit(c)) c.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
 		Engine.Frame();
+	}
+
+	static bool Hit(Component c)
+	{
+		Behaviour collider = c.GetComponent<Collider>();
+		if (collider == null) collider = c.GetComponent<Collider2D>();
+		return c.gameObject.activeInHierarchy && collider != null && collider.enabled;
 	}
 
 	/// <summary>Plays frames for the given game time.</summary>

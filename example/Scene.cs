@@ -11,7 +11,7 @@ public static class Scene
 {
 	public static readonly string[] Zones = { "Base", "Chill", "Kalei", "Secret", "Astrolabe", "Travel", "Spooky", "Seaside" };
 
-	public const string Title = "Title: Title\nletters/A: MeshRenderer TapTitle\nletters/B: MeshRenderer TapTitle";
+	public const string Title = "Title: Title\nletters/A: MeshRenderer TapTitle BoxCollider\nletters/B: MeshRenderer TapTitle BoxCollider";
 	public const string Lamp = "Lamp: Lamp Animator\nlamp_toplit: MeshRenderer\nlamp_unlit: MeshRenderer";
 	public const string Bulb = "Bulb: Bulb";
 	public const string Roundcase = "Roundcase: Roundcase\nroundcase/lid/lock\nroundcase/socks/sock: Rigidbody MeshRenderer BoxCollider Sock";
@@ -62,6 +62,8 @@ public static class Scene
 		{
 			var lines = v.Split(new[] { '\n' }, 2);
 			var prefab = Game.Root(lines[0].Trim(), lines.Length > 1 ? lines[1] : "");
+			// the player clicks a vignette on its mesh: its prefab holds a collider at its root
+			if (prefab.GetComponent<Collider>() == null) prefab.AddComponent<MeshCollider>();
 			Resources.Register(prefab.name, prefab);
 			names.Add(prefab.name);
 		}
@@ -121,7 +123,7 @@ KaleiCubeSpooky: KaleiCube");
 		((RectTransform)cadres).sizeDelta = new Vector2(800f, 600f);
 		var spiral = Game.Root("CreditsSpiral: CreditsSpiral", "Objs/A\nObjs/B").GetComponent<CreditsSpiral>();
 		spiral.objsScr = new[] { spiral.transform.Find("Objs/A"), spiral.transform.Find("Objs/B") };
-		Game.Root("CreditsText: CreditsText MeshFilter MeshRenderer", "Sphere: SphereCollider");
+		Game.Root("CreditsText: CreditsText MeshFilter MeshRenderer SphereCollider");
 		var tuto = Game.Root("TutoHelpers: TutoHelpers", "hand\narrow: TrailRenderer\nblipCont/blip\neyeoutline\neyepupil\ncarre\nphone\nbowl\npan").GetComponent<TutoHelpers>();
 
 		Game.Root("KaleiShards: KaleiShards");

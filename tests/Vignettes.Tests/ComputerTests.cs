@@ -12,16 +12,16 @@ public class ComputerTests
 	const string Spec = @"Computer: Computer BoxCollider
 SnakeHolder
 computer/OnOff: ComputerOnOffButton BoxCollider
-computer/Disk: ComputerDisk
-computer/Key: ComputerKey
-computer/Antenna: ComputerAntenna
+computer/Disk: ComputerDisk BoxCollider
+computer/Key: ComputerKey BoxCollider
+computer/Antenna: ComputerAntenna BoxCollider
 computer/OS: ComputerOS
 computer/OS/boot/Logo: SpriteRenderer
 computer/OS/taskbar/time: TextMeshPro
 computer/OS/settings: OSWindowSettings
 computer/OS/trash: OSWindow
 computer/OS/trash/frame: SpriteRenderer
-computer/OS/trash/close: OSButton
+computer/OS/trash/close: OSButton BoxCollider
 computer/OS/readme: OSWindow
 computer/OS/audio: OSWindowAudio
 computer/OS/snake: OSWindowSnake
@@ -34,7 +34,7 @@ computer/OS/snake/prefabGridDot: SpriteRenderer
 computer/OS/snake/target: SpriteRenderer
 computer/OS/snake/prefabGhost: SpriteRenderer
 computer/OS/paint: OSWindowPaint
-computer/OS/paint/content/Checkbox/tickbox_custom: OSCheckbox SpriteRenderer
+computer/OS/paint/content/Checkbox/tickbox_custom: OSCheckbox SpriteRenderer BoxCollider
 computer/OS/paint/content/Palette/Overlay: SpriteRenderer
 computer/OS/paint/content/Viewer/Background: SpriteRenderer
 computer/OS/paint/content/Viewer/PhoneCont

@@ -261,7 +261,7 @@ public class EventTests
 	/// <summary>What Mushroom, Flask, Pot and Sphinx do with the part they cut off: make room, put it in the bar.</summary>
 	static IngredientSpooky Ingredient(string type)
 	{
-		var ing = new GameObject("Part" + type).AddComponent<IngredientSpooky>();
+		var ing = Game.Root("Part" + type + ": IngredientSpooky BoxCollider").GetComponent<IngredientSpooky>();
 		ing.Init(type);
 		if (!R.get.eventManager.CanAddIngredient()) R.get.eventManager.RemoveLeftIngredient();
 		R.get.eventManager.NewIngredient(ing);

@@ -346,7 +346,7 @@ public class VignettesATests
 	[Fact]
 	public void J86_CrownPootsAndGivesUpItsJewel()
 	{
-		Scene.Play("Crown: Crown Animator\ncrown/skull_jewel: JewelCrown\ncrown/skull_jewel/gem", "Skull: ObjectBase");
+		Scene.Play("Crown: Crown Animator\ncrown/skull_jewel: JewelCrown BoxCollider\ncrown/skull_jewel/gem", "Skull: ObjectBase");
 		var crown = Scene.Visit<Crown>("Crown");
 		Assert.True(R.get.eventManager.isKaleiOn);
 		Game.Click(crown);

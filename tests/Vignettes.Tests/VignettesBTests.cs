@@ -11,7 +11,7 @@ public class VignettesBTests
 	public void J91_FancyTrayRingsOnTheCodeWithTheThreeSecretsOpenTheEyeAndTheRevealPage()
 	{
 		Scene.Play("Fancytray: FancyTray SphereCollider\nplateEye/plateEyelid1: MeshRenderer\nplateEye/plateEyelid2: MeshRenderer\nplateEye/plateEyeInside: MeshRenderer\nblood: MeshRenderer\n" +
-			"NEW W 3 RINGS/plateRing0: TrayRing\nNEW W 3 RINGS/plateRing1: TrayRing\nNEW W 3 RINGS/plateRing2: TrayRing");
+			"NEW W 3 RINGS/plateRing0: TrayRing BoxCollider\nNEW W 3 RINGS/plateRing1: TrayRing BoxCollider\nNEW W 3 RINGS/plateRing2: TrayRing BoxCollider");
 		foreach (var s in new[] { "Ball", "Skull", "Summon" }) R.get.saveManager.listSecrets[s] = 99;
 		var tray = Scene.Visit<FancyTray>("Fancytray");
 		Game.Click(tray);
@@ -98,7 +98,7 @@ public class VignettesBTests
 	[Fact]
 	public void J95_HatCardFliesOutInFocusAndGoingBackOpensTheTrumpetSecret()
 	{
-		Scene.Play("Hat: Hat\nHatCard: HatCard BoxCollider\nflower: hatFlower");
+		Scene.Play("Hat: Hat\nHatCard: HatCard BoxCollider\nflower: hatFlower BoxCollider");
 		var hat = Scene.Visit<Hat>("Hat");
 		var card = hat.transform.Find("HatCard");
 		Game.Click(card);
@@ -231,7 +231,7 @@ public class VignettesBTests
 	{
 		return types.Select(c =>
 		{
-			var ing = new GameObject("ing" + c).AddComponent<IngredientSpooky>();
+			var ing = Game.Root("ing" + c + ": IngredientSpooky BoxCollider").GetComponent<IngredientSpooky>();
 			ing.Init(c.ToString());
 			R.get.eventManager.NewIngredient(ing);
 			ing.SetOnMenu();
@@ -654,7 +654,7 @@ public class VignettesBTests
 	public void FancyTrayStaysShutOnTheRightSignsWithoutTheSummonSecret()
 	{
 		Scene.Play("Fancytray: FancyTray SphereCollider\nplateEye/plateEyelid1: MeshRenderer\nplateEye/plateEyelid2: MeshRenderer\nplateEye/plateEyeInside: MeshRenderer\nblood: MeshRenderer\n" +
-			"NEW W 3 RINGS/plateRing0: TrayRing\nNEW W 3 RINGS/plateRing1: TrayRing\nNEW W 3 RINGS/plateRing2: TrayRing");
+			"NEW W 3 RINGS/plateRing0: TrayRing BoxCollider\nNEW W 3 RINGS/plateRing1: TrayRing BoxCollider\nNEW W 3 RINGS/plateRing2: TrayRing BoxCollider");
 		foreach (var s in new[] { "Ball", "Skull" }) R.get.saveManager.listSecrets[s] = 99;
 		var tray = Scene.Visit<FancyTray>("Fancytray");
 		Game.Click(tray);

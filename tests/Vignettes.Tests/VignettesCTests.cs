@@ -480,7 +480,7 @@ public class VignettesCTests
 		Assert.Equal("Amphora", R.get.objHolder.currentObject.name);
 	}
 
-	const string TrumpetSpec = "Trumpet: Trumpet Animator BoxCollider\ntrumpet_body/trumpet_piston1: PistonTrumpet\ntrumpet_body/trumpet_piston2: PistonTrumpet\ntrumpet_body/trumpet_piston3: PistonTrumpet\nsnakeSpawner";
+	const string TrumpetSpec = "Trumpet: Trumpet Animator BoxCollider\ntrumpet_body/trumpet_piston1: PistonTrumpet BoxCollider\ntrumpet_body/trumpet_piston2: PistonTrumpet BoxCollider\ntrumpet_body/trumpet_piston3: PistonTrumpet BoxCollider\nsnakeSpawner";
 
 	static void Pistons(Trumpet trumpet, params int[] ids)
 	{
@@ -565,13 +565,15 @@ public class VignettesCTests
 	[Fact]
 	public void J136_Tuto3FourLocksOpenTheLobesAndItsLinks()
 	{
+		Scene.BeforeWake = () => { // as in the prefab, the locks and the button take clicks only in focus
+			foreach (var c in ((GameObject)Resources.Load("Tuto3")).GetComponentsInChildren<SphereCollider>()) c.enabled = c.GetComponent<Tuto3>() != null; };
 		Scene.Play(Tuto3Spec());
 		var tuto = Scene.Visit<Tuto3>("Tuto3");
 		var locks = tuto.GetComponentsInChildren<tuto3_lock>();
 		var button = tuto.GetComponentInChildren<tuto3_button>();
 		Game.Click(tuto);
 		Assert.True(tuto.onFocus);
-		Assert.True(locks.All(l => l.GetComponent<SphereCollider>().enabled) && button.GetComponent<SphereCollider>().enabled);
+		Assert.True(locks.All(l => l.GetComponent<SphereCollider>().enabled) && button.GetComponent<SphereCollider>().enabled && !tuto.GetComponent<SphereCollider>().enabled);
 		locks[0].SendMessage("OnMouseEnter");
 		Assert.Same(R.get.texCursorClick, Cursor.current);
 		Input.SetMouseButton(0, true); // the button only turns
@@ -606,7 +608,7 @@ public class VignettesCTests
 		Game.Click(tv);
 		Game.Run(0.5f);
 		Assert.True(tv.onFocus);
-		Assert.True(tv.GetComponentsInChildren<TVbutton>().All(b => b.GetComponent<SphereCollider>().enabled));
+		Assert.True(tv.GetComponentsInChildren<TVbutton>().All(b => b.GetComponent<SphereCollider>().enabled) && !tv.GetComponent<BoxCollider>().enabled);
 		return tv;
 	}
 
@@ -754,7 +756,11 @@ public class VignettesCTests
 		Game.Click(comb);
 		Assert.True(comb.onFocus);
 		Assert.True(comb.transform.Find("model/folk").gameObject.activeSelf);
-		Game.Run(3f);
+		Game.Run(1.5f); // the folk sings 2, 7: the ribs take no input
+		int sung = S("Venuscomb", 5).playCount;
+		Ribs(comb, 2);
+		Assert.Equal(sung, S("Venuscomb", 5).playCount);
+		Game.Run(1.5f);
 		Ribs(comb, 2, 7);
 		Game.Run(5f);
 		Ribs(comb, 2, 7, 4, 2);
