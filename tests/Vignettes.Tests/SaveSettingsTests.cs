@@ -181,7 +181,7 @@ public class SaveSettingsTests
 	}
 
 	[Fact]
-	public void J15_SettingsOpenOverTheTitleAndSaveSensitivityOnClose()
+	public void J15_SettingsOpenOverTheTitleAndSaveSensitivityAndVolumeOnClose()
 	{
 		var r = Launch();
 		var title = r.objHolder.currentObject;
@@ -199,6 +199,9 @@ public class SaveSettingsTests
 		var slider = Settings("SliderSensitivity").GetComponent<Slider>();
 		slider.value = 0.7f;
 		r.uiManager.settingsManager.ChangeSensitivitySlider(slider);
+		var sound = Settings("SliderSound").GetComponent<Slider>();
+		sound.value = 0.3f; // the prefs hold 1
+		r.uiManager.settingsManager.ChangeVolumeSlider(sound);
 		r.uiManager.ButtonQuitSettings();
 		Game.Run(1f);
 		Assert.False(r.uiManager.settingsOpen);
@@ -208,7 +211,7 @@ public class SaveSettingsTests
 		Assert.Equal(-1800f, r.uiManager.settingsManager.transform.localPosition.y, 3);
 		Assert.Equal(1f, title.transform.localScale.x, 3);
 		Assert.Equal(0.7f, PlayerPrefs.GetFloat("Vignettes_Sensitivity"), 3);
-		Assert.Equal(AudioListener.volume, PlayerPrefs.GetFloat("Vignettes_Volume"));
+		Assert.Equal(0.3f, PlayerPrefs.GetFloat("Vignettes_Volume"), 3);
 	}
 
 	[Fact]
