@@ -330,16 +330,21 @@ public class FrameSecretTests
 		R.get.saveManager.TutoProgress(4);
 		Scene.Visit<Lamp>("Lamp");
 		var ui = R.get.uiManager;
+		var mesh = ui.transform.Find("PanelMenu/MenuCont/SecretsMesh");
+		var scale = mesh.localScale.x;
 		R.get.saveManager.UpdateSecret("Moths", 99);
 		Assert.True(R.get.sound.unlockNewSecret.isPlaying);
 		Assert.Contains("Moths", R.get.saveManager.listSecretsForSave);
 		Assert.True(ui.dotSecret.enabled);
 		Assert.EndsWith(":Moths", GameAnalyticsSDK.GameAnalytics.DesignEvents.Last().Key);
 		var panel = GameObject.Find("Canvas").transform.Find("PanelUnlockLocket");
-		Game.Run(2.5f);
+		Game.Run(0.35f); // the first secret: the secrets button pulses to 0.56 and back
+		Assert.Equal(0.56f, mesh.localScale.x, 2);
+		Game.Run(0.35f);
+		Assert.Equal(scale, mesh.localScale.x, 2);
+		Game.Run(1.8f);
 		Assert.Equal(0f, panel.localPosition.y, 1);
 		Assert.True(panel.Find("Sparkles").GetComponent<ParticleSystem>().isPlaying);
-		Assert.NotEqual(0.4f, GameObject.Find("Canvas").transform.Find("PanelMenu/MenuCont/SecretsMesh").localScale.x, 3);
 		ui.ClickSecretFromFeedback();
 		Game.Run(1.5f);
 		Assert.Equal(-200f, panel.localPosition.y, 1);
