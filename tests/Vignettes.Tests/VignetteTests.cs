@@ -11,8 +11,12 @@ public class VignetteTests
 		Assert.False(clock.listLinks[0].okSwitch);
 		Game.Click(clock);
 		var digits = clock.transform.Find("digits").GetComponent<MeshRenderer>();
-		Game.Run(1f);
 		Assert.True(digits.enabled);
+		Game.Run(0.15f);
+		Assert.True(digits.enabled);
+		Game.Run(0.15f);
+		Assert.True(digits.enabled); // still on: the blink (on, off each 0.25 s) has stopped
+		Game.Run(0.7f);
 		Assert.True(clock.listLinks[0].okSwitch);
 		Assert.Equal(0, R.get.paletteManager.currentPalette);
 		Assert.True(R.get.sound.Get("Alarmclock", 3).isPlaying);
