@@ -268,19 +268,23 @@ public class MoveTests
 
 	static float Y(string path) { return R.get.uiManager.transform.Find(path).localPosition.y; }
 
+	const string Compass = "Compass: Compass\ncompass_lid\ncompass_needle";
+
 	[Fact]
 	public void J06_FocusTurnsAndEnlargesTheVignetteAndFreezesItUntilTheCloseButton()
 	{
-		var bulb = OnBulbWithMap();
+		Scene.Play(Compass);
+		Scene.Visit<Lamp>("Lamp");
+		var compass = Scene.Visit<Compass>("Compass");
 		var h = R.get.objHolder;
 		Drag(1f, 0f, 20); Release();
 		Game.Run(1f);
-		var before = bulb.transform.rotation;
-		bulb.SetFocus(1.5f);
+		var before = compass.transform.rotation;
+		Game.Click(compass); // its click calls SetFocus(2.6f)
 		Game.Run(0.5f);
-		Assert.True(bulb.onFocus);
-		Assert.Equal(0f, Quaternion.Angle(Quaternion.Euler(bulb.listFocusAngles[0]), bulb.transform.rotation), 1);
-		Assert.Equal(1.5f, bulb.transform.localScale.x, 3);
+		Assert.True(compass.onFocus);
+		Assert.Equal(0f, Quaternion.Angle(Quaternion.Euler(compass.listFocusAngles[0]), compass.transform.rotation), 1);
+		Assert.Equal(2.6f, compass.transform.localScale.x, 3);
 		Assert.True(h.freezed);
 		Assert.True(h.noSwitch);
 		Assert.True(R.get.sound.focusObject.isPlaying);
@@ -290,9 +294,9 @@ public class MoveTests
 		Assert.True(h.freezeFocus);
 		Assert.True(R.get.sound.unfocusObject.isPlaying);
 		Game.Run(0.5f);
-		Assert.False(bulb.onFocus);
-		Assert.Equal(0f, Quaternion.Angle(before, bulb.transform.rotation), 1);
-		Assert.Equal(1f, bulb.transform.localScale.x, 3);
+		Assert.False(compass.onFocus);
+		Assert.Equal(0f, Quaternion.Angle(before, compass.transform.rotation), 1);
+		Assert.Equal(1f, compass.transform.localScale.x, 3);
 		Assert.False(h.freezed || h.noSwitch || h.freezeFocus || h.freezeGoMenu);
 		Assert.Equal(-200f, Y("PanelMenu/MenuFocus"), 2);
 		Assert.Equal(0f, Y("PanelMenu/ButtonMap"), 2);
@@ -301,14 +305,14 @@ public class MoveTests
 	[Fact]
 	public void J06_FocusTurnsToTheNearestOfSeveralFocusAngles()
 	{
-		Scene.Play();
-		var bulb = Scene.Visit<Bulb>("Bulb");
-		bulb.listFocusAngles = new List<Vector3> { new Vector3(0f, 0f, 21f), new Vector3(0f, 0f, 147f), new Vector3(0f, 0f, 265f) };
-		bulb.transform.rotation = Quaternion.Euler(0f, 0f, 100f);
-		bulb.SetFocus(1.5f);
+		Scene.Play(Compass);
+		var compass = Scene.Visit<Compass>("Compass");
+		compass.listFocusAngles = new List<Vector3> { new Vector3(0f, 0f, 21f), new Vector3(0f, 0f, 147f), new Vector3(0f, 0f, 265f) };
+		compass.transform.rotation = Quaternion.Euler(0f, 0f, 100f);
+		Game.Click(compass);
 		Game.Run(0.5f);
-		Assert.Equal(1, bulb.closestAngle);
-		Assert.Equal(0f, Quaternion.Angle(Quaternion.Euler(0f, 0f, 147f), bulb.transform.rotation), 1);
+		Assert.Equal(1, compass.closestAngle);
+		Assert.Equal(0f, Quaternion.Angle(Quaternion.Euler(0f, 0f, 147f), compass.transform.rotation), 1);
 	}
 
 	[Fact]

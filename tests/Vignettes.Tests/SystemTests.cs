@@ -8,14 +8,11 @@ public class SystemTests
 	[Fact]
 	public void J20_MuteTogglesTheListenerVolume()
 	{
-		Engine.Reset();
-		var host = new GameObject("R");
-		host.SetActive(false);
-		var r = host.AddComponent<R>();
+		var ui = Scene.Boot().uiManager;
 		AudioListener.volume = 0.7f;
-		r.Mute();
+		ui.ClickMute();
 		Assert.Equal(0f, AudioListener.volume);
-		r.Mute();
+		ui.ClickMute();
 		Assert.Equal(1f, AudioListener.volume);
 	}
 }
