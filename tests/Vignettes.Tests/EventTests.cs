@@ -100,7 +100,8 @@ public class EventTests
 		Assert.Equal(1, R.get.paletteManager.currentPalette);
 		Assert.False(lit.enabled);
 		Assert.True(lamp.listLinks[1].okSwitch && !lamp.listLinks[3].okSwitch);
-		Assert.True(R.get.sound.Get("Bulb", 4).isPlaying);
+		Assert.Same(R.get.sound.Get("Bulb", 4), bulb.currentLoop);
+		Assert.True(bulb.currentLoop.isPlaying);
 		Assert.True(fade.color.a > 0.9f);
 		Game.Run(0.7f);
 		Assert.True(fade.color.a < 0.01f);
@@ -108,11 +109,16 @@ public class EventTests
 		Assert.Equal(0, R.get.paletteManager.currentPalette);
 		Assert.True(lit.enabled);
 		Assert.True(lamp.listLinks[3].okSwitch && !lamp.listLinks[1].okSwitch);
+		Assert.Same(R.get.sound.Get("Bulb", 2), bulb.currentLoop);
+		Assert.True(bulb.currentLoop.isPlaying);
 		Game.Click(bulb);
+		Assert.Equal(1, R.get.paletteManager.currentPalette);
 		Game.Click(bulb);
 		Assert.Equal(4, R.get.paletteManager.currentPalette);
 		Assert.True(lamp.listLinks[2].okSwitch && !lamp.listLinks[1].okSwitch && !lamp.listLinks[3].okSwitch);
-		Assert.True(R.get.sound.Get("Bulb", 5).isPlaying);
+		Assert.Same(R.get.sound.Get("Bulb", 5), bulb.currentLoop);
+		Assert.True(bulb.currentLoop.isPlaying);
+		Assert.Equal(4, R.get.sound.Get("Bulb", 3).playCount);
 	}
 
 	[Fact]
@@ -141,6 +147,10 @@ public class EventTests
 		Assert.Equal(-0.75f, meadow.GetChild(0).localPosition.y);
 		Assert.Equal(0.75f, meadow.GetChild(6).localPosition.y);
 		for (int i = 0; i < 4; i++) Game.Click(boat);
+		Assert.Equal(4, boat.currentStage);
+		Assert.True(boat.transform.Find("paperboat_5").GetComponent<MeshRenderer>().enabled);
+		Assert.Same(R.get.sound.Get("Paperboat", 7), boat.currentLoop);
+		Assert.True(boat.currentLoop.isPlaying && R.get.sound.Get("Paperboat", 6).isPlaying);
 		Game.Run(1.5f);
 		Assert.True(meadow.gameObject.activeSelf);
 		Assert.Equal(2, em.onAventure);
@@ -163,7 +173,12 @@ public class EventTests
 		Assert.False(meadow.gameObject.activeSelf);
 		Assert.Equal("forest", em.currentAventureName);
 		// folding the boat back hides the adventure
-		for (int i = 0; i < 4; i++) Game.Click(boat);
+		Game.Click(boat);
+		Assert.False(boat.listLinks[0].okSwitch || boat.listLinks[1].okSwitch);
+		for (int i = 0; i < 3; i++) Game.Click(boat);
+		Assert.Equal(0, boat.currentStage);
+		Assert.Same(R.get.sound.Get("Paperboat", 2), boat.currentLoop);
+		Assert.True(boat.listLinks[0].okSwitch);
 		Assert.Equal(0, em.onAventure);
 		Assert.Equal(0, R.get.paletteManager.currentPalette);
 		Assert.True(roundcase.listLinks[1].okSwitch && !roundcase.listLinks[0].okSwitch);
@@ -209,8 +224,13 @@ public class EventTests
 		R.get.saveManager.listSecrets["Trumpet"] = 99;
 		var chalice = Scene.Visit<Chalice>("Chalice");
 		var free = R.get.freesnake;
+		var jewels = chalice.transform.Find("chalice_jewels0");
+		var before = jewels.localRotation;
 		Game.Click(chalice);
+		Assert.True(R.get.sound.Get("Chalice", 3).isPlaying);
+		Assert.True(R.get.objHolder.freezed);
 		Game.Run(0.5f);
+		Assert.True(Quaternion.Angle(before, jewels.localRotation) > 30f);
 		Assert.True(free.snake.gameObject.activeSelf && free.active);
 		Assert.True(R.get.eventManager.onSnake);
 		Assert.Equal(4f, free.trail.time);
@@ -220,11 +240,13 @@ public class EventTests
 		var at = free.snake.position;
 		Game.Run(0.5f);
 		Assert.NotEqual(at, free.snake.position);
+		Assert.True(R.get.objHolder.freezed);
 		// the mirror sends it away
 		free.SnakeLeave();
 		Assert.False(R.get.eventManager.onSnake);
 		Game.Run(4.5f);
 		Assert.False(R.get.sound.loopSnake.isPlaying);
+		Assert.False(R.get.objHolder.freezed || R.get.objHolder.noSwitch);
 		Assert.Equal(2f, free.trail.time, 2);
 		Assert.True(free.snake.gameObject.activeSelf);
 		Game.Run(8f);
@@ -284,6 +306,7 @@ public class EventTests
 		Assert.Empty(em.listIng);
 		Game.Click(mortar);
 		Game.Run(2.5f);
+		Assert.True(R.get.sound.Get("Mortar", 5).isPlaying && R.get.sound.Get("Mortar", 7).isPlaying);
 		Assert.Equal(1, em.activePotion);
 		Assert.Equal(10, R.get.paletteManager.currentPalette);
 		Assert.True(candelabra.listLinks[0].okSwitch && !candelabra.listLinks[1].okSwitch);
@@ -306,28 +329,6 @@ public class EventTests
 		Assert.Equal(8, R.get.paletteManager.currentPalette);
 		Assert.Equal(2, em.onAventure);
 		Assert.True(candelabra.listLinks[1].okSwitch && !candelabra.listLinks[0].okSwitch);
-	}
-
-	[Fact]
-	public void J53_TheBarHoldsFiveAndAnIngredientClickedAwayFromTheMortarShakes()
-	{
-		Scene.Play(Mortar, Candelabra);
-		var em = R.get.eventManager;
-		Scene.Visit<Lamp>("Lamp");
-		var first = Ingredient("M");
-		for (int i = 0; i < 4; i++) Ingredient("E");
-		Assert.Equal(5, em.listIng.Count);
-		var sixth = Ingredient("L");
-		Assert.Equal(5, em.listIng.Count);
-		Assert.DoesNotContain(first, em.listIng);
-		Assert.Same(sixth, em.listIng[4]);
-		Game.Run(0.5f);
-		Assert.True(first == null);
-		Game.Click(sixth);
-		Game.Run(0.2f);
-		Assert.NotEqual(Quaternion.identity, sixth.transform.localRotation);
-		Assert.True(sixth.onMenu);
-		Assert.Contains(sixth, em.listIng);
 	}
 
 	[Fact]

@@ -153,23 +153,6 @@ public class VignettesATests
 	}
 
 	[Fact]
-	public void J74_BulbCyclesNightDayNightThenTheSecretDay()
-	{
-		Scene.Play();
-		var bulb = Scene.Visit<Bulb>("Bulb");
-		int[] palettes = { 1, 0, 1, 4 };
-		int[] loops = { 4, 2, 4, 5 };
-		for (int i = 0; i < 4; i++)
-		{
-			Game.Click(bulb);
-			Assert.Equal(palettes[i], R.get.paletteManager.currentPalette);
-			Assert.Same(Sound("Bulb", loops[i]), bulb.currentLoop);
-			Assert.True(bulb.currentLoop.isPlaying);
-		}
-		Assert.Equal(4, Sound("Bulb", 3).playCount);
-	}
-
-	[Fact]
 	public void J75_CageClickBreaksItScattersTheGibsAndFreesTheMoths()
 	{
 		Scene.Play("Cage: Cage\ninit\nbroken\ngibs/gib: Rigidbody CageFragment\nmothCont/moth: MothMovement ParticleSystem");
@@ -270,26 +253,6 @@ public class VignettesATests
 		Game.Run(0.7f);
 		Game.Click(cat);
 		Assert.Equal(2, Sound("Cat", 3).playCount);
-	}
-
-	[Fact]
-	public void J80_ChaliceSpinsItsJewelsAndAfterTheTrumpetReleasesTheSnake()
-	{
-		Scene.Play("Chalice: Chalice\nchalice_jewels0\nchalice_jewels1\nsnakeSpawner");
-		R.get.saveManager.listSecrets["Trumpet"] = 99;
-		var chalice = Scene.Visit<Chalice>("Chalice");
-		var jewels = chalice.transform.Find("chalice_jewels0");
-		var before = jewels.localRotation;
-		Game.Click(chalice);
-		Assert.True(Sound("Chalice", 3).isPlaying);
-		Assert.True(R.get.objHolder.freezed);
-		Game.Run(1f);
-		Assert.True(Quaternion.Angle(before, jewels.localRotation) > 30f);
-		Assert.True(R.get.eventManager.onSnake);
-		Assert.True(R.get.objHolder.freezed);
-		Game.Run(5f);
-		Assert.False(R.get.objHolder.freezed);
-		Assert.False(R.get.objHolder.noSwitch);
 	}
 
 	[Fact]

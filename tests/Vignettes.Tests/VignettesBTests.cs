@@ -391,21 +391,6 @@ public class VignettesBTests
 	}
 
 	[Fact]
-	public void J106_MortarMixesTheIngredientsOfTheBarIntoAPotion()
-	{
-		Scene.Play(Mortar, Candelabra);
-		var mortar = Scene.Visit<Mortar>("Mortar");
-		var ings = Bar("LEM");
-		Mix(mortar, ings);
-		Assert.Equal(1, R.get.eventManager.activePotion);
-		Assert.Equal(10, R.get.paletteManager.currentPalette);
-		Assert.True(ings.All(i => i == null));
-		Assert.Empty(R.get.eventManager.listIng);
-		Assert.True(mortar.listLinks[0].okSwitch);
-		Assert.True(Sound("Mortar", 5).isPlaying && Sound("Mortar", 7).isPlaying);
-	}
-
-	[Fact]
 	public void J107_MushroomKnifeSlicesAMushroomPartOntoTheIngredientBar()
 	{
 		Scene.Play("Mushroom: Mushroom\nKnifeCont/Knife\nMushroomMesh/MushPart: IngredientSpooky");
@@ -454,29 +439,6 @@ public class VignettesBTests
 		Assert.True(Sound("Pan", 4).isPlaying);
 		Game.Run(1f);
 		Assert.False(lid.enabled);
-	}
-
-	[Fact]
-	public void J110_PaperboatFoldsIntoTheAdventureAndBack()
-	{
-		Scene.Play();
-		var boat = Scene.Visit<Paperboat>("Paperboat");
-		for (int i = 0; i < 4; i++) Game.Click(boat);
-		Assert.Equal(4, boat.currentStage);
-		Assert.True(boat.transform.Find("paperboat_5").GetComponent<MeshRenderer>().enabled);
-		Assert.Equal(8, R.get.paletteManager.currentPalette);
-		Assert.Equal(2, R.get.eventManager.onAventure);
-		Assert.Same(Sound("Paperboat", 7), boat.currentLoop);
-		Assert.True(boat.currentLoop.isPlaying && Sound("Paperboat", 6).isPlaying);
-		Assert.True(boat.listLinks[1].okSwitch);
-		Game.Click(boat);
-		Assert.False(boat.listLinks[0].okSwitch || boat.listLinks[1].okSwitch);
-		for (int i = 0; i < 3; i++) Game.Click(boat);
-		Assert.Equal(0, boat.currentStage);
-		Assert.Equal(0, R.get.paletteManager.currentPalette);
-		Assert.Equal(0, R.get.eventManager.onAventure);
-		Assert.Same(Sound("Paperboat", 2), boat.currentLoop);
-		Assert.True(boat.listLinks[0].okSwitch);
 	}
 
 	[Fact]
@@ -639,6 +601,8 @@ public class VignettesBTests
 		var flask = Scene.Visit<Flask>("Flask");
 		var old = Bar("MMMMM");
 		Game.Click(old[0]);
+		Game.Run(0.2f);
+		Assert.NotEqual(Quaternion.identity, old[0].transform.localRotation);
 		Assert.True(old[0].onMenu);
 		Assert.Equal(5, R.get.eventManager.listIng.Count);
 		Game.Click(flask);

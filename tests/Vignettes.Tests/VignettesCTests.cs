@@ -84,19 +84,6 @@ public class VignettesCTests
 		Assert.False(R.get.objHolder.freezed);
 	}
 
-	[Fact]
-	public void Pot_ASixthIngredientPushesOutTheOldest()
-	{
-		var pot = PlayPot();
-		for (int i = 0; i < 5; i++) { Game.Click(pot); Game.Run(2.6f); }
-		var first = R.get.eventManager.listIng[0];
-		Game.Click(pot);
-		Game.Run(3f);
-		Assert.Equal(5, R.get.eventManager.listIng.Count);
-		Assert.DoesNotContain(first, R.get.eventManager.listIng);
-		Assert.False(first);
-	}
-
 	/// <summary>The Radiolaria with n bubbles and its particles, private inspector fields.</summary>
 	static Radiolaria PlayRadiolaria(int n)
 	{
