@@ -102,7 +102,7 @@ namespace UnityEngine
 		public Transform transform { get { return (Transform)components[0]; } }
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return selfActive; } }
-		internal bool activeInHierarchy
+		public bool activeInHierarchy
 		{
 			get { return !destroyed && selfActive && (transform.parentT == null || transform.parentT.go.activeInHierarchy); }
 		}

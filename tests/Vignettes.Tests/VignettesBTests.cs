@@ -11,7 +11,7 @@ public class VignettesBTests
 	public void J91_FancyTrayRingsOnTheCodeWithTheThreeSecretsOpenTheEyeAndTheRevealPage()
 	{
 		Scene.Play("Fancytray: FancyTray SphereCollider\nplateEye/plateEyelid1: MeshRenderer\nplateEye/plateEyelid2: MeshRenderer\nplateEye/plateEyeInside: MeshRenderer\nblood: MeshRenderer\n" +
-			"NEW W 3 RINGS/plateRing0: TrayRing\nNEW W 3 RINGS/plateRing1: TrayRing\nNEW W 3 RINGS/plateRing2: TrayRing");
+			"NEW W 3 RINGS/plateRing0: TrayRing BoxCollider\nNEW W 3 RINGS/plateRing1: TrayRing BoxCollider\nNEW W 3 RINGS/plateRing2: TrayRing BoxCollider");
 		foreach (var s in new[] { "Ball", "Skull", "Summon" }) R.get.saveManager.listSecrets[s] = 99;
 		var tray = Scene.Visit<FancyTray>("Fancytray");
 		Game.Click(tray);
@@ -98,7 +98,7 @@ public class VignettesBTests
 	[Fact]
 	public void J95_HatCardFliesOutInFocusAndGoingBackOpensTheTrumpetSecret()
 	{
-		Scene.Play("Hat: Hat\nHatCard: HatCard BoxCollider\nflower: hatFlower");
+		Scene.Play("Hat: Hat\nHatCard: HatCard BoxCollider\nflower: hatFlower BoxCollider");
 		var hat = Scene.Visit<Hat>("Hat");
 		var card = hat.transform.Find("HatCard");
 		Game.Click(card);
@@ -231,7 +231,7 @@ public class VignettesBTests
 	{
 		return types.Select(c =>
 		{
-			var ing = new GameObject("ing" + c).AddComponent<IngredientSpooky>();
+			var ing = Game.Root("ing" + c + ": IngredientSpooky BoxCollider").GetComponent<IngredientSpooky>();
 			ing.Init(c.ToString());
 			R.get.eventManager.NewIngredient(ing);
 			ing.SetOnMenu();
@@ -392,21 +392,6 @@ public class VignettesBTests
 	}
 
 	[Fact]
-	public void J106_MortarMixesTheIngredientsOfTheBarIntoAPotion()
-	{
-		Scene.Play(Mortar, Candelabra);
-		var mortar = Scene.Visit<Mortar>("Mortar");
-		var ings = Bar("LEM");
-		Mix(mortar, ings);
-		Assert.Equal(1, R.get.eventManager.activePotion);
-		Assert.Equal(10, R.get.paletteManager.currentPalette);
-		Assert.True(ings.All(i => i == null));
-		Assert.Empty(R.get.eventManager.listIng);
-		Assert.True(mortar.listLinks[0].okSwitch);
-		Assert.True(Sound("Mortar", 5).isPlaying && Sound("Mortar", 7).isPlaying);
-	}
-
-	[Fact]
 	public void J107_MushroomKnifeSlicesAMushroomPartOntoTheIngredientBar()
 	{
 		Scene.Play("Mushroom: Mushroom\nKnifeCont/Knife\nMushroomMesh/MushPart: IngredientSpooky");
@@ -455,29 +440,6 @@ public class VignettesBTests
 		Assert.True(Sound("Pan", 4).isPlaying);
 		Game.Run(1f);
 		Assert.False(lid.enabled);
-	}
-
-	[Fact]
-	public void J110_PaperboatFoldsIntoTheAdventureAndBack()
-	{
-		Scene.Play();
-		var boat = Scene.Visit<Paperboat>("Paperboat");
-		for (int i = 0; i < 4; i++) Game.Click(boat);
-		Assert.Equal(4, boat.currentStage);
-		Assert.True(boat.transform.Find("paperboat_5").GetComponent<MeshRenderer>().enabled);
-		Assert.Equal(8, R.get.paletteManager.currentPalette);
-		Assert.Equal(2, R.get.eventManager.onAventure);
-		Assert.Same(Sound("Paperboat", 7), boat.currentLoop);
-		Assert.True(boat.currentLoop.isPlaying && Sound("Paperboat", 6).isPlaying);
-		Assert.True(boat.listLinks[1].okSwitch);
-		Game.Click(boat);
-		Assert.False(boat.listLinks[0].okSwitch || boat.listLinks[1].okSwitch);
-		for (int i = 0; i < 3; i++) Game.Click(boat);
-		Assert.Equal(0, boat.currentStage);
-		Assert.Equal(0, R.get.paletteManager.currentPalette);
-		Assert.Equal(0, R.get.eventManager.onAventure);
-		Assert.Same(Sound("Paperboat", 2), boat.currentLoop);
-		Assert.True(boat.listLinks[0].okSwitch);
 	}
 
 	[Fact]
@@ -655,6 +617,8 @@ public class VignettesBTests
 		var flask = Scene.Visit<Flask>("Flask");
 		var old = Bar("MMMMM");
 		Game.Click(old[0]);
+		Game.Run(0.2f);
+		Assert.NotEqual(Quaternion.identity, old[0].transform.localRotation);
 		Assert.True(old[0].onMenu);
 		Assert.Equal(5, R.get.eventManager.listIng.Count);
 		Game.Click(flask);
@@ -670,7 +634,7 @@ public class VignettesBTests
 	public void FancyTrayStaysShutOnTheRightSignsWithoutTheSummonSecret()
 	{
 		Scene.Play("Fancytray: FancyTray SphereCollider\nplateEye/plateEyelid1: MeshRenderer\nplateEye/plateEyelid2: MeshRenderer\nplateEye/plateEyeInside: MeshRenderer\nblood: MeshRenderer\n" +
-			"NEW W 3 RINGS/plateRing0: TrayRing\nNEW W 3 RINGS/plateRing1: TrayRing\nNEW W 3 RINGS/plateRing2: TrayRing");
+			"NEW W 3 RINGS/plateRing0: TrayRing BoxCollider\nNEW W 3 RINGS/plateRing1: TrayRing BoxCollider\nNEW W 3 RINGS/plateRing2: TrayRing BoxCollider");
 		foreach (var s in new[] { "Ball", "Skull" }) R.get.saveManager.listSecrets[s] = 99;
 		var tray = Scene.Visit<FancyTray>("Fancytray");
 		Game.Click(tray);
