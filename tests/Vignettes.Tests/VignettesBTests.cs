@@ -251,8 +251,8 @@ public class VignettesBTests
 
 	static void Dial(Phone phone, string digits)
 	{
-		foreach (var d in digits) phone.transform.Find("Numpad/b" + d).SendMessage("OnMouseDown");
-		phone.transform.Find("Numpad/b99").SendMessage("OnMouseDown");
+		foreach (var d in digits) Game.Click(phone.transform.Find("Numpad/b" + d));
+		Game.Click(phone.transform.Find("Numpad/b99"));
 	}
 
 	static Phone VisitPhone()
@@ -279,7 +279,7 @@ public class VignettesBTests
 		Assert.Same(Sound("MicroscopeRuin", 3), scope.currentLoop);
 		Assert.True(scope.currentLoop.isPlaying);
 		var big = GameObject.Find("spiderWatch").transform.Find("bigSpider");
-		for (int i = 0; i < 3; i++) { big.SendMessage("OnMouseDown"); Game.Run(0.4f); }
+		for (int i = 0; i < 3; i++) { Game.Click(big); Game.Run(0.4f); }
 		Assert.True(scope.spiderFound);
 		Assert.True(Sound("MicroscopeRuin", 6).isPlaying);
 		R.get.uiManager.ButtonQuitFocus();
@@ -309,7 +309,7 @@ public class VignettesBTests
 		Assert.Equal(0f, watch.GetComponentInChildren<SkinnedMeshRenderer>().GetBlendShapeWeight(0));
 		Assert.True(watch.Find("zoom1").gameObject.activeSelf);
 		Assert.Same(Sound("MicroscopeZenith", 3), scope.currentLoop);
-		watch.Find("zoom1/bacteria").SendMessage("OnMouseDown");
+		Game.Click(watch.Find("zoom1/bacteria"));
 		Assert.Same(Sound("MicroscopeZenith", 6).clip, Sound("MicroscopeZenith", 6).lastOneShot);
 		// drag the slide to the left and let go: the next zoom
 		Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
@@ -321,7 +321,7 @@ public class VignettesBTests
 		Game.Run(0.5f);
 		Assert.False(watch.Find("zoom1").gameObject.activeSelf);
 		Assert.True(watch.Find("zoom2").gameObject.activeSelf);
-		watch.Find("zoom2/jewel").SendMessage("OnMouseDown");
+		Game.Click(watch.Find("zoom2/jewel"));
 		Assert.True(R.get.eventManager.hasJewelMicroscope);
 		Assert.True(Sound("Skull", 5).isPlaying);
 		Game.Run(2f);
@@ -660,7 +660,7 @@ public class VignettesBTests
 		var big = GameObject.Find("spiderWatch").transform.Find("bigSpider");
 		Game.Click(scope);
 		Game.Run(2.5f);
-		for (int i = 0; i < 2; i++) { big.SendMessage("OnMouseDown"); Game.Run(0.4f); }
+		for (int i = 0; i < 2; i++) { Game.Click(big); Game.Run(0.4f); }
 		Assert.False(scope.spiderFound);
 		R.get.uiManager.ButtonQuitFocus();
 		Game.Run(4f);
@@ -670,7 +670,7 @@ public class VignettesBTests
 		Game.Click(scope);
 		Game.Run(2.5f);
 		Assert.True(scope.onFocus);
-		for (int i = 0; i < 2; i++) { big.SendMessage("OnMouseDown"); Game.Run(0.4f); }
+		for (int i = 0; i < 2; i++) { Game.Click(big); Game.Run(0.4f); }
 		Assert.False(scope.spiderFound);
 	}
 }

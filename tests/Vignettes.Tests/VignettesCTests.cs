@@ -446,7 +446,7 @@ public class VignettesCTests
 		Assert.True(S("Toaster", 4).isPlaying);
 		Assert.Null(toast.parent);
 		Assert.False(toast.GetComponent<Rigidbody>().isKinematic);
-		toast.SendMessage("OnMouseDown");
+		Game.Click(toast);
 		Assert.False(toast.GetComponent<MeshRenderer>().enabled);
 		Assert.Equal(1, Enumerable.Range(0, 3).Count(i => toast.GetChild(i).gameObject.activeSelf));
 		Assert.True(toast.GetComponent<ParticleSystem>().isPlaying);
