@@ -11,10 +11,7 @@ public static class Program
 		Show(r, "R awake, the map read, the vignettes in the pool");
 		Game.Run(3f);
 		Show(r, "the loading has ended: tap to start");
-		Input.SetMouseButton(0, true);
-		Engine.Frame();
-		Input.SetMouseButton(0, false);
-		Game.Run(2.5f);
+		Scene.Tap();
 		Show(r, "after the tap: the title has come");
 		Input.SetMouseButton(0, true);
 		Input.SetAxis("Mouse X", 1f);

@@ -26,11 +26,17 @@ public static class Scene
 	{
 		var r = Boot(vignettes);
 		Game.Run(3f);
+		Tap();
+		return r;
+	}
+
+	/// <summary>The first tap on the loading screen, then the time the title takes to come.</summary>
+	public static void Tap()
+	{
 		Input.SetMouseButton(0, true);
 		Engine.Frame();
 		Input.SetMouseButton(0, false);
 		Game.Run(2.5f);
-		return r;
 	}
 
 	/// <summary>Runs once, just before R wakes, for what a scene or prefab sets in the inspector (cleared by each Boot).</summary>
