@@ -200,7 +200,7 @@ public class Box : ObjectBase
 
     public override void OnRemove()
     {
-        base.OnStart();
+        base.OnRemove();
 
         DOTween.Kill("boxTween");
         lys.DOScale(Vector3.one * lysBaseScale * 0.5f, 0.7f);

@@ -147,7 +147,7 @@ public class Box_backup : ObjectBase
 
     public override void OnRemove()
     {
-        base.OnStart();
+        base.OnRemove();
 
         DOTween.Kill("boxTween");
         for (int i = 0; i < listJewels.Count; i++)
