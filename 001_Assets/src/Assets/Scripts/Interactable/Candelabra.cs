@@ -103,7 +103,7 @@ public class Candelabra : ObjectBase
 
     override public void OnRemove()
     {
-        base.OnStart();
+        base.OnRemove();
         for (int i = 0; i < listParticleFlame.Count; i++)
         {
             listParticleFlame[i].Stop();
