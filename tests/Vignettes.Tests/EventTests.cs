@@ -215,6 +215,12 @@ public class EventTests
 		em.HideUnderwaterInstant();
 		Assert.False(under.isOn);
 		Assert.Equal(0f, ray.localScale.y);
+		// shown again before the hide's end: it stays on
+		em.ShowUnderwater();
+		em.HideUnderwater();
+		em.ShowUnderwater();
+		Game.Run(1.3f);
+		Assert.True(under.isOn);
 	}
 
 	[Fact]

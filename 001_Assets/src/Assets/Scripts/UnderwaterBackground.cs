@@ -50,6 +50,7 @@ public class UnderwaterBackground : MonoBehaviour {
 
 	[ContextMenu("show")]
 	public void Show(){
+		DG.Tweening.DOTween.Kill("underwaterOff");
 		isOn = true;
 		particles.Play();
 		for (int i = 0; i < lightrays.Length; i++) {
@@ -77,7 +78,7 @@ public class UnderwaterBackground : MonoBehaviour {
 		for (int i = 0; i < lightrays.Length; i++) {
 			lightrays[i].DOScaleY(0, 1).SetEase(Ease.InOutQuad);
 		}
-		DG.Tweening.DOVirtual.DelayedCall(1.25f, setOff);
+		DG.Tweening.DOVirtual.DelayedCall(1.25f, setOff).SetId("underwaterOff");
 	}
 
 	public void HideInstant(){
