@@ -446,6 +446,9 @@ public class VignettesATests
 		}
 		Assert.True(doll.listLinks[1].okSwitch);
 		Assert.Equal(0f, doll.transform.Find("doll_1_top").localPosition.y, 3);
+		// closed back on desktop, the inner dolls rest where a new visit puts them
+		Assert.Equal(0.25f, doll.transform.Find("doll_3_bottom").localPosition.y, 3);
+		Assert.Equal(0.22f, doll.transform.Find("doll_2_top").localPosition.y, 3);
 	}
 
 	[Fact]

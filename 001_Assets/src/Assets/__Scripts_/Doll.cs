@@ -160,14 +160,14 @@ public class Doll : ObjectBase
 				interactionClip4.Play();
 				break;
 			case 6:
-				doll3Top.DOLocalMoveY(0, 0.2f).SetEase(Ease.OutSine).SetId("tweenDoll");
-				doll3Bottom.DOLocalMoveY(0, 0.2f).SetEase(Ease.OutSine).SetId("tweenDoll");
+				doll3Top.DOLocalMoveY(R.get.mobile ? 0 : 0.25f, 0.2f).SetEase(Ease.OutSine).SetId("tweenDoll");
+				doll3Bottom.DOLocalMoveY(R.get.mobile ? 0 : 0.25f, 0.2f).SetEase(Ease.OutSine).SetId("tweenDoll");
 				state = 7;
 				interactionClip3.Play();
 				break;
 			case 7:
-				doll2Top.DOLocalMoveY(0, 0.2f).SetEase(Ease.OutSine).SetId("tweenDoll");
-				doll2Bottom.DOLocalMoveY(0, 0.2f).SetEase(Ease.OutSine).SetId("tweenDoll");
+				doll2Top.DOLocalMoveY(R.get.mobile ? 0 : 0.22f, 0.2f).SetEase(Ease.OutSine).SetId("tweenDoll");
+				doll2Bottom.DOLocalMoveY(R.get.mobile ? 0 : 0.22f, 0.2f).SetEase(Ease.OutSine).SetId("tweenDoll");
 				state = 8;
 				interactionClip2.Play();
 				break;
