@@ -490,6 +490,14 @@ public class VignettesATests
 		turn = helix.localRotation;
 		Engine.Frame();
 		Assert.Equal(turn, helix.localRotation);
+		// turned off again mid spin-up: it still spins down to a stop
+		Game.Click(fan);
+		Game.Run(1f);
+		Game.Click(fan);
+		Game.Run(3.1f);
+		turn = helix.localRotation;
+		Engine.Frame();
+		Assert.Equal(turn, helix.localRotation);
 		Game.Click(fan);
 		Scene.Visit<ObjectBase>("Lamp");
 		Scene.Visit<Fan>("Fan");

@@ -50,6 +50,7 @@ public class Fan : ObjectBase
 	protected override void OnClick()
 	{
 		base.OnClick();
+		DOTween.Kill("spinSpeedChange");
 		if (!isSpinning)
 		{
 			isSpinning = true;
