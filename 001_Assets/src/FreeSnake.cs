@@ -42,10 +42,10 @@ public class FreeSnake : MonoBehaviour
     {
         Vector3 moveDirection = new Vector3(snake.forward.x, snake.forward.y, 0).normalized;
 
-        transform.DOMove(transform.position + (snake.forward) * 20, 6).SetEase(Ease.InQuad);
-        DOVirtual.DelayedCall(12, HideSnake);
+        transform.DOMove(transform.position + (snake.forward) * 20, 6).SetEase(Ease.InQuad).SetId("snakeLeave");
+        DOVirtual.DelayedCall(12, HideSnake).SetId("snakeLeave");
 
-        trail.DOTime(2, 3).SetEase(Ease.InQuad).SetDelay(1);
+        trail.DOTime(2, 3).SetEase(Ease.InQuad).SetDelay(1).SetId("snakeLeave");
 
         R.get.eventManager.onSnake = false;
         R.get.sound.FadeLoopOut(R.get.sound.loopSnake);
@@ -60,6 +60,7 @@ public class FreeSnake : MonoBehaviour
 
     public void SpawnSnake(Vector3 _position, Vector3 _forward)
     {
+        DOTween.Kill("snakeLeave");
         snake.gameObject.SetActive(true);
 
         trail.time = 4;

@@ -257,6 +257,13 @@ public class EventTests
 		Assert.True(free.snake.gameObject.activeSelf);
 		Game.Run(8f);
 		Assert.False(free.snake.gameObject.activeSelf || free.active);
+		// sent away and spawned again before its hide: the new snake stays
+		free.SnakeLeave();
+		Scene.Visit<ObjectBase>("Lamp");
+		Scene.Visit<Chalice>("Chalice");
+		Game.Click(chalice);
+		Game.Run(12f);
+		Assert.True(free.snake.gameObject.activeSelf && free.active && R.get.eventManager.onSnake);
 	}
 
 	[Fact]
