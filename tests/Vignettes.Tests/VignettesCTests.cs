@@ -607,6 +607,18 @@ public class VignettesCTests
 		Game.Run(2f);
 		Assert.True(tuto.listLinks[0].okSwitch && tuto.listLinks[1].okSwitch);
 		Assert.Equal(1f, tuto.transform.Find("tuto3_discL/tuto3_plate1L/tuto3_stickL").localScale.x, 3);
+		// left and visited again: it is closed, and the four locks open it once more
+		var turned = locks[0].transform.GetChild(0).localRotation;
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(0.5f);
+		Scene.Visit<ObjectBase>("Lamp");
+		Scene.Visit<Tuto3>("Tuto3");
+		Assert.Equal(0f, tuto.transform.Find("tuto3_discL/tuto3_plate1L/tuto3_stickL").localScale.x, 3);
+		Assert.True(Near(turned * Quaternion.Euler(0, 180, 0), locks[0].transform.GetChild(0).localRotation));
+		Game.Click(tuto);
+		foreach (var l in locks) Game.Click(l);
+		Game.Run(2f);
+		Assert.True(tuto.listLinks[0].okSwitch && tuto.listLinks[1].okSwitch);
 	}
 
 	static TV FocusTV()

@@ -77,6 +77,22 @@ public class Tuto3 : ObjectBase {
 		if(open){
 			eyeHide.enabled = true;
 			open = false;
+			button.open = false;
+			foreach(tuto3_lock l in locks){
+				l.unlocked = false;
+				l.transform.GetChild(0).Rotate(Vector3.up*180f, Space.Self);
+				l.transform.Find("tuto3_lock/Canvas/Text").Rotate(Vector3.right*180f, Space.Self);
+			}
+			dictionary["lobe1"].obj.localEulerAngles = dictionary["lobe1"].iniVect;
+			dictionary["lobe2"].obj.localEulerAngles = dictionary["lobe2"].iniVect;
+			dictionary["discL"].obj.localEulerAngles = dictionary["discL"].iniVect + Vector3.up*180;
+			dictionary["discR"].obj.localEulerAngles = dictionary["discR"].iniVect + Vector3.up*180;
+			dictionary["plate1L"].obj.localPosition = new Vector3(0.2f, 0f, 0f);
+			dictionary["plate2L"].obj.localPosition = new Vector3(0.1f, 0f, 0f);
+			dictionary["stickL"].obj.localScale = new Vector3(0f, dictionary["stickL"].iniVect.y, dictionary["stickL"].iniVect.z);
+			dictionary["plate1R"].obj.localPosition = new Vector3(0.2f, 0f, 0f);
+			dictionary["plate2R"].obj.localPosition = new Vector3(0.1f, 0f, 0f);
+			dictionary["stickR"].obj.localScale = new Vector3(0f, dictionary["stickR"].iniVect.y, dictionary["stickR"].iniVect.z);
 		}
 
 		listLinks[0].Deactivate();
