@@ -215,6 +215,10 @@ public class VignettesCTests
 		Assert.False(Near(Quaternion.identity, spinner.localRotation));
 		Game.Run(1.5f);
 		Assert.False(petal.gameObject.activeSelf);
+		// spun past the speed limit, its extra turn is held at the limit, wherever the rose itself stands
+		R.get.objHolder.FreezeSwitch();
+		for (int f = 1; f <= 24; f++) { rose.transform.rotation = Quaternion.Euler(0, 30 * f, 0); Engine.Frame(); }
+		Assert.Equal(700f / 60, rose.deltaAngle, 1);
 	}
 
 	[Fact]

@@ -57,7 +57,7 @@ public class Roseruin : ObjectBase {
         if (Quaternion.Angle(Quaternion.identity, additionalRotation) / Time.deltaTime > maxRotationSpeed) {
             float _angle;
             Vector3 _axis;
-            transform.rotation.ToAngleAxis(out _angle, out _axis);
+            additionalRotation.ToAngleAxis(out _angle, out _axis);
             additionalRotation = Quaternion.AngleAxis(Mathf.Clamp(_angle, -maxRotationSpeed * Time.deltaTime, maxRotationSpeed * Time.deltaTime), _axis);
         }
         deltaAngle = Quaternion.Angle(Quaternion.identity, additionalRotation);
