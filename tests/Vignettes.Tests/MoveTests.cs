@@ -313,6 +313,13 @@ public class MoveTests
 		Game.Run(0.5f);
 		Assert.Equal(1, compass.closestAngle);
 		Assert.Equal(0f, Quaternion.Angle(Quaternion.Euler(0f, 0f, 147f), compass.transform.rotation), 1);
+		// the focus without a scale turns to the same nearest angle
+		R.get.uiManager.ButtonQuitFocus();
+		Game.Run(0.5f);
+		compass.transform.rotation = Quaternion.Euler(0f, 0f, 100f);
+		compass.SetFocus();
+		Game.Run(0.5f);
+		Assert.Equal(0f, Quaternion.Angle(Quaternion.Euler(0f, 0f, 147f), compass.transform.rotation), 1);
 	}
 
 	[Fact]

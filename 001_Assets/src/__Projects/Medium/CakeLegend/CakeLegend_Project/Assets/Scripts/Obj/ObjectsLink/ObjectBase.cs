@@ -308,10 +308,10 @@ public class ObjectBase : MonoBehaviour
         for (int i = 0; i < listFocusAngles.Count; i++)
         {
             Quaternion transformRotation = transform.rotation;
-            if (Vector3.Angle(transformRotation.eulerAngles, listFocusAngles[i]) < closestAngleDistance)
+            if (Vector3.Angle(transformRotation * Vector3.right, Quaternion.Euler(listFocusAngles[i]) * Vector3.right) < closestAngleDistance)
             {
                 Quaternion transformRotation1 = transform.rotation;
-                closestAngleDistance = Vector3.Angle(transformRotation1.eulerAngles, listFocusAngles[i]);
+                closestAngleDistance = Vector3.Angle(transformRotation1 * Vector3.right, Quaternion.Euler(listFocusAngles[i]) * Vector3.right);
                 closestAngle = i;
             }
         }
