@@ -380,6 +380,7 @@ public class VignettesATests
 		Assert.False(cockle.listLinks[2].okSwitch);
 		Game.Run(14f);
 		Assert.Equal(new[] { 2, 2, 2, 2 }, save.saveCockle);
+		Assert.All(cockle.GetComponentsInChildren<SeasideFolk>(), f => Assert.Equal(0f, f.GetComponentInChildren<SkinnedMeshRenderer>().GetBlendShapeWeight(0)));
 		Assert.True(Sound("Cockle", 9).isPlaying);
 		Game.Click(cockle.GetComponentInChildren<CocklePearl>());
 		Assert.True(R.get.eventManager.onCarousel);

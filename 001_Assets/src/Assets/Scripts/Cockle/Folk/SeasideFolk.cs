@@ -143,6 +143,7 @@ public class SeasideFolk : MonoBehaviour {
         DOTween.Kill("turning" + currentHead);
         DOTween.Kill("walking" + currentHead);
         walking = false;
+        StopCoroutine("walk");
 
         transform.parent = refCockle.referenceFolkPos[currentHead].transform.parent;
         transform.localScale = refCockle.referenceFolkPos[currentHead].transform.localScale;
