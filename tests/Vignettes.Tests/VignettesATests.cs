@@ -395,21 +395,13 @@ public class VignettesATests
 	[Fact]
 	public void J87_CrystalballSpunRoundRevealsTheOrbitsAndUnlocksTheBall()
 	{
-		Scene.Play("Crystalball: Crystalball BoxCollider\ncrystalBall_sphere: MeshRenderer\ntransitionDirection\nrenderTexture/line1\nrenderTexture/line2\nrenderTexture/line3\nrenderTexture/blips: ParticleSystem\nrenderTexture/blops: ParticleSystem",
-			"+SpinningInput: SpinningInput\nSpinningInput/cloud: MeshRenderer\nSpinningInput/spinParticles/spin: ParticleSystem\nSpinningInput/secret/orbits/orbit");
+		Scene.Play(Crystalball, SpinningInput);
 		var ball = Scene.Visit<Crystalball>("Crystalball");
 		var orbit = GameObject.Find("SpinningInput/secret/orbits/orbit").transform;
 		Assert.Equal(0f, orbit.localScale.x);
 		Game.Click(ball);
 		Game.Run(0.5f);
-		Input.SetMouseButton(0, true);
-		for (int f = 0; f < 600 && !Sound("Crystalball", 3).isPlaying; f++)
-		{
-			float a = f * (float)System.Math.PI / 6f;
-			Input.mousePosition = new Vector3(960f + 300f * Mathf.Cos(a), 540f + 300f * Mathf.Sin(a), 0f);
-			Engine.Frame();
-		}
-		Input.SetMouseButton(0, false);
+		SpinRound((float)System.Math.PI / 6f);
 		Assert.True(Sound("Crystalball", 3).isPlaying);
 		Game.Run(1f);
 		Assert.Equal(1f, orbit.localScale.x, 3);
@@ -418,6 +410,22 @@ public class VignettesATests
 		Game.Run(0.5f);
 		Assert.Equal(99, R.get.saveManager.listSecrets["Ball"]);
 	}
+
+	// Drags round the screen's centre, a step a frame, until the crystal ball reveals its orbits.
+	static void SpinRound(float step)
+	{
+		Input.SetMouseButton(0, true);
+		for (int f = 0; f < 600 && !Sound("Crystalball", 3).isPlaying; f++)
+		{
+			float a = f * step;
+			Input.mousePosition = new Vector3(960f + 300f * Mathf.Cos(a), 540f + 300f * Mathf.Sin(a), 0f);
+			Engine.Frame();
+		}
+		Input.SetMouseButton(0, false);
+	}
+
+	const string Crystalball = "Crystalball: Crystalball BoxCollider\ncrystalBall_sphere: MeshRenderer\ntransitionDirection\nrenderTexture/line1\nrenderTexture/line2\nrenderTexture/line3\nrenderTexture/blips: ParticleSystem\nrenderTexture/blops: ParticleSystem";
+	const string SpinningInput = "+SpinningInput: SpinningInput\nSpinningInput/cloud: MeshRenderer\nSpinningInput/spinParticles/spin: ParticleSystem\nSpinningInput/secret/orbits/orbit";
 
 	internal static readonly string DollSpec = "Doll: Doll BoxCollider\n" + string.Join("\n", Enumerable.Range(1, 4).Select(i => "doll_" + i + "_top\ndoll_" + i + "_bottom")) + "\ndoll_key";
 
@@ -506,6 +514,17 @@ public class VignettesATests
 	}
 
 	// Rules the jobs rest on
+
+	[Fact]
+	public void CrystalballSpunFastPastItsLastPercentInOneFrameStillRevealsTheOrbits()
+	{
+		Scene.Play(Crystalball, SpinningInput);
+		var ball = Scene.Visit<Crystalball>("Crystalball");
+		Game.Click(ball);
+		Game.Run(0.5f);
+		SpinRound((float)System.Math.PI * 0.9f);
+		Assert.True(Sound("Crystalball", 3).isPlaying);
+	}
 
 	[Fact]
 	public void AstrolabeReleasedBetweenTheEndsOpensNoLinkAndBackAtTheMiddleOpensTheMantelclock()

@@ -138,7 +138,7 @@ public class SpinningInput : MonoBehaviour {
 
         if(catchInput) currentProgression += Mathf.Abs(currentAngularSpeedSmoothed);
 
-        if(!secretRevealed && currentProgression < totalProgression) {
+        if(!secretRevealed) {
             if(currentProgression >= totalProgression * 0.99f) {
                 secretRevealed = true;
 
