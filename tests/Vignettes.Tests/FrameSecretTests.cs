@@ -26,6 +26,12 @@ public class FrameSecretTests
 	/// <summary>A player past the tutorial visits these Travel vignettes, then Paperboat (Travel, page 5), and opens the frames menu.</summary>
 	static CadreManager OpenFrames(params string[] travel)
 	{
+		return OpenFrames(1.5f, travel);
+	}
+
+	/// <summary>As above, with the frames menu left opening for the seconds given.</summary>
+	static CadreManager OpenFrames(float seconds, params string[] travel)
+	{
 		var seen = travel.Concat(new[] { "Paperboat" }).ToArray();
 		Scene.Play(OtherZones.Concat(new[] { FrameArt("Travel", seen) }).ToArray());
 		R.get.uiManager.cadreManager.cutoutMat = new Material();
@@ -33,7 +39,7 @@ public class FrameSecretTests
 		R.get.saveManager.TutoProgress(4);
 		foreach (var o in seen) Scene.Visit<ObjectBase>(o);
 		R.get.uiManager.ClickCadre();
-		Game.Run(1.5f);
+		Game.Run(seconds);
 		return R.get.uiManager.cadreManager;
 	}
 
@@ -72,6 +78,17 @@ public class FrameSecretTests
 		Assert.Same(frame.sharedMaterial.mainTexture, GameObject.Find("ContentCadre").transform.Find("Travel/Camera").GetComponent<Camera>().targetTexture);
 		Assert.True(R.get.sound.loopFrameMenu.isPlaying);
 		Assert.Equal(0f, R.get.objHolder.currentObject.currentLoop.volume);
+	}
+
+	[Fact]
+	public void J23_SwipedAwayAndBackWhileTheFramesOpenTheNewObjectStillPopsIn()
+	{
+		var cm = OpenFrames(0.2f);
+		Swipe(cm, 300f, 0.1f);
+		Swipe(cm, -300f, 0.1f);
+		Game.Run(1.5f);
+		Assert.Equal(PageX(5), cm.GetComponent<ScrollRect>().content.anchoredPosition.x, 1);
+		Assert.Equal(Vector3.one, Art("Travel", "Paperboat").localScale);
 	}
 
 	[Fact]

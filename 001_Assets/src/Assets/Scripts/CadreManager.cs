@@ -678,14 +678,19 @@ public class CadreManager : MonoBehaviour, IBeginDragHandler,IEndDragHandler, ID
     {
         yield return new WaitForSeconds(0.1f);
 
-        if (dicoUpdates[zone].Count > 0)
+        // the objects to show are taken at once, so that another check of the zone shows them only once
+        List<string> updates = dicoUpdates[zone];
+        dicoUpdates[zone] = new List<string>();
+        if (updates.Count == 0)
         {
-            listCamera[listZonesToId[zone]].enabled = true;
+            yield break;
         }
 
-        for (int i = 0; i < dicoUpdates[zone].Count; i++)
+        listCamera[listZonesToId[zone]].enabled = true;
+
+        for (int i = 0; i < updates.Count; i++)
         {
-            Transform obj = listScenes[zone].Find(dicoUpdates[zone][i]);
+            Transform obj = listScenes[zone].Find(updates[i]);
             obj.gameObject.SetActive(true);
             Vector3 scale = obj.localScale;
             obj.localScale = Vector3.zero;
@@ -710,10 +715,9 @@ public class CadreManager : MonoBehaviour, IBeginDragHandler,IEndDragHandler, ID
             }
 
             yield return new WaitForSeconds(0.25f);
-            listScenes[zone].Find("Sprite" + dicoUpdates[zone][i]).gameObject.SetActive(false);
+            listScenes[zone].Find("Sprite" + updates[i]).gameObject.SetActive(false);
         }
 
-        dicoUpdates[zone] = new List<string>();
         yield return new WaitForSeconds(0.1f);
         listCamera[listZonesToId[zone]].enabled = false;
     }
