@@ -18,7 +18,7 @@ public class Amphora : ObjectBase {
 		staticmesh = GetComponentInChildren<MeshRenderer>();
 		blendshapes = GetComponentInChildren<SkinnedMeshRenderer>();
 		submeshFix = blendshapes.transform.GetChild(0);
-		iniBlendshapesRot = blendshapes.transform.rotation;
+		iniBlendshapesRot = blendshapes.transform.localRotation;
 		interactionClip = R.get.sound.Get(name, 3);
 	}
 
