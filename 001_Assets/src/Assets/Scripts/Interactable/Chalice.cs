@@ -41,7 +41,7 @@ public class Chalice : ObjectBase
 
         jewels0.DOLocalRotate(new Vector3(90, 0, 0), 0.5f, RotateMode.WorldAxisAdd);
         jewels0.DOScale(new Vector3(baseScale0.x, baseScale0.y * 1.5f, baseScale0.z * 1.5f), 0.5f);
-        jewels0.DOScale(baseScale0 * 1.0f, 0.7f);
+        jewels0.DOScale(baseScale0 * 1.0f, 0.7f).SetDelay(0.5f);
 
         jewels1.DOLocalRotate(new Vector3(-45, 0, 0), 0.5f, RotateMode.WorldAxisAdd);
         jewels1.DOScale(new Vector3(baseScale1.x, baseScale1.y * 1.3f, baseScale1.z * 1.3f), 0.5f);
