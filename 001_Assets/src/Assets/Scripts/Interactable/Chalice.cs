@@ -45,7 +45,7 @@ public class Chalice : ObjectBase
 
         jewels1.DOLocalRotate(new Vector3(-45, 0, 0), 0.5f, RotateMode.WorldAxisAdd);
         jewels1.DOScale(new Vector3(baseScale1.x, baseScale1.y * 1.3f, baseScale1.z * 1.3f), 0.5f);
-        jewels1.DOScale(baseScale1 * 1.0f, 0.7f);        
+        jewels1.DOScale(baseScale1 * 1.0f, 0.7f).SetDelay(0.5f);        
 
         //! SNAKE EASTER EGG
         if (R.get.saveManager.listSecrets["Trumpet"]==99 && !snakeout)
