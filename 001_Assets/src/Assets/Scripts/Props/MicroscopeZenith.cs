@@ -190,7 +190,7 @@ public class MicroscopeZenith : ObjectBase {
     }
 
     public void pokeSound1() {
-        pokeZoom3.pitch = Random.Range(0.95f, 1.05f);
+        pokeZoom1.pitch = Random.Range(0.95f, 1.05f);
         pokeZoom1.PlayOneShot(pokeZoom1.clip);
     }
 
