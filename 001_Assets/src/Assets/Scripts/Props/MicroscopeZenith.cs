@@ -195,7 +195,7 @@ public class MicroscopeZenith : ObjectBase {
     }
 
     public void pokeSound2() {
-        pokeZoom3.pitch = Random.Range(0.95f, 1.05f);
+        pokeZoom2.pitch = Random.Range(0.95f, 1.05f);
         pokeZoom2.PlayOneShot(pokeZoom2.clip);
     }
 
