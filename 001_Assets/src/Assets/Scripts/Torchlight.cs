@@ -29,6 +29,7 @@ public class Torchlight : ObjectBase {
 	bool exitToAmphora;
 	Collider col;
 	AudioSource loopPath;
+	Coroutine loopToPath, loopToNormal;
 	public override void Init(ObjectData _objectData){
 		base.Init (_objectData);
 		listLinks [2].Deactivate ();
@@ -196,7 +197,7 @@ public class Torchlight : ObjectBase {
 		for(int i = 0;  i<pathElements.Length; i++){
 			pathElements [i].enabled = true;
 		}
-		StartCoroutine (ChangeLoopToPath ());
+		loopToPath = StartCoroutine (ChangeLoopToPath ());
 	}
 	void lightsOff(){
 		lighton = false;
@@ -205,10 +206,10 @@ public class Torchlight : ObjectBase {
 			pathMats [i].DOFloat (0, "_radius", 0.7f).SetEase (Ease.OutQuad).SetId("lightsOnOff");
 		}
 		pathMats [0].DOFloat (0, "_alphaLerp", 0.7f).SetEase (Ease.InOutQuad).OnComplete(lightsOffCont).SetId("lightsOnOff");
-		StartCoroutine (ChangeLoopToNormal ());
+		loopToNormal = StartCoroutine (ChangeLoopToNormal ());
 	}
 	IEnumerator ChangeLoopToPath(){
-		StopCoroutine (ChangeLoopToNormal ());
+		if (loopToNormal != null) StopCoroutine (loopToNormal);
 		currentLoop.DOFade (0, 0.4f);	
 		yield return new WaitForSeconds (0.4f);
 		currentLoop.Stop ();
@@ -217,7 +218,7 @@ public class Torchlight : ObjectBase {
 		currentLoop.volume = 1;
 	}
 	IEnumerator ChangeLoopToNormal(){
-		StopCoroutine (ChangeLoopToPath ());
+		if (loopToPath != null) StopCoroutine (loopToPath);
 		currentLoop.DOFade (0, 0.4f);
 		yield return new WaitForSeconds (0.4f);
 		currentLoop.Stop ();
