@@ -81,8 +81,6 @@ public class Astrolabe : ObjectBase
         hardTickAnim = 0f;
         lastLerpTickAnim = 0f;
 
-        ForceAnim();
-
         R.get.paletteManager.InitLerpPalette(5, 6, 7, 0f);
 
         if (R.get.map.lastVisitedObject1 == R.get.getID["MicroscopeRuin"])
@@ -118,6 +116,8 @@ public class Astrolabe : ObjectBase
 
             currentLoop = loopClip;
         }
+
+        ForceAnim();
 
         R.get.paletteManager.LerpPalette(lerpTickAnim);
     }
