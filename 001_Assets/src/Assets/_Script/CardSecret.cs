@@ -69,7 +69,7 @@ public class CardSecret : DisplaySecret
             else if (!this.isTurned){
                 DOTween.Kill("cardTween" + base.name, false);
                 R.get.sound.openLocket.Play();
-                this.transform.DOLocalRotate(new Vector3(0f, 165f + UnityEngine.Random.Range(0f, 30f), 0f), 0.6f + UnityEngine.Random.Range(0f, 0.1f), RotateMode.LocalAxisAdd).SetEase(Ease.OutQuart).SetDelay(UnityEngine.Random.Range(0f, 0.15f)).SetId("cardTween");
+                this.transform.DOLocalRotate(new Vector3(0f, 165f + UnityEngine.Random.Range(0f, 30f), 0f), 0.6f + UnityEngine.Random.Range(0f, 0.1f), RotateMode.LocalAxisAdd).SetEase(Ease.OutQuart).SetDelay(UnityEngine.Random.Range(0f, 0.15f)).SetId("cardTween" + base.name);
                 this.isTurned = true;
                 DOVirtual.DelayedCall(2.6f, new TweenCallback(this.TurnBack), true).SetId("cardTween" + base.name);
             }
