@@ -80,6 +80,8 @@ public class Crystalball : ObjectBase {
 
         insideElements.catchInput = false;
 
+        StopCoroutine ("waitForFinishFocus");
+
         TrailRenderer[] trails = transform.GetComponentsInChildren<TrailRenderer> ();
 
         for (int i = 0; i < trails.Length; i++) {
