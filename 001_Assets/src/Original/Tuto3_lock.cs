@@ -33,7 +33,7 @@ public class tuto3_lock : MonoBehaviour {
 	void OnMouseUpAsButton(){
 		if(!unlocked){
 			unlocked=true;
-			transform.GetChild(0).DORotate(transform.GetChild(0).localEulerAngles+Vector3.up*180f, 0.6f, RotateMode.LocalAxisAdd).SetEase(Ease.OutExpo);
+			transform.GetChild(0).DORotate(Vector3.up*180f, 0.6f, RotateMode.LocalAxisAdd).SetEase(Ease.OutExpo);
 			transform.parent.Find("tuto3_onOffSphere").GetComponent<MeshRenderer>().material.SetColor("_TintColor", new Color32(47,213,135,255));
 			
 			text.transform.DOLocalRotate(text.transform.localEulerAngles+Vector3.right*180f, 0.6f, RotateMode.LocalAxisAdd).SetEase(Ease.OutExpo);
