@@ -155,7 +155,7 @@ public class SecretManager : MonoBehaviour
             cardCont.DOLocalMoveY(0f, 0.45f).SetEase(Ease.OutBack).SetDelay(0.1f);
         }
                 
-        DOVirtual.DelayedCall(.75f, OpenSecrets);
+        DOVirtual.DelayedCall(.75f, OpenSecrets).SetId("ShowSecretMenu");
     }
 
     void OpenSecrets()
@@ -267,6 +267,8 @@ public class SecretManager : MonoBehaviour
     {
         R.get.objHolder.currentObject.UnmuteClipTemp();
         R.get.sound.FadeLoopOut(R.get.sound.loopSecretMenu);
+        StopAllCoroutines();
+        DOTween.Kill("ShowSecretMenu");
 
         bool hasClosed;
         if (R.get.mobile)
