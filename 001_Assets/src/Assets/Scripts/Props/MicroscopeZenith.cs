@@ -190,12 +190,12 @@ public class MicroscopeZenith : ObjectBase {
     }
 
     public void pokeSound1() {
-        pokeZoom3.pitch = Random.Range(0.95f, 1.05f);
+        pokeZoom1.pitch = Random.Range(0.95f, 1.05f);
         pokeZoom1.PlayOneShot(pokeZoom1.clip);
     }
 
     public void pokeSound2() {
-        pokeZoom3.pitch = Random.Range(0.95f, 1.05f);
+        pokeZoom2.pitch = Random.Range(0.95f, 1.05f);
         pokeZoom2.PlayOneShot(pokeZoom2.clip);
     }
 
