@@ -36,7 +36,7 @@ public class tuto3_lock : MonoBehaviour {
 			transform.GetChild(0).DORotate(Vector3.up*180f, 0.6f, RotateMode.LocalAxisAdd).SetEase(Ease.OutExpo);
 			transform.parent.Find("tuto3_onOffSphere").GetComponent<MeshRenderer>().material.SetColor("_TintColor", new Color32(47,213,135,255));
 			
-			text.transform.DOLocalRotate(text.transform.localEulerAngles+Vector3.right*180f, 0.6f, RotateMode.LocalAxisAdd).SetEase(Ease.OutExpo);
+			text.transform.DOLocalRotate(Vector3.right*180f, 0.6f, RotateMode.LocalAxisAdd).SetEase(Ease.OutExpo);
 			text.fontStyle = FontStyles.Bold;
 
 			transform.GetComponentInParent<Tuto3>().checkButton();
