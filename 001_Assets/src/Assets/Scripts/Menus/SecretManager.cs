@@ -195,7 +195,7 @@ public class SecretManager : MonoBehaviour
         StartCoroutine("ShowCardsWithDelay");
         cont.DOLocalMoveY(-1800f, 0.35f).SetEase(Ease.InBack).SetDelay(0.15f);
         cardCont.DOLocalMoveY(0f, 0.45f).SetEase(Ease.OutBack).SetDelay(0.25f);
-        DOVirtual.DelayedCall(1f, OpenSecrets);
+        DOVirtual.DelayedCall(1f, OpenSecrets).SetId("ShowSecretMenu");
         currentCat = 1;
     }
     public void GoLockets()
@@ -204,7 +204,7 @@ public class SecretManager : MonoBehaviour
         StartCoroutine("ShowLocketsWithDelay");
         cardCont.DOLocalMoveY(-1800f, 0.35f).SetEase(Ease.InBack).SetDelay(0.15f);
         cont.DOLocalMoveY(0f, 0.45f).SetEase(Ease.OutBack).SetDelay(0.25f);
-        DOVirtual.DelayedCall(1f, OpenSecrets);
+        DOVirtual.DelayedCall(1f, OpenSecrets).SetId("ShowSecretMenu");
         currentCat = 0;
     }
 
