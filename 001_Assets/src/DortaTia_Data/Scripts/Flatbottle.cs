@@ -243,6 +243,7 @@ public class Flatbottle : ObjectBase
             isOpen = false;
             if (isDrippi)
             {
+                StopAllCoroutines();
                 StartCoroutine(transitionWater(false));
                 isDrippi = false;
             }
