@@ -114,7 +114,7 @@ public class CreditsSpiral : MonoBehaviour {
 
 	void ShuffleArray<T> (T[] arr) {
         for (int i = arr.Length - 1; i > 0; i--) {
-            int r = UnityEngine.Random.Range(0, i);
+            int r = UnityEngine.Random.Range(0, i + 1);
             T tmp = arr[i];
             arr[i] = arr[r];
             arr[r] = tmp;
