@@ -103,7 +103,7 @@ public class SpinningInput : MonoBehaviour {
         line2 = R.get.objHolder.currentObject.transform.Find("renderTexture/line2");
         line3 = R.get.objHolder.currentObject.transform.Find("renderTexture/line3");
         blips.emissionRate = 0f;
-        blips.emissionRate = 0f;
+        blops.emissionRate = 0f;
 
         blips.Play();
         blops.Play();
