@@ -705,6 +705,7 @@ public class SettingsManager : MonoBehaviour {
 		pat.DOScale(1, 0.25f).SetEase(Ease.OutBack).SetDelay(0.15f + Random.Range(0f, 0.15f)).SetId("tweenIconSettings");
 		david.DOScale(1, 0.25f).SetEase(Ease.OutBack).SetDelay(0.15f + Random.Range(0f, 0.15f)).SetId("tweenIconSettings");
 		talrenex.DOScale(1, 0.25f).SetEase(Ease.OutBack).SetDelay(0.15f + Random.Range(0f, 0.15f)).SetId("tweenIconSettings");
+		zalmevel.DOScale(1, 0.25f).SetEase(Ease.OutBack).SetDelay(0.15f + Random.Range(0f, 0.15f)).SetId("tweenIconSettings");
 		font.DOScale(1, 0.25f).SetEase(Ease.OutBack).SetDelay(0.15f + Random.Range(0f, 0.15f)).SetId("tweenIconSettings");
 		if (!R.get.mobile) {
 			draririx.DOScale(1, 0.25f).SetEase(Ease.OutBack).SetDelay(0.15f + Random.Range(0f, 0.15f)).SetId("tweenIconSettings");
