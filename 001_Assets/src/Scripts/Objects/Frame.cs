@@ -172,7 +172,7 @@ public class Frame : ObjectBase
 
 	void MoveAnim()
 	{
-		butterflyAnim.transform.DOLocalMoveY(butterflyAnim.transform.localPosition.z + 1.1f, 0.25f).SetEase(Ease.OutSine).SetId("animButterfly");
+		butterflyAnim.transform.DOLocalMoveY(butterflyAnim.transform.localPosition.y + 1.1f, 0.25f).SetEase(Ease.OutSine).SetId("animButterfly");
 	}
 
 	void EndAnim()
