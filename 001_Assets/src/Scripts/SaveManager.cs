@@ -420,9 +420,11 @@ public class SaveManager : MonoBehaviour
         {
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
             bf.Binder = new GameSaveBinder();
-            System.IO.FileStream file = System.IO.File.Open(Application.persistentDataPath + "/" + nameSaveFile + ".dat", System.IO.FileMode.Open);
-            GameSave data = (GameSave)bf.Deserialize(file);
-            file.Close();
+            GameSave data;
+            using (System.IO.FileStream file = System.IO.File.Open(Application.persistentDataPath + "/" + nameSaveFile + ".dat", System.IO.FileMode.Open))
+            {
+                data = (GameSave)bf.Deserialize(file);
+            }
 
             listSeenObjects = data.listSeenObjects;
             listSecretsForSave = data.listSecrets;
