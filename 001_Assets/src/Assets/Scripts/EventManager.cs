@@ -659,7 +659,7 @@ public class EventManager : MonoBehaviour {
 
         } else {
             kaleidoscope.scale = 0.3f;
-            kaleiCube.transform.localPosition = new Vector3(0f, 0f, 6f);
+            kaleiCubeSpooky.transform.localPosition = new Vector3(0f, 0f, 6f);
         }
     }
 
