@@ -186,7 +186,7 @@ public class TutoHelpers : MonoBehaviour {
         hand.DOMove( baseHandPos - Vector3.left * 0.7f, 0.7f ).SetEase( Ease.InOutQuad ).SetId( "tutohelper" );
         arrow.DOMove( baseArrowPos - Vector3.left * 0.7f, 1 ).SetEase( Ease.InOutQuad ).SetId( "tutohelper" );
 
-        carre.DOScale( 1, 0.7f ).SetEase( Ease.InOutQuad ).SetId( "tutohelper" );
+        carre.DOScale( baseCarreScale, 0.7f ).SetEase( Ease.InOutQuad ).SetId( "tutohelper" );
 
         yield return new WaitForSeconds( 1.4f );
         arrow.GetComponent<TrailRenderer>().enabled = false;
