@@ -193,7 +193,7 @@ public class TutoHelpers : MonoBehaviour {
         arrow.DOScale( 0, 0.15f ).SetEase( Ease.InQuart ).SetId( "tutohelper" );
         hand.DOScale( 0, 0.3f ).SetEase( Ease.InQuart ).SetDelay( 0.1f ).SetId( "tutohelper" );
         eyeoutline.DOScale( 0, 0.3f ).SetEase( Ease.InQuart ).SetDelay( 0.05f ).SetId( "tutohelper" );
-        eyepupil.DOScale( 0, 0.3f ).SetEase( Ease.InQuart ).SetId( "tutohelper" );
+        carre.DOScale( 0, 0.3f ).SetEase( Ease.InQuart ).SetId( "tutohelper" );
         yield return new WaitForSeconds( 0.4f );
         reset();
     }
