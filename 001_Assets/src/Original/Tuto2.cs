@@ -96,6 +96,7 @@ public class Tuto2 : ObjectBase {
 	public override void OnRemove(){
 		base.OnRemove();
 		removed=true;
+		StopCoroutine("Tuto2Hint");
 		R.get.tutoHelpers.reset();
 	}
 
