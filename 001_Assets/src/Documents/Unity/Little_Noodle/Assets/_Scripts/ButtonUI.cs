@@ -67,6 +67,7 @@ public class ButtonUI : MonoBehaviour
 	// remet le materiau partage (qui suit la palette de l'interface)
 	public void ResetMaterialInstance()
 	{
+		Destroy(mesh.material);
 		mesh.sharedMaterial = baseMaterial;
 	}
 
