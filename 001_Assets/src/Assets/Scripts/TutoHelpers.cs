@@ -186,14 +186,14 @@ public class TutoHelpers : MonoBehaviour {
         hand.DOMove( baseHandPos - Vector3.left * 0.7f, 0.7f ).SetEase( Ease.InOutQuad ).SetId( "tutohelper" );
         arrow.DOMove( baseArrowPos - Vector3.left * 0.7f, 1 ).SetEase( Ease.InOutQuad ).SetId( "tutohelper" );
 
-        carre.DOScale( 1, 0.7f ).SetEase( Ease.InOutQuad ).SetId( "tutohelper" );
+        carre.DOScale( baseCarreScale, 0.7f ).SetEase( Ease.InOutQuad ).SetId( "tutohelper" );
 
         yield return new WaitForSeconds( 1.4f );
         arrow.GetComponent<TrailRenderer>().enabled = false;
         arrow.DOScale( 0, 0.15f ).SetEase( Ease.InQuart ).SetId( "tutohelper" );
         hand.DOScale( 0, 0.3f ).SetEase( Ease.InQuart ).SetDelay( 0.1f ).SetId( "tutohelper" );
         eyeoutline.DOScale( 0, 0.3f ).SetEase( Ease.InQuart ).SetDelay( 0.05f ).SetId( "tutohelper" );
-        eyepupil.DOScale( 0, 0.3f ).SetEase( Ease.InQuart ).SetId( "tutohelper" );
+        carre.DOScale( 0, 0.3f ).SetEase( Ease.InQuart ).SetId( "tutohelper" );
         yield return new WaitForSeconds( 0.4f );
         reset();
     }
