@@ -3,8 +3,6 @@ using UnityEngine;
 [System.Serializable]
 public class TestJS : MonoBehaviour
 {
-    public TestJS(){}
-    
     public virtual void Start ()
     {
         print("start");
