@@ -35,7 +35,7 @@ public class Sphinx : ObjectBase {
 		arm0 = transform.Find("sphinx_cap/sphinx_arm0");
 		arm1 = transform.Find("sphinx_cap/sphinx_arm1");
 		arm2 = transform.Find("sphinx_cap/sphinx_arm2");
-		armMove = (Transform)GameObject.Instantiate(arm0, arm0.position, arm0.rotation);
+		armMove = GameObject.Instantiate(arm0, arm0.position, arm0.rotation);
 		armMove.parent = arm0.parent;
 		bats = transform.Find("batsPoof").GetComponent<ParticleSystem>();
 		creatureBod = transform.Find("sphinx_creatureBody").GetComponent<MeshRenderer>();
