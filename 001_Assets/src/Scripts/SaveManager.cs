@@ -187,11 +187,11 @@ public class SaveManager : MonoBehaviour
             R.get.UpdateAchievement("Secret" + nameSecret);
 
             bool others = true;
-            foreach (KeyValuePair<string, int> listSecret in listSecrets)
+            foreach (KeyValuePair<string, int> secret in listSecrets)
             {
-                if (listSecret.Key != nameSecret)
+                if (secret.Key != nameSecret)
                 {
-                    if (listSecret.Value == 99)
+                    if (secret.Value == 99)
                     {
                         others = false;
                     }
@@ -280,9 +280,9 @@ public class SaveManager : MonoBehaviour
 
     public bool DidGetAllSecrets()
     {
-        foreach (KeyValuePair<string, int> listSecret in listSecrets)
+        foreach (KeyValuePair<string, int> secret in listSecrets)
         {
-            if (listSecret.Value != 99)
+            if (secret.Value != 99)
             {
                 return false;
             }
@@ -333,9 +333,9 @@ public class SaveManager : MonoBehaviour
 
     public bool CheckIfAnySecrets()
     {
-        foreach (KeyValuePair<string, int> listSecret in listSecrets)
+        foreach (KeyValuePair<string, int> secret in listSecrets)
         {
-            if (listSecret.Value == 99)
+            if (secret.Value == 99)
             {
                 return true;
             }
@@ -490,11 +490,11 @@ public class SaveManager : MonoBehaviour
 
     public void BrowseSecretsUpdateAchievement()
     {
-        foreach (KeyValuePair<string, int> listSecret in listSecrets)
+        foreach (KeyValuePair<string, int> secret in listSecrets)
         {
-            if (listSecret.Value == 99)
+            if (secret.Value == 99)
             {
-                R.get.ReportAchievement(listSecret.Key);
+                R.get.ReportAchievement(secret.Key);
             }
         }
     }
