@@ -37,8 +37,8 @@ public class FancyTray : ObjectBase
         eye = transform.Find("plateEye");
         eyeLid1 = eye.Find("plateEyelid1");
         eyeLid2 = eye.Find("plateEyelid2");
-        eyeIris = ((MeshRenderer)eye.Find("plateEyeInside").GetComponent<MeshRenderer>()).sharedMaterial;
-        blood = ((MeshRenderer)transform.Find("blood").GetComponent<MeshRenderer>()).sharedMaterial;
+        eyeIris = eye.Find("plateEyeInside").GetComponent<MeshRenderer>().sharedMaterial;
+        blood = transform.Find("blood").GetComponent<MeshRenderer>().sharedMaterial;
 
         eyeIris.SetFloat("_progression", irisAnimRange[0]);
         blood.SetFloat("_progression", 0);
