@@ -22,10 +22,10 @@ public class Radiolaria : ObjectBase
         base.Init(_objectData);
         col = GetComponent<Collider>();
         bumpers = new List<RadiolariaBumper>();
-        Transform catcher = transform.Find("bumpers");
-        for (int i = 0; i < catcher.childCount; i++)
+        Transform bumperContainer = transform.Find("bumpers");
+        for (int i = 0; i < bumperContainer.childCount; i++)
         {
-            bumpers.Add(catcher.GetChild(i).GetComponent<RadiolariaBumper>());
+            bumpers.Add(bumperContainer.GetChild(i).GetComponent<RadiolariaBumper>());
             bumpers[i].Init(i, this);
         }
 
