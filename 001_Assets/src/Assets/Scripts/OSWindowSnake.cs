@@ -62,11 +62,11 @@ public class OSWindowSnake : OSWindow {
         gridLengthY = 12;
         time = 4f;
         ghostTick = 0;
-        gridCont = base.transform.Find("content/GridCont");
-        snake = base.transform.Find("content/Snake").GetComponent<OSSnake>();
-        mainScreen = base.transform.Find("content/Main").GetComponent<SpriteRenderer>();
-        scoreText = base.transform.Find("content/CurrentScore").GetComponent<TextMeshPro>();
-        bestText = base.transform.Find("content/BestScore").GetComponent<TextMeshPro>();
+        gridCont = transform.Find("content/GridCont");
+        snake = transform.Find("content/Snake").GetComponent<OSSnake>();
+        mainScreen = transform.Find("content/Main").GetComponent<SpriteRenderer>();
+        scoreText = transform.Find("content/CurrentScore").GetComponent<TextMeshPro>();
+        bestText = transform.Find("content/BestScore").GetComponent<TextMeshPro>();
         snake.Init(this);
         DeployGrid();
         
