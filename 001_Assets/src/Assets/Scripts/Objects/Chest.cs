@@ -337,7 +337,7 @@ public class Chest : ObjectBase
 		ghostChest.enabled = true;
 
 		ghostChest.transform.DOScale(1.1f, 0.4f).SetEase(Ease.InQuad);
-		bottom.transform.transform.DOScale(bottom.transform.localScale * 1.1f, 0.4f).SetEase(Ease.InQuad);
+		bottom.transform.DOScale(bottom.transform.localScale * 1.1f, 0.4f).SetEase(Ease.InQuad);
 
 		yield return new WaitForSeconds(0.4f);
 
@@ -477,7 +477,7 @@ public class Chest : ObjectBase
 		ghostChest.enabled = true;
 
 		ghostChest.transform.DOScale(1.1f, 0.6f).SetEase(Ease.InQuad).SetDelay(0.3f);
-		bottom.transform.transform.DOScale(bottom.transform.localScale * 1.1f, 0.6f).SetEase(Ease.InQuad).SetDelay(0.3f);
+		bottom.transform.DOScale(bottom.transform.localScale * 1.1f, 0.6f).SetEase(Ease.InQuad).SetDelay(0.3f);
 	}
 
 	void SetNewObject(string destination, int destPalette, bool isShortcut = false)
