@@ -73,9 +73,7 @@ public class Computer : ObjectBase
         for (int i = 0; i < listFocusAngles.Count; i++) {
             if (Vector3.Angle(transform.rotation * Vector3.right, Quaternion.Euler(listFocusAngles[i]) * Vector3.right) < distAngle) {
 
-                Quaternion quaternion = transform.rotation;
-
-                distAngle = Vector3.Angle(quaternion.eulerAngles, listFocusAngles[i]);
+                distAngle = Vector3.Angle(transform.rotation.eulerAngles, listFocusAngles[i]);
 
                 idAngle = i;
             }
