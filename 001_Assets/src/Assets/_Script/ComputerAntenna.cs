@@ -6,14 +6,14 @@ public class ComputerAntenna : MonoBehaviour
     private Vector3 baseRot;
 
     public void Init(){
-        this.baseRot = base.transform.localEulerAngles;
+        baseRot = transform.localEulerAngles;
     }
     private void OnMouseDown(){
         DOTween.Kill("computerAntenna", false);
-        base.transform.DOLocalRotate(this.baseRot + Vector3.up * 70f, 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad).SetId("computerAntenna").OnComplete(new TweenCallback(this.GoBack));
+        transform.DOLocalRotate(baseRot + Vector3.up * 70f, 0.2f, RotateMode.Fast).SetEase(Ease.OutQuad).SetId("computerAntenna").OnComplete(GoBack);
         R.get.sound.Get("Tuto2", 3).Play();
     }
     private void GoBack(){
-        base.transform.DOLocalRotate(this.baseRot, 0.3f, RotateMode.Fast).SetEase(Ease.InOutQuad).SetId("computerAntenna");
+        transform.DOLocalRotate(baseRot, 0.3f, RotateMode.Fast).SetEase(Ease.InOutQuad).SetId("computerAntenna");
     }
 }

@@ -5,7 +5,7 @@ public class ComputerDisk : MonoBehaviour
 {
     private void OnMouseDown(){
         DOTween.Kill("computerdisk", false);
-        base.transform.DOLocalRotate(-Vector3.forward * 360f * 3f, 4f, RotateMode.LocalAxisAdd).SetEase(Ease.OutQuint).SetId("computerdisk");
+        transform.DOLocalRotate(-Vector3.forward * 360f * 3f, 4f, RotateMode.LocalAxisAdd).SetEase(Ease.OutQuint).SetId("computerdisk");
         R.get.sound.Get("Tuto3", 4).Play();
 
     }

@@ -7,14 +7,14 @@ public class ComputerKey : MonoBehaviour
     [SerializeField]
     private float punchAmnt = 0.1f;
     public void Init(){
-        this.basePos = base.transform.localPosition;
+        basePos = transform.localPosition;
     }
     private void OnMouseDown(){
-        DOTween.Kill("buttonPunch" + base.name, false);
-        base.transform.DOLocalMoveZ(this.basePos.z - this.punchAmnt, 0.07f, false).SetEase(Ease.OutQuint).SetId("buttonPunch" + base.name).OnComplete(new TweenCallback(this.GoBack));
+        DOTween.Kill("buttonPunch" + name, false);
+        transform.DOLocalMoveZ(basePos.z - punchAmnt, 0.07f, false).SetEase(Ease.OutQuint).SetId("buttonPunch" + name).OnComplete(GoBack);
         R.get.sound.Get("Hourglass", 3).Play();
     }
     private void GoBack(){
-        base.transform.DOLocalMove(this.basePos, 0.15f, false).SetEase(Ease.InOutQuad).SetId("buttonPunch" + base.name);
+        transform.DOLocalMove(basePos, 0.15f, false).SetEase(Ease.InOutQuad).SetId("buttonPunch" + name);
     }
 }
