@@ -7,18 +7,18 @@ public class CockleFoot : MonoBehaviour
 
 
     private void Start(){
-        this.parentScript = (Cockle)base.GetComponentInParent(typeof(Cockle));
+        parentScript = GetComponentInParent<Cockle>();
     }
 
     protected virtual void OnMouseDown(){
-        this.okClick = true;
+        okClick = true;
     }
     protected virtual void OnMouseUp(){
-        if (this.okClick){
-            this.OnClick();
+        if (okClick){
+            OnClick();
         }
     }
     private void OnClick(){
-        this.parentScript.ToggleFoot();
+        parentScript.ToggleFoot();
     }
 }

@@ -9,30 +9,30 @@ public class CocklePearl : MonoBehaviour
     private bool active;
 
     public void Init(Cockle _prt){
-        this.prt = _prt;
-        this.col = base.GetComponent<Collider>();
-        this.col.enabled = false;
-        this.baseX = base.transform.localPosition.x;
+        prt = _prt;
+        col = GetComponent<Collider>();
+        col.enabled = false;
+        baseX = transform.localPosition.x;
     }
     public void Activate(){
-        if (!this.active){
-            this.col.enabled = true;
-            base.transform.DOLocalMoveX(-0.223f, 0.6f).SetEase(Ease.OutBack);
-            this.active = true;
+        if (!active){
+            col.enabled = true;
+            transform.DOLocalMoveX(-0.223f, 0.6f).SetEase(Ease.OutBack);
+            active = true;
         }
     }
 
     private void Update(){
         if (active){
-            base.transform.Rotate(Vector3.right * -180f * Time.deltaTime);
+            transform.Rotate(Vector3.right * -180f * Time.deltaTime);
         }
 
     }
     private void OnMouseDown(){
-        if (this.active){
-            this.active = false;
-            base.transform.DOLocalMoveX(this.baseX, 0.3f).SetEase(Ease.OutQuad).SetLoops(2, LoopType.Yoyo);
-            this.prt.StartConcert();
+        if (active){
+            active = false;
+            transform.DOLocalMoveX(baseX, 0.3f).SetEase(Ease.OutQuad).SetLoops(2, LoopType.Yoyo);
+            prt.StartConcert();
         }
     }
 }
