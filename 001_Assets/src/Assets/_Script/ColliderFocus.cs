@@ -4,7 +4,7 @@ public class ColliderFocus : MonoBehaviour
 {
     private Collider2D col;
     public void Init(){
-        this.col = base.transform.GetComponent<Collider2D>();
+        col = transform.GetComponent<Collider2D>();
     }
     protected void OnMouseOver(){
         R.get.SetCursorFocusQuit();
@@ -21,9 +21,9 @@ public class ColliderFocus : MonoBehaviour
         R.get.uiManager.ButtonQuitFocus();
     }
     public void Activate(){
-        this.col.enabled = true;
+        col.enabled = true;
     }
     public void Deactivate(){
-        this.col.enabled = false;
+        col.enabled = false;
     }
 }
