@@ -11,35 +11,35 @@ public class Carousel : MonoBehaviour
     public float avgRingSpeed = 30f;
     public float overalExtraSpin = 10f;
     private float minSpeed = 10f;
-    private UnderwaterBackground uwbcg;
+    private UnderwaterBackground underwaterBackground;
 
 
     public void Init(){
-        this.target = R.get.objHolder.transform;
-        this.uwbcg = GameObject.Find("UnderwaterBackground").transform.GetComponent<UnderwaterBackground>();
-        this.active = false;
-        this.rings = new Transform[base.transform.childCount];
-        for (int i = 0; i < base.transform.childCount; i++){
-            this.rings[i] = base.transform.GetChild(i);
-            Transform child = this.rings[i].GetChild(0);
+        target = R.get.objHolder.transform;
+        underwaterBackground = GameObject.Find("UnderwaterBackground").transform.GetComponent<UnderwaterBackground>();
+        active = false;
+        rings = new Transform[transform.childCount];
+        for (int i = 0; i < transform.childCount; i++){
+            rings[i] = transform.GetChild(i);
+            Transform child = rings[i].GetChild(0);
             Vector3 position = child.position;
             child.Rotate(UnityEngine.Random.insideUnitSphere * 360f);
-            for (int j = 1; j < this.nbCandyPerRing; j++){
-                this.rings[i].Rotate(Vector3.up * 360f / this.nbCandyPerRing, Space.Self);
-                UnityEngine.Object.Instantiate<Transform>(child, position, child.rotation, child.parent);
-                child.Rotate(Vector3.right * 360f / this.nbCandyPerRing, Space.Self);
+            for (int j = 1; j < nbCandyPerRing; j++){
+                rings[i].Rotate(Vector3.up * 360f / nbCandyPerRing, Space.Self);
+                Instantiate(child, position, child.rotation, child.parent);
+                child.Rotate(Vector3.right * 360f / nbCandyPerRing, Space.Self);
             }
         }
-        base.transform.localScale = Vector3.zero;
+        transform.localScale = Vector3.zero;
     }
     private void Update(){
-        if (this.active){
-            base.transform.localRotation = this.uwbcg.transform.localRotation;
-            base.transform.Rotate(Vector3.forward * UnityEngine.Time.time * this.overalExtraSpin, Space.Self);
-            for (int i = 0; i < this.rings.Length; i++){
-                this.rings[i].Rotate(Vector3.up * avgRingSpeed * Mathf.Lerp(0.7f, 1.2f, i / (float)base.transform.childCount) * Time.deltaTime, Space.Self);
-                for (int j = 0; j < this.rings[i].childCount; j++){
-                    this.rings[i].GetChild(j).Rotate(Vector3.right * avgRingSpeed * 2f * Time.deltaTime, Space.Self);
+        if (active){
+            transform.localRotation = underwaterBackground.transform.localRotation;
+            transform.Rotate(Vector3.forward * Time.time * overalExtraSpin, Space.Self);
+            for (int i = 0; i < rings.Length; i++){
+                rings[i].Rotate(Vector3.up * avgRingSpeed * Mathf.Lerp(0.7f, 1.2f, i / (float)transform.childCount) * Time.deltaTime, Space.Self);
+                for (int j = 0; j < rings[i].childCount; j++){
+                    rings[i].GetChild(j).Rotate(Vector3.right * avgRingSpeed * 2f * Time.deltaTime, Space.Self);
                 }
             }
         }
@@ -49,36 +49,36 @@ public class Carousel : MonoBehaviour
             return;
         }
         DOTween.Kill("carouselzoom", false);
-        this.transform.DOScale(10f, 0.7f).SetEase(Ease.InSine).SetId("carouselzoom");
+        transform.DOScale(10f, 0.7f).SetEase(Ease.InSine).SetId("carouselzoom");
     }
     public void ShowFromMap(){
         DOTween.Kill("carouselzoom", false);
-        this.transform.DOScale(1f, 1.3f).SetEase(Ease.OutSine).SetId("carouselzoom");
+        transform.DOScale(1f, 1.3f).SetEase(Ease.OutSine).SetId("carouselzoom");
     }
     public void CarouselLeave(){
         if (R.get.eventManager.alwaysPlankton){
             return;
         }
-        this.transform.DOScale(base.transform.localScale.x * 10f, 10f).SetEase(Ease.InSine);
-        DOVirtual.DelayedCall(12f, new TweenCallback(this.HideCarousel), true);
+        transform.DOScale(transform.localScale.x * 10f, 10f).SetEase(Ease.InSine);
+        DOVirtual.DelayedCall(12f, HideCarousel, true);
         R.get.eventManager.onCarousel = false;
     }
     public void HideCarousel(){
         if (R.get.eventManager.alwaysPlankton){
             return;
         }
-        this.active = false;
+        active = false;
         R.get.eventManager.onCarousel = false;
     }
     public void SpawnCarousel(){
-        base.transform.LookAt(base.transform.position + Vector3.forward);
-        base.transform.localScale = Vector3.one;
-        for (int i = 0; i < this.rings.Length; i++){
-            for (int j = 0; j < this.rings[i].childCount; j++){
-                this.rings[i].GetChild(j).DOLocalMove(this.rings[i].GetChild(j).localPosition * 5f, 2.3f, false).From().SetEase(Ease.OutQuad).SetDelay(2f * j / this.rings[i].childCount);
+        transform.LookAt(transform.position + Vector3.forward);
+        transform.localScale = Vector3.one;
+        for (int i = 0; i < rings.Length; i++){
+            for (int j = 0; j < rings[i].childCount; j++){
+                rings[i].GetChild(j).DOLocalMove(rings[i].GetChild(j).localPosition * 5f, 2.3f, false).From().SetEase(Ease.OutQuad).SetDelay(2f * j / rings[i].childCount);
             }
         }
-        this.active = true;
+        active = true;
         R.get.eventManager.onCarousel = true;
     }
 }
