@@ -4,12 +4,12 @@ using UnityEngine;
 public class CocklePearl : MonoBehaviour
 {
     private Collider col;
-    private Cockle prt;
+    private Cockle cockle;
     private float baseX;
     private bool active;
 
-    public void Init(Cockle _prt){
-        prt = _prt;
+    public void Init(Cockle _cockle){
+        cockle = _cockle;
         col = GetComponent<Collider>();
         col.enabled = false;
         baseX = transform.localPosition.x;
@@ -32,7 +32,7 @@ public class CocklePearl : MonoBehaviour
         if (active){
             active = false;
             transform.DOLocalMoveX(baseX, 0.3f).SetEase(Ease.OutQuad).SetLoops(2, LoopType.Yoyo);
-            prt.StartConcert();
+            cockle.StartConcert();
         }
     }
 }

@@ -2,13 +2,13 @@ using UnityEngine;
 
 public class ComputerOnOffButton : MonoBehaviour
 {
-    private Computer prt;
-    public void Init(Computer _prt){
-        prt = _prt;
+    private Computer computer;
+    public void Init(Computer _computer){
+        computer = _computer;
     }
     private void OnMouseDown(){
-        if (prt.onFocus){
-            prt.QuitFocus();
+        if (computer.onFocus){
+            computer.QuitFocus();
         }
     }
 }
