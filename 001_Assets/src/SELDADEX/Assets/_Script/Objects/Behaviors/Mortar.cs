@@ -48,10 +48,10 @@ public class Mortar : ObjectBase
         listIngMarks = new List<Transform>();
         listIngInside = new List<IngredientSpooky>();
         
-        Transform listMarks = transform.Find("IngMarks").transform;
-        for (int i = 0; i < listMarks.childCount; i++)
+        Transform ingMarks = transform.Find("IngMarks").transform;
+        for (int i = 0; i < ingMarks.childCount; i++)
         {
-            listIngMarks.Add(listMarks.GetChild(i).transform);
+            listIngMarks.Add(ingMarks.GetChild(i).transform);
         }
     }
     
