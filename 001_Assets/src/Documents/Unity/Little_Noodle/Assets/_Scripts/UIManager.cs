@@ -1363,10 +1363,10 @@ public class UIManager : MonoBehaviour
 		listIconUnlock = new List<IconUnlock>();
 		for (int i = 0; i < gridUnlockIcon.childCount; i++)
 		{
-			IconUnlock list = gridUnlockIcon.GetChild(i).GetComponent<IconUnlock>();
-			listIconUnlock.Add(list);
-			list.Init();
-			list.Hide();
+			IconUnlock icon = gridUnlockIcon.GetChild(i).GetComponent<IconUnlock>();
+			listIconUnlock.Add(icon);
+			icon.Init();
+			icon.Hide();
 		}
 		
 		menuUnlock.localPosition = new Vector3(0, 200, 0);
